@@ -55,7 +55,7 @@ namespace KeystoneSpirolaDataProvider.SpirolaDataProvider
 
         public RecordRetreiveFunctionType RecordRetreiveFunctionType
         {
-            get { return RecordRetreiveFunctionType.ReturnRecordsUsingReader; }
+            get { return RecordRetreiveFunctionType.GetNextRecord; }
         }
 
         public string SupportedConnectionTypesDetails

@@ -8,7 +8,6 @@ using System.Windows.Forms.Design;
 
 using SpirolaDataProviderBase;
 using SpirolaDataProviderBase.DB;
-using SpirolaDataProviderBase.GUI;
 
 namespace GalriVex.SpirolaDataProvider
 {
@@ -640,12 +639,12 @@ namespace GalriVex.SpirolaDataProvider
         }
 
         // This method returns the type of the method used to create records
-        // (i.e. CreateFromReader or CreateFromString methods)
+        // (i.e. GetNextRecord or GetDataReader)
         public RecordRetreiveFunctionType RecordRetreiveFunctionType
         {
             get
             {
-                return RecordRetreiveFunctionType.CreateFromReader;
+                return RecordRetreiveFunctionType.GetNextRecord;
             }
         }
         

@@ -120,7 +120,7 @@ namespace EasyOneSpirolaDataProvider.SpirolaDataProvider
 		{
 			get 
 			{
-				return RecordRetreiveFunctionType.GetDataReader_GetNextRecord;
+				return RecordRetreiveFunctionType.GetNextRecord;
 			}
 		}
 

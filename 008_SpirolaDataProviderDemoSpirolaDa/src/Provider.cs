@@ -42,7 +42,7 @@ namespace SpirolaDataProviderDemo.SpirolaDataProvider
         {
             get
             {
-                return RecordRetreiveFunctionType.RetrieveDataReader;
+                return RecordRetreiveFunctionType.GetDataReader;
             }
         }
 
@@ -84,7 +84,7 @@ namespace SpirolaDataProviderDemo.SpirolaDataProvider
         /// </summary>
         public object[] GetNextRecord()
         {
-            if (RecordRetreiveFunctionType == RecordRetreiveFunctionType.RetrieveNextRecord &&
+            if (RecordRetreiveFunctionType == RecordRetreiveFunctionType.GetNextRecord &&
                 _numOfReturnedRecords < _numOfTestResults)
                 return _loadedRecords.Rows[_numOfReturnedRecords++].ItemArray;
             else
@@ -309,7 +309,7 @@ namespace SpirolaDataProviderDemo.SpirolaDataProvider
             _spirolaTableColumns = specDataTable.Columns;
             spirolaTableColumns = _spirolaTableColumns;
 
-            if (RecordRetreiveFunctionType == RecordRetreiveFunctionType.RetrieveDataReader)
+            if (RecordRetreiveFunctionType == RecordRetreiveFunctionType.GetDataReader)
             {
                 DbCommand queryCommand = dbConnection.CreateCommand();
                 queryCommand.CommandText = queryString;
