@@ -669,7 +669,7 @@ namespace Base_Lib
 
         #region Screen positioning functions
         #region Public Method - FindFormPosition
-        public static Point FindFormPosition(Form positionedForm, Form openingForm, SpirolaPoint predefinedLocation)
+        public static Point FindFormPosition(Form positionedForm, Form openingForm, NorvovikPoint predefinedLocation)
         {
             int x;              // x location of newly opened form
             int y;              // y location of newly opened form
@@ -749,7 +749,7 @@ namespace Base_Lib
         #endregion
 
         #region Public method - PositionForm
-        public static void PositionForm(Form positionedForm, Form openingForm, SpirolaPoint predefinedLocation)
+        public static void PositionForm(Form positionedForm, Form openingForm, NorvovikPoint predefinedLocation)
         {
             positionedForm.Location = FindFormPosition(positionedForm, openingForm, predefinedLocation);
         } // PositionForm

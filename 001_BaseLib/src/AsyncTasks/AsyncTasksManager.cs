@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 
-using Base_Lib.OperationsStatus;
 using System.Windows.Forms;
 
 using Base_Lib.ExceptionHandling;

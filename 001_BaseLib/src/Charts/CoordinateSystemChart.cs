@@ -5,7 +5,6 @@ using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Base_Lib.Data;
 using Base_Lib.Styles;
 using Base_Lib.Drawing;
 
@@ -501,7 +500,7 @@ namespace Base_Lib.Charts
         private float _curvesWidth;
         private float _chartLegendsBottomLocation_Y;
 
-        protected delegate void TextInfoProcessor(TextInfo textInfo, SpirolaGraphics graphics, FontInfo fontInfo);
+        protected delegate void TextInfoProcessor(TextInfo textInfo, NorvovikGraphics graphics, FontInfo fontInfo);
 
         #endregion
 
@@ -637,7 +636,7 @@ namespace Base_Lib.Charts
             }
         }
 
-        protected virtual void ConfigureCoordSystem(SpirolaGraphics graphics)
+        protected virtual void ConfigureCoordSystem(NorvovikGraphics graphics)
         {
             // This static background and the shared pen colours follow the print mode of whichever
             // chart was configured most recently.
@@ -862,7 +861,7 @@ namespace Base_Lib.Charts
             }
         }
 
-        public override void ConfigureChartObjects(SpirolaGraphics graphics, int chartX, int chartY, int chartWidth,
+        public override void ConfigureChartObjects(NorvovikGraphics graphics, int chartX, int chartY, int chartWidth,
                                                    int chartHeight, bool isInMultipleChartsMode, bool isInPrintMode)
         {
             base.ConfigureChartObjects(graphics, chartX, chartY, chartWidth, chartHeight, isInMultipleChartsMode,
@@ -963,7 +962,7 @@ namespace Base_Lib.Charts
                                   _chartLegendArea_Bounds.DrawnAreaRectangle.Right, ref locationOnPanel_Y);
         }
 
-        protected override sealed void DrawChart_Virtual(SpirolaGraphics graphics)
+        protected override sealed void DrawChart_Virtual(NorvovikGraphics graphics)
         {
             if (!_isInPrintMode)
                 graphics.DrawRectangle(Pens.Blue, ChartX, ChartY, ChartWidth, ChartHeight);
@@ -1015,7 +1014,7 @@ namespace Base_Lib.Charts
             get { return (_isInPrintMode || !_isInMultipleChartsMode); }
         }
 
-        protected void DrawChartDescriptionObjects(SpirolaGraphics graphics)
+        protected void DrawChartDescriptionObjects(NorvovikGraphics graphics)
         {
             float locationOnPanel_Y = _chartLegendArea_Bounds.DrawnAreaRectangle.Y;
 
@@ -1045,12 +1044,12 @@ namespace Base_Lib.Charts
             }
         }
 
-        protected void DrawLinkToCurveLegends(SpirolaGraphics graphics, float leftMostX_OnPanel, float rightMostX_OnPanel, 
+        protected void DrawLinkToCurveLegends(NorvovikGraphics graphics, float leftMostX_OnPanel, float rightMostX_OnPanel, 
                                               ref float locationOnPanel_Y)
         {
         }
 
-        protected void ConfigureCurveLegends(SpirolaGraphics graphics, float leftMostX_OnPanel, float rightMostX_OnPanel,
+        protected void ConfigureCurveLegends(NorvovikGraphics graphics, float leftMostX_OnPanel, float rightMostX_OnPanel,
                                              ref float locationOnPanel_Y)
         {
             if (_chartCurves == null) return;
@@ -1131,7 +1130,7 @@ namespace Base_Lib.Charts
             _chartLegendsBottomLocation_Y = locationOnPanel_Y;
         }
 
-        protected void DrawCurveLegends(SpirolaGraphics graphics)
+        protected void DrawCurveLegends(NorvovikGraphics graphics)
         {
             for (int i = 0; i < _chartCurves.Length; i++)
             {
@@ -1166,7 +1165,7 @@ namespace Base_Lib.Charts
             } // end for(int i = 0; i < curves.Length; i++)
         }
 
-        protected virtual void DrawChartDescrObjectsAfterCurveLegendsDrawn(SpirolaGraphics graphics,
+        protected virtual void DrawChartDescrObjectsAfterCurveLegendsDrawn(NorvovikGraphics graphics,
                                                                            float leftMostLocationOnPanel_X,
                                                                            float rightMostLocationOnPanel_X,
                                                                            ref float locationOnPanel_Y)
@@ -1177,7 +1176,7 @@ namespace Base_Lib.Charts
         /// This draws one bulleted, wrapped line per entry, advancing locationOnPanel_Y past the
         /// last line. Nothing is drawn for an empty list.
         /// </summary>
-        protected void DrawBulletedTextLinesOnChartDescrObjectsArea(ChartDescriptionTextLines chartDescriptionTextLines, SpirolaGraphics graphics,
+        protected void DrawBulletedTextLinesOnChartDescrObjectsArea(ChartDescriptionTextLines chartDescriptionTextLines, NorvovikGraphics graphics,
                                                                     float leftMostLocationOnPanel_X, float rightMostLocationOnPanel_X, ref float locationOnPanel_Y) 
         {
             int numOfTextLines = chartDescriptionTextLines.NumberOfTextLines;
@@ -1248,14 +1247,14 @@ namespace Base_Lib.Charts
         /// The end index is inclusive, so a count of zero processes nothing.
         /// </summary>
         protected void ProcessTextInfos(List<TextInfo> textInfos, int startInd, int endInd,
-                                        TextInfoProcessor textInfoProcessor, SpirolaGraphics graphics, FontInfo fontInfo)
+                                        TextInfoProcessor textInfoProcessor, NorvovikGraphics graphics, FontInfo fontInfo)
         {
             for (int i = startInd; i <= endInd; i++)
                 textInfoProcessor(textInfos[i], graphics, fontInfo);
         }
 
         protected void ProcessCoordSystemTitlesAndCaptions(TextInfoProcessor textInfoProcessor,
-                                                                            SpirolaGraphics graphics)
+                                                                            NorvovikGraphics graphics)
         {
             // Delegates compare equal when they share the same target and method. The caption
             // maximum widths are therefore reset to -1 only on the measuring pass, so that pass
@@ -1371,7 +1370,7 @@ namespace Base_Lib.Charts
                                          textInfo.TextType != TextInfo.TextInfoType.Y_Axes2_Caption);
         }
 
-        protected void ConfigureTextAndTextSize(TextInfo textInfo, SpirolaGraphics graphics, FontInfo fontInfo)
+        protected void ConfigureTextAndTextSize(TextInfo textInfo, NorvovikGraphics graphics, FontInfo fontInfo)
         {
             bool textInfoTextHasBeenModified = false;
             if ((textInfo.TextType & TextInfo.TextInfoType.IsChartCaption) == TextInfo.TextInfoType.IsChartCaption)
@@ -1405,7 +1404,7 @@ namespace Base_Lib.Charts
             }
         }
 
-        protected void ConfigureTextLocation(TextInfo textInfo, SpirolaGraphics graphics, FontInfo fontInfo)
+        protected void ConfigureTextLocation(TextInfo textInfo, NorvovikGraphics graphics, FontInfo fontInfo)
         {
             // Titles are recognised by the high flag bit, and captions by the next bit.
             if ((textInfo.TextType & TextInfo.TextInfoType.IsChartTitle) == TextInfo.TextInfoType.IsChartTitle)
@@ -1494,7 +1493,7 @@ namespace Base_Lib.Charts
             }
         }
 
-        protected void DrawText(TextInfo textInfo, SpirolaGraphics graphics, FontInfo fontInfo)
+        protected void DrawText(TextInfo textInfo, NorvovikGraphics graphics, FontInfo fontInfo)
         {
             graphics.DrawString(textInfo.Text, fontInfo.FontOfFontInfo, fontInfo.BrushOfFontInfo, textInfo.TextLocationX,
                          textInfo.TextLocationY, textInfo.TextFormat);
@@ -1702,15 +1701,15 @@ namespace Base_Lib.Charts
         {
         }
 
-        protected virtual void DrawChartDetailsAfterCoordSystemIsDrawn(SpirolaGraphics graphics)
+        protected virtual void DrawChartDetailsAfterCoordSystemIsDrawn(NorvovikGraphics graphics)
         {
         }
 
-        protected virtual void DrawChartDetailsAfterCurvesAreDrawn(SpirolaGraphics graphics)
+        protected virtual void DrawChartDetailsAfterCurvesAreDrawn(NorvovikGraphics graphics)
         {
         }
 
-        private void DrawCoordinateSystem(SpirolaGraphics graphics)
+        private void DrawCoordinateSystem(NorvovikGraphics graphics)
         {
             // Draw bounding rectangle for the coord system
             graphics.DrawRectangle(_coordSystemBoundsPen, _coordSystemBounds.BoundingRectangle.X, 

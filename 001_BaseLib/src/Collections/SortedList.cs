@@ -9,7 +9,7 @@ namespace Base_Lib.Collections
     /// Keeps items ordered by a key that subclasses supply, compared with the given delegate. Items
     /// with equal keys stay together.
     /// </summary>
-    public abstract class SortedList<ItemsType, ComparableValueType> : ISortedList<ItemsType, ComparableValueType>
+    public abstract class SortedList<ItemsType, ComparableValueType> : ISortedList<ItemsType, ComparableValueType>, IList<ItemsType>
     {
         protected List<ItemsType> _sortedElements;
         private CompareValues<ComparableValueType> _compareValuesDelegate;

@@ -59,14 +59,14 @@ namespace Base_Lib.Collections
         /// items, so every change updates both.
         /// </summary>
         protected Dictionary<long, T> _items;
-        protected SortedList<T, T> _sortedItems;
+        protected System.Collections.Generic.SortedList<T, T> _sortedItems;
 
         public SortedListWithUniqueIds(int capacity, CompareSortedElements compareSortedElements)
         {
             _soringComparer = new ItemsComparer(compareSortedElements);
 
             _items = new Dictionary<long, T>(capacity);
-            _sortedItems = new SortedList<T, T>(_soringComparer);
+            _sortedItems = new System.Collections.Generic.SortedList<T, T>(_soringComparer);
             _sortedItems.Capacity = capacity;
         }
 

@@ -1,5 +1,5 @@
 using System;
-using NorvovikDataProviderBase.DB;
+using SpirolaDataProviderBase.DB;
 
 namespace Base_Lib.DB
 {
@@ -21,9 +21,9 @@ namespace Base_Lib.DB
             _dBMSQueryHandlers[(int)DBMSType.Unknown        ] = new Unknown_DBMSQueryHandler()             ;
             _dBMSQueryHandlers[(int)DBMSType.MSAccess       ] = new MSAccess_DBMSQueryHandler()            ;
             _dBMSQueryHandlers[(int)DBMSType.MSSQLServer    ] = new MSSQLServer_DBMSQueryHandler()         ;
-            _dBMSQueryHandlers[(int)DBMSType.ODBC_Oracle    ] = new ODBC_Oracle_DBMSQueryHandler()         ;
-            _dBMSQueryHandlers[(int)DBMSType.ODBC_InterSysCache] = new ODBC_InterSystemsCache_DBMSQueryHandler();
-            _dBMSQueryHandlers[(int)DBMSType.Excel          ] = new Excel_DBMSQueryHandler()               ;
+            _dBMSQueryHandlers[(int)DBMSType.Oracle         ] = new ODBC_Oracle_DBMSQueryHandler()         ;
+            _dBMSQueryHandlers[(int)DBMSType.ODBC_InterSystemsCache] = new ODBC_InterSystemsCache_DBMSQueryHandler();
+            _dBMSQueryHandlers[(int)DBMSType.ODBC_MSExcel   ] = new Excel_DBMSQueryHandler()               ;
             _dBMSQueryHandlers[(int)DBMSType.ODBC_Text      ] = new ODBC_Text_DBMSQueryHandler()           ;
             _dBMSQueryHandlers[(int)DBMSType.ODBC_SAS       ] = new ODBC_SAS_DBMSQueryHandler()            ;
         }

@@ -8,13 +8,9 @@ using System.Data.Odbc;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;
-using Base_Lib.Main;
 using Base_Lib.Settings;
-using Base_Lib.Descriptors;
-using Base_Lib.DescribedTypes;
 using Base_Lib.ExceptionHandling;
-using Base_Lib.UIUtils.ColorsProcessing;
-using NorvovikDataProviderBase.DB;
+using SpirolaDataProviderBase.DB;
 
 namespace Base_Lib.DB
 {
@@ -126,7 +122,7 @@ namespace Base_Lib.DB
 			return true;
 		}
 
-		public static void RemoveOrRenameColumnsInTable(NorvovikDBConnection norvovikDBConnection,
+		public static void RemoveOrRenameColumnsInTable(SpirolaDBConnection norvovikDBConnection,
 			string tableName, IList<string> columnNames_Curr, IList<string> columnNames_New)
 		{
 			DatabaseTableInfo dbTableInfo = new DatabaseTableInfo(DatabaseTableInfo.TableType.Table, tableName, null);
@@ -139,7 +135,7 @@ namespace Base_Lib.DB
 		/// in the table specified in the <paramref name="dbTableNameInfo"/> parameter.
 		/// If a column does not exist in such table, it is ignored.
 		/// </summary>
-		public static void RemoveOrRenameColumnsInTable(NorvovikDBConnection norvovikDBConnection,
+		public static void RemoveOrRenameColumnsInTable(SpirolaDBConnection norvovikDBConnection,
 			DatabaseTableInfo dbTableNameInfo, 
 			IList<string> columnNames_Curr, IList<string> columnNames_New)
 		{
@@ -191,14 +187,14 @@ namespace Base_Lib.DB
 		/// Opens a connection and calls CreateDBObjectsInDBIfNeeded.
 		/// </summary>
 		public static bool CreateDBObjectsInDBIfNeeded(DBConnectionOptions dbConnectionOptions,
-			NorvovikDBConnection.DatabaseType norvovikDatabaseType, 
+			SpirolaDBConnection.DatabaseType norvovikDatabaseType, 
 			DataSet dataSet, bool checkIfObjectsExtstInDB, 
 			DatabaseObjectType objectTypesToCreate, InsertRecordsOptions insertRecordsOptions)
 		{
-			NorvovikDBConnection norvovikDBConnection = null;
+			SpirolaDBConnection norvovikDBConnection = null;
 			try
 			{
-				norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(
+				norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(
 					dbConnectionOptions, 
 					norvovikDatabaseType,
 					true, false);
@@ -220,7 +216,7 @@ namespace Base_Lib.DB
 			}
 			finally
 			{
-				NorvovikDBConnection.CloseConnection(
+				SpirolaDBConnection.CloseConnection(
 					norvovikDBConnection);
 			}
 		}
@@ -231,7 +227,7 @@ namespace Base_Lib.DB
 		/// passing true for checkIfObjectsExtstInDB is required.
 		/// </summary>
 		public static void CreateDBObjectsInDBIfNeeded(
-			NorvovikDBConnection norvovikDBConnection,
+			SpirolaDBConnection norvovikDBConnection,
 			DataSet dataSet, bool checkIfObjectsExtstInDB, 
 			DatabaseObjectType objectTypesToCreate)
 		{
@@ -253,7 +249,7 @@ namespace Base_Lib.DB
 		}
 
 
-		public static void CreateDBObjectsInDBIfNeeded(NorvovikDBConnection norvovikDBConnection,
+		public static void CreateDBObjectsInDBIfNeeded(SpirolaDBConnection norvovikDBConnection,
 			DataSet dataSet, bool checkIfObjectsExtstInDB, 
 			DatabaseObjectType objectTypesToCreate, InsertRecordsOptions insertRecordsOptions)
 		{
@@ -588,7 +584,7 @@ namespace Base_Lib.DB
 		/// <summary>
 		/// Modifications of the output are not effective on the results of this method.
 		/// </summary>
-		public static List<TableIndex> GetTableIndexes(NorvovikDBConnection norvovikDBConnection,
+		public static List<TableIndex> GetTableIndexes(SpirolaDBConnection norvovikDBConnection,
 			string filteredTableName, string filteredColumnName)
 		{
 			List<TableIndex> resultIndexes = new List<TableIndex>(20);
@@ -632,13 +628,13 @@ namespace Base_Lib.DB
 			return resultIndexes;
 		}
 
-		public static DataTable GetAllForeingKeysSchemaTable(NorvovikDBConnection norvovikDBConnection)
+		public static DataTable GetAllForeingKeysSchemaTable(SpirolaDBConnection norvovikDBConnection)
 		{
 			return norvovikDBConnection.MsAccess_Connection.GetOleDbSchemaTable(
 				OleDbSchemaGuid.Foreign_Keys, null);
 		}
 
-		public static List<ForeignKeyInfo> FindForeingKeys(NorvovikDBConnection norvovikDBConnection,
+		public static List<ForeignKeyInfo> FindForeingKeys(SpirolaDBConnection norvovikDBConnection,
 			string foreignKeyTableName, string primaryKeyTableName,
 			string foreignKeyColumnName, string primaryKeyColumnName)
 		{
@@ -728,15 +724,15 @@ namespace Base_Lib.DB
 					new ForeignKeyInfo(row["FK_NAME"].ToString(),
 					row["PK_TABLE_NAME"].ToString(),
 					row["FK_TABLE_NAME"].ToString(),
-					row["PK_COLUMN_NAME"].ToString(),
-					row["FK_COLUMN_NAME"].ToString()
+					new string[] { row["PK_COLUMN_NAME"].ToString() },
+					new string[] { row["FK_COLUMN_NAME"].ToString() }
 					));
 			}
 
 			return resultKeysInfo;
 		}
 
-		public static void DeleteColumn(NorvovikDBConnection norvovikDBConnection,
+		public static void DeleteColumn(SpirolaDBConnection norvovikDBConnection,
 			string tableName, string columnName)
 		{
 			DataTable dbSchemaTable = HelperDBFunctions.GetDataTable(norvovikDBConnection, 
@@ -756,12 +752,12 @@ namespace Base_Lib.DB
 
 		}
 
-		public static void DeleteIndexes(NorvovikDBConnection norvovikDBConnection, string tableName, string columnName)
+		public static void DeleteIndexes(SpirolaDBConnection norvovikDBConnection, string tableName, string columnName)
 		{
 			if (tableName == null || columnName == null)
 			{
-				ExceptionProcessor.ThrowSpirolsException(
-					"No tableName or columnName is passed in call to method Base_Lib.DB.HelperDBFunctions.DeleteIndexes(NorvovikDBConnection norvovikDBConnection, string tableName, string columnName)");
+				ExceptionProcessor.ThrowTalmerixException(
+					"No tableName or columnName is passed in call to method Base_Lib.DB.HelperDBFunctions.DeleteIndexes(SpirolaDBConnection norvovikDBConnection, string tableName, string columnName)");
 			}
 
 			List<TableIndex> indexes = HelperDBFunctions.GetTableIndexes(
@@ -792,7 +788,7 @@ namespace Base_Lib.DB
 
 		}
 
-		public static void DeleteForeignKeys(NorvovikDBConnection norvovikDBConnection,
+		public static void DeleteForeignKeys(SpirolaDBConnection norvovikDBConnection,
 			string foreignKeyTableName, string primaryKeyTableName,
 			string foreignKeyColumnName, string primaryKeyColumnName)
 		{
@@ -824,7 +820,7 @@ namespace Base_Lib.DB
 					querySQLStmts);
 		}
 
-		public static void SaveTableRecordsToDB(NorvovikDBConnection norvovikDBConnection,
+		public static void SaveTableRecordsToDB(SpirolaDBConnection norvovikDBConnection,
 			DataTable savedTable, string tableNameInDB, bool deleteDBTableRecords)
 		{
 			string[] querySQLStmts = new string[1];
@@ -892,7 +888,7 @@ namespace Base_Lib.DB
 			}
 		}
 
-		public static void DeleteAllTables(NorvovikDBConnection norvovikDBConnection)
+		public static void DeleteAllTables(SpirolaDBConnection norvovikDBConnection)
 		{
 			DataTable tablesSchemaTable = null;
 
@@ -964,15 +960,15 @@ namespace Base_Lib.DB
 		}
 
 
-		public static DataSet GetDataset(NorvovikDataProviderBase.DB.DBConnectionOptions dbConnectionOptions,
-			NorvovikDBConnection.DatabaseType databaseType, 
+		public static DataSet GetDataset(SpirolaDataProviderBase.DB.DBConnectionOptions dbConnectionOptions,
+			SpirolaDBConnection.DatabaseType databaseType, 
 			CommandType commandType, ICollection<string> sqlCommands)
 		{
 			DataSet dataSet = null;
-			NorvovikDBConnection norvovikDBConnection = null;
+			SpirolaDBConnection norvovikDBConnection = null;
 			try
 			{
-				norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(
+				norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(
 					dbConnectionOptions, 
 					databaseType,
 					true, false);
@@ -990,14 +986,14 @@ namespace Base_Lib.DB
 			}
 			finally
 			{
-				NorvovikDBConnection.CloseConnection(
+				SpirolaDBConnection.CloseConnection(
 					norvovikDBConnection);
 			}
 
 			return dataSet;
 		}
 
-		public static DataSet GetDataset(NorvovikDBConnection norvovikDBConnection,
+		public static DataSet GetDataset(SpirolaDBConnection norvovikDBConnection,
 			CommandType commandType, ICollection<string> sqlQueryStrings)
 		{
 			
@@ -1022,7 +1018,7 @@ namespace Base_Lib.DB
 		}
 
 		public static DataTable GetDataTable(DBConnectionOptions dbConnectionOptions,
-			NorvovikDBConnection.DatabaseType databaseType, 
+			SpirolaDBConnection.DatabaseType databaseType, 
 			CommandType commandType, string sqlCommand)
 		{
 			DataSet dataSet = GetDataset(dbConnectionOptions, databaseType, 
@@ -1032,7 +1028,7 @@ namespace Base_Lib.DB
 				dataSet.Tables[0] : null;
 		}
 
-		public static DataTable GetDataTable(NorvovikDBConnection norvovikDBConnection,
+		public static DataTable GetDataTable(SpirolaDBConnection norvovikDBConnection,
 			CommandType commandType, string sqlCommand)
 		{
 			DataSet dataSet = GetDataset(norvovikDBConnection, commandType, new string[] {sqlCommand});
@@ -1043,15 +1039,15 @@ namespace Base_Lib.DB
 
 
 		public static DataTable GetDataTable(DBConnectionOptions dbConnectionOptions,
-			NorvovikDBConnection.DatabaseType norvovikDatabaseType,
+			SpirolaDBConnection.DatabaseType norvovikDatabaseType,
 			string tableName, string columnsList, string filter, string orderingStatement)
 		{
 			DataTable dataTable = null;
-			NorvovikDBConnection norvovikDBConnection = null;
+			SpirolaDBConnection norvovikDBConnection = null;
 			OleDbDataAdapter adapter = null;
 			try
 			{
-				norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(dbConnectionOptions,
+				norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(dbConnectionOptions,
 					norvovikDatabaseType,
 					true, false);
 
@@ -1067,7 +1063,7 @@ namespace Base_Lib.DB
 			}
 			finally
 			{
-				NorvovikDBConnection.CloseConnection(
+				SpirolaDBConnection.CloseConnection(
 					norvovikDBConnection);
 			}
 
@@ -1077,7 +1073,7 @@ namespace Base_Lib.DB
 
 
 		public static DataTable GetDataTable(
-			NorvovikDBConnection norvovikDBConnection,
+			SpirolaDBConnection norvovikDBConnection,
 			string tableName, string columnsList, string filter, string orderingStatement)
 		{
 			StringBuilder sb = new StringBuilder(1000);
@@ -1115,14 +1111,14 @@ namespace Base_Lib.DB
 		/// ADO.NET API asumes that the dataset is typed
 		/// and if the undefined table exists it fills it or it throws an exception</param>
 		public static bool GetTablesSchemas(DBConnectionOptions dbConnectionOptions,
-			NorvovikDBConnection.DatabaseType databaseType, 
+			SpirolaDBConnection.DatabaseType databaseType, 
 			IEnumerable<DatabaseTableInfo> dbTableNameInfos, 
 			IEnumerable<string> columnsListInTables, ref DataSet dataSet)
 		{
-			NorvovikDBConnection norvovikDBConnection = null;
+			SpirolaDBConnection norvovikDBConnection = null;
 			try
 			{
-				norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(dbConnectionOptions, 
+				norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(dbConnectionOptions, 
 					databaseType,
 					true, false);
 
@@ -1140,7 +1136,7 @@ namespace Base_Lib.DB
 			}
 			finally
 			{
-				NorvovikDBConnection.CloseConnection(
+				SpirolaDBConnection.CloseConnection(
 					norvovikDBConnection);
 			}
 		}
@@ -1157,7 +1153,7 @@ namespace Base_Lib.DB
 			return dbTableNameInfos;
 		}
 
-		public static void GetTablesSchemas(NorvovikDBConnection norvovikDBConnection, 
+		public static void GetTablesSchemas(SpirolaDBConnection norvovikDBConnection, 
 			IEnumerable<string> tableNames, 
 			IEnumerable<string> columnsListInTables, ref DataSet dataSet)
 		{
@@ -1165,7 +1161,7 @@ namespace Base_Lib.DB
 			GetTablesSchemas(norvovikDBConnection, dbTableNameInfos, columnsListInTables, ref dataSet);
 		}
 
-		public static void GetTablesSchemas(NorvovikDBConnection norvovikDBConnection, 
+		public static void GetTablesSchemas(SpirolaDBConnection norvovikDBConnection, 
 			IEnumerable<DatabaseTableInfo> dbTableNameInfos, 
 			IEnumerable<string> columnsListInTables, ref DataSet dataSet)
 		{
@@ -1227,12 +1223,12 @@ namespace Base_Lib.DB
 		}
 
 		
-		public static DatabaseTableInfosList GetListOfTablesInDb(NorvovikDBConnection norvovikDBConnection,
+		public static DatabaseTableInfosList GetListOfTablesInDb(SpirolaDBConnection norvovikDBConnection,
 			bool getTablesList, bool getQueriesList)
 		{
 			DatabaseTableInfosList tablesList = new DatabaseTableInfosList(400);
 
-			if (norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.OLE_DB_MS_Access_DB)
+			if (norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.MSAccess)
 			{
 				tablesList = GetListOfDatabaseObjectsInOleDB(
 					norvovikDBConnection, getTablesList, getQueriesList, null, true);
@@ -1250,12 +1246,12 @@ namespace Base_Lib.DB
 
 				bool isSQLServer = false;
 
-				if (norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.SQL_Server_DB)
+				if (norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.SqlServer)
 					isSQLServer = true;
-				else if (norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.ODBC_MS_Access_DB)
+				else if (norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.ODBC)
 					isSQLServer = false;
 				else
-					NorvovikDBConnection.ThrowUnsupportedConnectionTypeException(norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType);
+					SpirolaDBConnection.ThrowUnsupportedConnectionTypeException(norvovikDBConnection.DatabaseInfo.DBConnectionOptions.ConnectionType);
 
 				for (int pass = 1; pass >= 0; pass--)
 				{
@@ -1349,16 +1345,16 @@ namespace Base_Lib.DB
 
 
 		public static DatabaseTableInfosList GetListOfDatabaseObjectsInOleDB(
-			NorvovikDataProviderBase.DB.DBConnectionOptions dbConnectionOptions,
-			NorvovikDBConnection.DatabaseType norvovikDatabaseType,
+			SpirolaDataProviderBase.DB.DBConnectionOptions dbConnectionOptions,
+			SpirolaDBConnection.DatabaseType norvovikDatabaseType,
 			bool getTablesList, bool getQueriesList, string filteredObjectName, bool useExactFilterComparison)
 		{
 			DatabaseTableInfosList list = null;
 
-			NorvovikDBConnection norvovikDBConnection = null;
+			SpirolaDBConnection norvovikDBConnection = null;
 			try
 			{
-				norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(dbConnectionOptions,
+				norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(dbConnectionOptions,
 					norvovikDatabaseType,
 					true, false);
 
@@ -1376,7 +1372,7 @@ namespace Base_Lib.DB
 			}
 			finally
 			{
-				NorvovikDBConnection.CloseConnection(
+				SpirolaDBConnection.CloseConnection(
 					norvovikDBConnection);
 			}
 
@@ -1384,7 +1380,7 @@ namespace Base_Lib.DB
 		}
 
        
-		public static DatabaseTableInfosList GetListOfDatabaseObjectsInOleDB(NorvovikDBConnection norvovikDBConnection, 
+		public static DatabaseTableInfosList GetListOfDatabaseObjectsInOleDB(SpirolaDBConnection norvovikDBConnection, 
 			bool getTablesList, bool getQueriesList, string filteredObjectName, bool useExactFilterComparison)
 		{
 			// Open schema rowset for Tables
@@ -1465,12 +1461,12 @@ namespace Base_Lib.DB
 
 		
 		public static bool ExecSQLUpdateStatements(DBConnectionOptions dbConnectionOptions,
-			NorvovikDBConnection.DatabaseType norvovikDatabaseType, ICollection<string> sqlStatements)
+			SpirolaDBConnection.DatabaseType norvovikDatabaseType, ICollection<string> sqlStatements)
 		{
-			NorvovikDBConnection norvovikDBConnection = null;
+			SpirolaDBConnection norvovikDBConnection = null;
 			try
 			{
-				norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(dbConnectionOptions,
+				norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(dbConnectionOptions,
 					norvovikDatabaseType,
 					true, false);
 
@@ -1487,12 +1483,12 @@ namespace Base_Lib.DB
 			}
 			finally
 			{
-				NorvovikDBConnection.CloseConnection(
+				SpirolaDBConnection.CloseConnection(
 					norvovikDBConnection);
 			}
 		}
 
-		public static void InsUpdateRecordWithExistenceCheckAfterOperation(NorvovikDBConnection norvovikDBConnection,
+		public static void InsUpdateRecordWithExistenceCheckAfterOperation(SpirolaDBConnection norvovikDBConnection,
 			bool isInsertOper, string tableName, int numOfKeyColumns, IList<string> columnNames, IList<object> columnValues,
 			IList<DBDataType> columnDBTypes)
 		{
@@ -1617,7 +1613,7 @@ namespace Base_Lib.DB
 			}
 		}
 
-		public static bool ExecSQLUpdateStatement(NorvovikDBConnection norvovikDBConnection, string sqlStatement)
+		public static bool ExecSQLUpdateStatement(SpirolaDBConnection norvovikDBConnection, string sqlStatement)
 		{
 			int numOfRecordsUpdated;
 
@@ -1626,7 +1622,7 @@ namespace Base_Lib.DB
 				new string[] { sqlStatement }, out numOfRecordsUpdated);
 		}
 
-		public static bool ExecSQLUpdateStatement(NorvovikDBConnection norvovikDBConnection,
+		public static bool ExecSQLUpdateStatement(SpirolaDBConnection norvovikDBConnection,
 			string sqlStatement, out int numOfUpdatedRecords)
 		{
 			return ExecSQLUpdateStatements(
@@ -1636,7 +1632,7 @@ namespace Base_Lib.DB
 		}
 
 
-		public static bool ExecSQLUpdateStatements(NorvovikDBConnection norvovikDBConnection, 
+		public static bool ExecSQLUpdateStatements(SpirolaDBConnection norvovikDBConnection, 
 			ICollection<string> sqlStatements)
 		{
 			int numOfUpdatedRecords;				
@@ -1644,7 +1640,7 @@ namespace Base_Lib.DB
 			return ExecSQLUpdateStatements(norvovikDBConnection, sqlStatements, out numOfUpdatedRecords);
 		}
 
-		public static bool ExecSQLUpdateStatements(NorvovikDBConnection norvovikDBConnection, 
+		public static bool ExecSQLUpdateStatements(SpirolaDBConnection norvovikDBConnection, 
 			ICollection<string> sqlStatements, out int numOfUpdatedRecords)
 		{
 			numOfUpdatedRecords = 0;

@@ -9,7 +9,6 @@ using System.Data.Odbc;
 
 using SpirolaDataProviderBase.DB;
 
-using Interventions;
 
 using Base_Lib;
 using Base_Lib.ExceptionHandling;
@@ -121,7 +120,7 @@ namespace Base_Lib.DB
 
         public static void ThrowUnsupportedConnectionTypeException(DBConnectionOptions.Connection_Type connectionType)
         {
-            ExceptionProcessor.ThrowSpirolsException(string.Format("Unhandled {0} value:{1}!",
+            ExceptionProcessor.ThrowTalmerixException(string.Format("Unhandled {0} value:{1}!",
                 connectionType.GetType(), connectionType.ToString()));
         }
         #endregion Constructors
@@ -199,7 +198,7 @@ namespace Base_Lib.DB
 
         /// <summary>For all the cases when the caller (method "DBConnectionForm.OkButton_Click()") has the same actions.</summary>
         public static SpirolaDBConnection OpenSpirolaDBConnection(DBConnectionOptions dbConnectionOptions,
-            SpirolaDBConnection.DatabaseType expectedDatabaseType, bool rethrowException, bool suppressErrorMessages)
+            SpirolaDBConnection.DatabaseType expectedDatabaseType, bool rethrowException = true, bool suppressErrorMessages = false)
         {
             // This overload never shows a login form when the connection fails; the failure is
             // raised as an exception instead.

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using System.Security.Permissions;
-using Base_Lib.Services;
 
 using Base_Lib.Settings;
 

@@ -167,8 +167,8 @@ namespace Base_Lib.ExceptionHandling
 		// norvovikDBConnection - can be null
 		//-------------------------------------------------------
 
-		public static void ProcessDBOperationError(NorvovikDBConnection norvovikDBConnection, DatabaseOperationType databaseOperationType, 
-			Exception thrownException, bool rethrowException)
+		public static void ProcessDBOperationError(SpirolaDBConnection norvovikDBConnection, DatabaseOperationType databaseOperationType, 
+			Exception thrownException, bool rethrowException = false)
 		{
 			ProcessException(thrownException, rethrowException, norvovikDBConnection, databaseOperationType);
 		} // end of ProcessDBOperationError
@@ -204,7 +204,7 @@ namespace Base_Lib.ExceptionHandling
 		//-------------------------------------------------------
 
 		protected static void ProcessException(Exception thrownException, bool rethrowException,
-			NorvovikDBConnection norvovikDBConnection, DatabaseOperationType databaseOperationType)
+			SpirolaDBConnection norvovikDBConnection, DatabaseOperationType databaseOperationType)
 		{
 			// Errors of this type skip the message but still reach the rethrow step below.
 			if (thrownException is NorvovikException_NoErrorMessage)
@@ -292,14 +292,14 @@ namespace Base_Lib.ExceptionHandling
 							stringBuilder.Append("!");
 						} // end if - if querying DB
 						else
-						if ((databaseOperationType & DatabaseOperationType.AnyUpdDBOperations) > 0)
+						if ((databaseOperationType & DatabaseOperationType.ModifyingDBGeneral) > 0)
 						{
 							stringBuilder.Append("Failed to update the database: ");
 							stringBuilder.Append(norvovikDBConnection.DatabaseInfo.DBConnectionOptions.GetFriendlyDescription());
 							stringBuilder.Append("!");
 						} // end if - if updating db operation
 						else
-						if ((databaseOperationType & DatabaseOperationType.AnyDBOperations) > 0)
+						if ((databaseOperationType & DatabaseOperationType.DatabaseOperationGeneral) > 0)
 						{
 							stringBuilder.Append("The database operation failed (database=");
 							stringBuilder.Append(norvovikDBConnection.DatabaseInfo.DBConnectionOptions.GetFriendlyDescription());
@@ -326,7 +326,7 @@ namespace Base_Lib.ExceptionHandling
 
 									// Only reason 0 depends on the expected database type.
 									if (norvovikDBConnection.ExpectedDatabaseType ==
-										NorvovikDBConnection.DatabaseType.NorvovikAdminDB)
+										SpirolaDBConnection.DatabaseType.SpirolaAdminDB)
 									{
 										str1Builder.Append("-Database does not exist, or some tables are missing in the database.");
 										str1Builder.Append(" If this is the case, you can use the 'Select Administrative Database'" +
@@ -334,7 +334,7 @@ namespace Base_Lib.ExceptionHandling
 									}
 									else
 									if (norvovikDBConnection.ExpectedDatabaseType ==
-										NorvovikDBConnection.DatabaseType.SpirometryDB)
+										SpirolaDBConnection.DatabaseType.SpirometryDB)
 									{
 										str1Builder.Append("-Database does not exist, the selected table does not exist in the database, or some of the required columns are missing or have wrong data types.");
 										str1Builder.Append(" If this is the case, you can use the 'Open Database' function under 'File' menu, to locate an existing database.");

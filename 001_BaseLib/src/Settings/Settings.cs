@@ -135,11 +135,11 @@ namespace Base_Lib.Settings
                 foreach (DBConnectionOptions.Connection_Type connType in dbConnTypes)
                 {
                     DBConnectionOptions dbConnOptions;
-                    if (connType == DBConnectionOptions.Connection_Type.MsAccess_JetOLEDB)
+                    if (connType == DBConnectionOptions.Connection_Type.MSAccess)
                         dbConnOptions = DBConnectionOptions.CreateMSAccessDBConnOptions(string.Empty);
-                    else if (connType == DBConnectionOptions.Connection_Type.MsSqlServer_SqlClient)
+                    else if (connType == DBConnectionOptions.Connection_Type.SqlServer)
                         dbConnOptions = DBConnectionOptions.CreateSQLServerDBConnOptions(string.Empty, string.Empty, string.Empty, string.Empty, true, false);
-                    else if (connType == DBConnectionOptions.Connection_Type.Odbc)
+                    else if (connType == DBConnectionOptions.Connection_Type.ODBC)
                         dbConnOptions = DBConnectionOptions.CreateOdbcDBConnOptions(string.Empty, string.Empty, string.Empty, DBConnectionOptions.ODBC_DatasourceType.Excel);
                     else
                         continue;
@@ -220,22 +220,22 @@ namespace Base_Lib.Settings
                         {
                             // Server-specific values are read only for the SQL Server node. Under
                             // other types they are ignored even if present.
-                            if (dbConnType == DBConnectionOptions.Connection_Type.MsSqlServer_SqlClient)
+                            if (dbConnType == DBConnectionOptions.Connection_Type.SqlServer)
                                 dbConnOptions.DatabaseName = settingValue;
                         }
                         else if (string.Compare(settingName, "SQLServerAuthentication", true) == 0)
                         {
-                            if (dbConnType == DBConnectionOptions.Connection_Type.MsSqlServer_SqlClient)
+                            if (dbConnType == DBConnectionOptions.Connection_Type.SqlServer)
                                 dbConnOptions.UseSQLServerAuthentication = (settingValue == "1");
                         }
                         else if (string.Compare(settingName, "EncryptConnection", true) == 0)
                         {
-                            if (dbConnType == DBConnectionOptions.Connection_Type.MsSqlServer_SqlClient)
+                            if (dbConnType == DBConnectionOptions.Connection_Type.SqlServer)
                                 dbConnOptions.EncryptSQLServerConnection = (settingValue == "1");
                         }
                         else if (string.Compare(settingName, "NetworkProtocol", true) == 0)
                         {
-                            if (dbConnType == DBConnectionOptions.Connection_Type.MsSqlServer_SqlClient)
+                            if (dbConnType == DBConnectionOptions.Connection_Type.SqlServer)
                             {
                                 enumValue = HelperFunctions.GetEnumValueByName(settingValue, typeof(DBConnectionOptions.NetworkProtocol));
                                 if (enumValue != null)
@@ -273,7 +273,7 @@ namespace Base_Lib.Settings
                     attributeValues.Add(dbConnOptions.UserName);
                     attributeNames.Add("DataSource");
                     attributeValues.Add(dbConnOptions.DataSource);
-                    if (dbConnOptions.ConnectionType == DBConnectionOptions.Connection_Type.MsSqlServer_SqlClient)
+                    if (dbConnOptions.ConnectionType == DBConnectionOptions.Connection_Type.SqlServer)
                     {
                         attributeNames.Add("DatabaseName");
                         attributeValues.Add(dbConnOptions.DatabaseName);
@@ -287,7 +287,7 @@ namespace Base_Lib.Settings
                         attributeNames.Add("NetworkProtocol");
                         attributeValues.Add(dbConnOptions.SqlConnNetworkProtocol.ToString());
                     }
-                    else if (dbConnOptions.ConnectionType == DBConnectionOptions.Connection_Type.Odbc)
+                    else if (dbConnOptions.ConnectionType == DBConnectionOptions.Connection_Type.ODBC)
                     {
                         attributeNames.Add("DatasourceType");
                         attributeValues.Add(dbConnOptions.OdbcDatasourceType.ToString());

@@ -1,5 +1,4 @@
 using System.Drawing;
-using Base_Lib.Styles.ControlStyles;
 
 namespace Base_Lib.Styles {
 	public class DataGridViewStyles {

@@ -19,7 +19,7 @@ namespace Base_Lib.Styles {
 		public Font GetFont(float fontSize, FontStyle fontStyle) {
 			int sizeI, sizeD;
 			if (!HelperFunctions.GetFontSizeParts(fontSize, out sizeI, out sizeD)) {
-				ExceptionProcessor.ThrowSpirolsException("Error: Invalid size for font:" + fontSize + ".");
+				ExceptionProcessor.ThrowTalmerixException("Error: Invalid size for font:" + fontSize + ".");
 			}
 
 			Font font;

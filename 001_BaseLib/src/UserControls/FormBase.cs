@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using Base_Lib.Settings;
-using Base_Lib.Exceptions;
 using Base_Lib.Drawing;
 using System.Security.Permissions;
 

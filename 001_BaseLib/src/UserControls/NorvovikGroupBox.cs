@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
-using Base_Lib.Styles.ControlStyles;
+using static Base_Lib.Styles.ControlStyles;
 using Base_Lib.Styles;
 
 namespace Base_Lib.UserControls {

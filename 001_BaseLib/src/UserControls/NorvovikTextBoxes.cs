@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 
-using Base_Lib.Styles.ControlStyles;
+using static Base_Lib.Styles.ControlStyles;
 
 namespace Base_Lib.UserControls
 {

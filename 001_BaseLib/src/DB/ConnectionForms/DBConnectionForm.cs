@@ -11,8 +11,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Security.Principal;
 
-using NorvovikDataProviderBase;
-using NorvovikDataProviderBase.DB;
+using SpirolaDataProviderBase;
+using SpirolaDataProviderBase.DB;
 using Base_Lib.UserControls;
 using Base_Lib.ExceptionHandling;
 using System.IO;
@@ -589,7 +589,7 @@ namespace Base_Lib.DB.ConnectionForms
         }
         #endregion
 
-        public NorvovikDBConnection OpenedDBConnection { get { return _norvovikDBConnection; } }
+        public SpirolaDBConnection OpenedDBConnection { get { return _norvovikDBConnection; } }
         private System.ComponentModel.IContainer components = null;
         #region Controls
         #endregion
@@ -600,10 +600,10 @@ namespace Base_Lib.DB.ConnectionForms
 
 
         protected bool _allowChangingDataSource;
-        protected NorvovikDBConnection.DatabaseType _expectedDatabaseType;
+        protected SpirolaDBConnection.DatabaseType _expectedDatabaseType;
         protected DBConnectionOptions _dbConnectionOptions_Initial;
         protected DBConnectionOptions _dbConnectionOptions_Curr;
-        protected NorvovikDBConnection _norvovikDBConnection;
+        protected SpirolaDBConnection _norvovikDBConnection;
 
         /// <summary>
         /// Set while controls are filled from code, and while one ODBC list box clears the others.
@@ -620,7 +620,7 @@ namespace Base_Lib.DB.ConnectionForms
         /// </summary>
         protected DBConnectionForm(
             bool allowChangingDataSource,
-            NorvovikDBConnection.DatabaseType expectedDatabaseType,
+            SpirolaDBConnection.DatabaseType expectedDatabaseType,
             DBConnectionOptions.Connection_Type connectionType,
             DBConnectionOptions dbConnectionOptions)
         {
@@ -661,7 +661,7 @@ namespace Base_Lib.DB.ConnectionForms
                 _dbConnectionOptions_Curr = DBConnectionOptions.CreateMSAccessDBConnOptions(
                     loginUsername, loginPassword, dataSource, AccessDBPassword);
             }
-            else if (dbConnectionType == DBConnectionOptions.Connection_Type.SQLServer)
+            else if (dbConnectionType == DBConnectionOptions.Connection_Type.SqlServer)
             {
                 _dbConnectionOptions_Curr = DBConnectionOptions.CreateSQLServerDBConnOptions(
                     loginUsername, loginPassword, dataSource, databaseName, 
@@ -676,7 +676,7 @@ namespace Base_Lib.DB.ConnectionForms
             {
                 // Throws, so every path that reaches InitControlsAtRuntime has
                 // _dbConnectionOptions_Curr set.
-                NorvovikDBConnection.ThrowUnsupportedConnectionTypeException(connectionType);
+                SpirolaDBConnection.ThrowUnsupportedConnectionTypeException(connectionType);
             }
 
             InitControlsAtRuntime();
@@ -691,7 +691,7 @@ namespace Base_Lib.DB.ConnectionForms
         /// caller can read FileName when dialogResult is OK. dbConnectionOptions must not be null.
         /// </summary>
         protected static OpenFileDialog OpenFileDialog_MSAccess(
-            NorvovikDBConnection.DatabaseType expectedDatabaseType,
+            SpirolaDBConnection.DatabaseType expectedDatabaseType,
             DBConnectionOptions dbConnectionOptions,
             out DialogResult dialogResult)
         {
@@ -734,14 +734,14 @@ namespace Base_Lib.DB.ConnectionForms
         }
 
         //This Method's options are hard-coded
-        public static NorvovikDBConnection OpenDBConnectionForm_MSAccess(
-            NorvovikDBConnection.DatabaseType expectedDatabaseType,
+        public static SpirolaDBConnection OpenDBConnectionForm_MSAccess(
+            SpirolaDBConnection.DatabaseType expectedDatabaseType,
             DBConnectionOptions dbConnectionOptions)
         {
             // Only Access options are accepted; any other type throws before a dialog is shown.
             if (dbConnectionOptions.ConnectionType != DBConnectionOptions.Connection_Type.MSAccess)
-                ExceptionProcessor.ThrowSpirolsException(
-                    "Error non MS Access NorvovikDataProviderBase.DB.DBConnectionOptions parameter passed!");
+                ExceptionProcessor.ThrowTalmerixException(
+                    "Error non MS Access SpirolaDataProviderBase.DB.DBConnectionOptions parameter passed!");
 
             DialogResult dialogResult;
             OpenFileDialog ofd = OpenFileDialog_MSAccess(
@@ -756,7 +756,7 @@ namespace Base_Lib.DB.ConnectionForms
                 DBConnectionOptions tempDBConnOptions = dbConnectionOptions.Clone() as DBConnectionOptions;
                 tempDBConnOptions.DataSource = ofd.FileName;
 
-                NorvovikDBConnection norvovikDBConnection = null;
+                SpirolaDBConnection norvovikDBConnection = null;
                 try
                 {
                     string curr_loginUsername = dbConnectionOptions.UserName;
@@ -769,7 +769,7 @@ namespace Base_Lib.DB.ConnectionForms
                     tempDBConnOptions.Password = string.Empty;
                     tempDBConnOptions.MSAccessDBPassword = string.Empty;
 
-                    norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(
+                    norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(
                         tempDBConnOptions,
                         expectedDatabaseType,
                         false,//doLogin
@@ -811,9 +811,9 @@ namespace Base_Lib.DB.ConnectionForms
         /// Blocks until the dialog closes. Returns null on Cancel or when no connection was opened.
         /// dbConnectionOptions must not be null, because its ConnectionType is read here.
         /// </summary>
-        public static NorvovikDBConnection OpenDBConnectionForm(
+        public static SpirolaDBConnection OpenDBConnectionForm(
             bool allowChangingDataSource,
-            NorvovikDBConnection.DatabaseType expectedDatabaseType,
+            SpirolaDBConnection.DatabaseType expectedDatabaseType,
             DBConnectionOptions dbConnectionOptions)
         {
             DBConnectionForm dbConnectionForm = new DBConnectionForm(
@@ -839,19 +839,19 @@ namespace Base_Lib.DB.ConnectionForms
         /// Category word used in dialog titles and the instruction text. It is empty for other
         /// types, and callers then skip the separating space.
         /// </summary>
-        protected static string GetDatabaseCategory(NorvovikDBConnection.DatabaseType databaseType)
+        protected static string GetDatabaseCategory(SpirolaDBConnection.DatabaseType databaseType)
         {
             string result;
 
-            if (databaseType == NorvovikDBConnection.DatabaseType.SpirometryDB)
+            if (databaseType == SpirolaDBConnection.DatabaseType.SpirometryDB)
             {
                 result = "Norvovik";
             }
-            else if (databaseType == NorvovikDBConnection.DatabaseType.NorvovikAdminDB)
+            else if (databaseType == SpirolaDBConnection.DatabaseType.SpirolaAdminDB)
             {
                 result = "Administrative";
             }
-            else if (databaseType == NorvovikDBConnection.DatabaseType.IntervPlansDB)
+            else if (databaseType == SpirolaDBConnection.DatabaseType.IntervPlansDB)
             {
                 result = "Healthy Lifestyle Safety or Assessment Requests";
             }
@@ -959,7 +959,7 @@ namespace Base_Lib.DB.ConnectionForms
                     this.button_SelectMSAccessFile.Parent.Controls.Remove(button_SelectMSAccessFile);
                 }
             }
-            else if (_dbConnectionOptions_Curr.ConnectionType == DBConnectionOptions.Connection_Type.SQLServer)
+            else if (_dbConnectionOptions_Curr.ConnectionType == DBConnectionOptions.Connection_Type.SqlServer)
             {
                 groupBox_Database.Controls.Remove(panel_MSAccessConnControls);
                 groupBox_Database.Controls.Remove(panel_OdbcConnConnControls);
@@ -1017,7 +1017,7 @@ namespace Base_Lib.DB.ConnectionForms
             }
             else
             {
-                NorvovikDBConnection.ThrowUnsupportedConnectionTypeException(_dbConnectionOptions_Curr.ConnectionType);
+                SpirolaDBConnection.ThrowUnsupportedConnectionTypeException(_dbConnectionOptions_Curr.ConnectionType);
             }
 
             panel.Location = new Point(panelX, panelY);
@@ -1080,7 +1080,7 @@ namespace Base_Lib.DB.ConnectionForms
                         sb.Append("The field 'Database file' is required.");
                     }
                 }
-                else if (_dbConnectionOptions_Curr.ConnectionType == DBConnectionOptions.Connection_Type.SQLServer)
+                else if (_dbConnectionOptions_Curr.ConnectionType == DBConnectionOptions.Connection_Type.SqlServer)
                 {
                     // Login is required only under SQL Server authentication. The checks run in
                     // order and only the first missing field is reported and focused.
@@ -1109,7 +1109,7 @@ namespace Base_Lib.DB.ConnectionForms
                     }
 
                 }
-                else NorvovikDBConnection.ThrowUnsupportedConnectionTypeException(_dbConnectionOptions_Curr.ConnectionType);
+                else SpirolaDBConnection.ThrowUnsupportedConnectionTypeException(_dbConnectionOptions_Curr.ConnectionType);
 
                 if (sb.Length > 0)
                 {
@@ -1124,7 +1124,7 @@ namespace Base_Lib.DB.ConnectionForms
                 //End Check values
 
                 //All values are good to go...
-                _norvovikDBConnection = NorvovikDBConnection.OpenNorvovikDBConnection(_dbConnectionOptions_Curr, _expectedDatabaseType, true, false, true, true);
+                _norvovikDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(_dbConnectionOptions_Curr, _expectedDatabaseType, true, false, true, true);
 
                 // The caller's options receive the edited values even when the open call returns
                 // no connection.

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using Base_Lib.UserControls;
-using NorvovikDataProviderBase.DB;
+using SpirolaDataProviderBase.DB;
 
 namespace Base_Lib.DB.ConnectionForms
 {
@@ -92,11 +92,11 @@ namespace Base_Lib.DB.ConnectionForms
             groupBox_Main.Controls.Clear();
             IList<KeyValuePair<string, string>> keyValuePairs = new List<KeyValuePair<string, string>>(20);
             keyValuePairs.Add(new KeyValuePair<string, string>("Database Type:", HelperFunctions.EnumToString(_dbConnectionOptions.ConnectionType)));
-            if (_dbConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.File_Dbase)
+            if (_dbConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.MSAccess)
             {
                 key = "Database File:";
             }
-            else if (_dbConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.SQLServer)
+            else if (_dbConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.SqlServer)
             {
                 key = "SQL Server Name:";
             }
@@ -107,7 +107,7 @@ namespace Base_Lib.DB.ConnectionForms
             value = _dbConnectionOptions.DataSource;
             keyValuePairs.Add(new KeyValuePair<string, string>(key, value));
 
-            if (_dbConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.SQLServer)
+            if (_dbConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.SqlServer)
             {
                 keyValuePairs.Add(new KeyValuePair<string, string>("Database:", _dbConnectionOptions.DatabaseName));
             }

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.ComponentModel;
-using Base_Lib.Exceptions;
 using Base_Lib.ExceptionHandling;
 
 namespace Base_Lib.UserControls.FontControls
@@ -22,7 +21,7 @@ namespace Base_Lib.UserControls.FontControls
             // setter stays in bounds.
             if (selectedFontSize < MinFontSize || selectedFontSize > MaxFontSize)
             {
-                ExceptionProcessor.ThrowSpirolsException("Error: Invalid font size specified");
+                ExceptionProcessor.ThrowTalmerixException("Error: Invalid font size specified");
             }
 
             Items.Clear();
