@@ -17,7 +17,7 @@ namespace Base_Lib.DB {
 	#region DatabaseObjectType enum
 
 	[Flags]
-	public enum DatabaseObjectType { Table = 1, ForeignKey = 2 };
+	public enum DatabaseObjectType { Table = 1, ForeignKey = 2, Index = 4 };
 	#endregion
 	#region DatabaseOperationType enum
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Base_Lib.DB;
-using Base_Lib.General;
-using Base_Lib.Tools;
 using ADOX;
 namespace BelviVex.DB
 {

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using SpirolaDataProviderBase.DB;
 using Base_Lib.DB;
 using Base_Lib.ExceptionHandling;
-using Base_Lib.Controls.CustomControls;
 
 namespace BelviVex.DB
 {
@@ -65,7 +64,7 @@ namespace BelviVex.DB
       }
       catch (IgnoredExceptionForTesting err)
       {
-        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Load, err, false);
+        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, err, false);
         return false;
       }
       finally
@@ -204,7 +203,7 @@ namespace BelviVex.DB
           catch { }
         }
         
-        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Save, err, false);
+        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, err, false);
         return false;
       }
     }
@@ -228,7 +227,7 @@ namespace BelviVex.DB
       }
       catch (IgnoredExceptionForTesting err)
       {        
-        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Load, err, false);
+        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, err, false);
         return null;
       }
       finally
@@ -262,7 +261,7 @@ namespace BelviVex.DB
       }
       catch (IgnoredExceptionForTesting err)
       {
-        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Save, err, false);
+        ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, err, false);
         return null;
       }
     }

@@ -71,16 +71,16 @@ namespace BelviVex.DB
             this._validatedDatabaseType = validatedDBType;
 
             // first: make sure, the given database is OK and has the required structure
-            if (validatedDBType == DatabaseType.AdminDB
-                || validatedDBType == DatabaseType.IntervPlansRequestsDB
-                || validatedDBType == DatabaseType.QuestionnaireRequestsDB
+            if (validatedDBType == DatabaseType.SpirolaAdminDB
+                || validatedDBType == DatabaseType.IntervPlansDB
+                || validatedDBType == DatabaseType.QuistionnairesDB
                 || validatedDBType == DatabaseType.TempDBForScannedQuestionnaires
                 || validatedDBType == DatabaseType.SpirometryDB
                 )
             {
                 // InvalidDB means no type could be read, and it is treated as a database to create
                 // or upgrade rather than as a mismatch.
-                if (actualDBInfo.DbType != DatabaseType.InvalidDB
+                if (actualDBInfo.DbType != DatabaseType.Unknown
                     && actualDBInfo.DbType != validatedDBType)
                 {
                     // there is a database at this location, however it is not of the same type as requested to verify
@@ -89,11 +89,11 @@ namespace BelviVex.DB
                     message.Append(spirolaDBConnection.DatabaseInfo.DBConnectionOptions.GetFriendlyDescription());
 
                     message.Append(" is ");
-                    if (actualDBInfo.DbType == DatabaseType.IntervPlansRequestsDB)
+                    if (actualDBInfo.DbType == DatabaseType.IntervPlansDB)
                         message.Append(" intervention plans requests");
-                    else if (actualDBInfo.DbType == DatabaseType.QuestionnaireRequestsDB)
+                    else if (actualDBInfo.DbType == DatabaseType.QuistionnairesDB)
                         message.Append(" questionnaire requests");
-                    else if (actualDBInfo.DbType == DatabaseType.AdminDB)
+                    else if (actualDBInfo.DbType == DatabaseType.SpirolaAdminDB)
                         message.Append(" an administrative");
                     else if (actualDBInfo.DbType == DatabaseType.TempDBForScannedQuestionnaires)
                         message.Append(" a temporary database for scanned questionnaires");
@@ -102,11 +102,11 @@ namespace BelviVex.DB
                     message.Append(Environment.NewLine);
                     message.Append(" Please chose a valid");
 
-                    if (validatedDBType == DatabaseType.IntervPlansRequestsDB)
+                    if (validatedDBType == DatabaseType.IntervPlansDB)
                         message.Append(" intervention plans requests");
-                    else if (validatedDBType == DatabaseType.QuestionnaireRequestsDB)
+                    else if (validatedDBType == DatabaseType.QuistionnairesDB)
                         message.Append(" questionnaire requests");
-                    else if (validatedDBType == DatabaseType.AdminDB)
+                    else if (validatedDBType == DatabaseType.SpirolaAdminDB)
                         message.Append(" administrative");
                     message.Append(" database.");
 
@@ -138,16 +138,16 @@ namespace BelviVex.DB
 
                 AdminDBTables.TypeOfAdminDB typeOfAdminDB = AdminDBTables.TypeOfAdminDB.SpirolaAdminDB;
 
-                if (validatedDBType == DatabaseType.AdminDB)
+                if (validatedDBType == DatabaseType.SpirolaAdminDB)
                     typeOfAdminDB = AdminDBTables.TypeOfAdminDB.SpirolaAdminDB;
-                else if (validatedDBType == DatabaseType.IntervPlansRequestsDB)
+                else if (validatedDBType == DatabaseType.IntervPlansDB)
                     typeOfAdminDB = AdminDBTables.TypeOfAdminDB.IntervPlansRequestsDB;
-                else if (validatedDBType == DatabaseType.QuestionnaireRequestsDB)
+                else if (validatedDBType == DatabaseType.QuistionnairesDB)
                     typeOfAdminDB = AdminDBTables.TypeOfAdminDB.QuestionnaireRequestsDB;
                 else if (validatedDBType == DatabaseType.TempDBForScannedQuestionnaires)
                     typeOfAdminDB = AdminDBTables.TypeOfAdminDB.TempDBForScannedQuestionnaires;            
                 else
-                    ExceptionProcessor.ThrowSpirolsException("Code Error: SpirolaDBValidator.UpgradeSpirolaAdminDBToVersion_3() was not passed a valid 'validatedDBType' argument value!");
+                    ExceptionProcessor.ThrowTalmerixException("Code Error: SpirolaDBValidator.UpgradeSpirolaAdminDBToVersion_3() was not passed a valid 'validatedDBType' argument value!");
 
 
                 DatabaseTableInfosList foundDBTables = null;
@@ -241,9 +241,9 @@ namespace BelviVex.DB
                 // plan request databases it is read from the stored session info, and an
                 // additional session manager is built only for that read.
                 SessionRequestsType loadedSessionRequestsType;
-                if (_validatedDatabaseType == DatabaseType.AdminDB)
+                if (_validatedDatabaseType == DatabaseType.SpirolaAdminDB)
                     loadedSessionRequestsType = SessionRequestsType.IntervPlanAllCategories;                
-                else if (_validatedDatabaseType == DatabaseType.IntervPlansRequestsDB)
+                else if (_validatedDatabaseType == DatabaseType.IntervPlansDB)
                 {
                     loadedSessionRequestsType = SessionRequestsType.SafetyAssessmentRequests;
                     AbstrIntervPlanQuestSessionManager sessionManagerBase;
@@ -311,8 +311,8 @@ namespace BelviVex.DB
                 {
                     // create the foreign key constraints in a second pass (tables and constraints cannot be created in one pass,
                     // because of the cyclic schema references)
-                    dataset_NewSchema = AdminDBTables.FillAdminDBSchema(typeOfAdminDB, DatabaseObjectType.ForeignKeyConstraint, out datasetTableNames);
-                    Base_Lib.DB.HelperDBFunctions.CreateDBObjectsInDBIfNeeded(spirolaDBConnection, dataset_NewSchema, true, DatabaseObjectType.ForeignKeyConstraint);
+                    dataset_NewSchema = AdminDBTables.FillAdminDBSchema(typeOfAdminDB, DatabaseObjectType.ForeignKey, out datasetTableNames);
+                    Base_Lib.DB.HelperDBFunctions.CreateDBObjectsInDBIfNeeded(spirolaDBConnection, dataset_NewSchema, true, DatabaseObjectType.ForeignKey);
 
                     // Reached when no step ran, for example on an unversioned file that only
                     // needed its schema. The current version is still stamped so that the check
@@ -471,7 +471,7 @@ namespace BelviVex.DB
                         dataTbl = new DataTable("Intervention");
 
                         dataSetNewColumns.Tables.Add(dataTbl);
-                        AdminDBTables.AddTempColumnToTable(dataTbl, "ParticipantId_Num", SpirolaDataTypes.DecimalType);
+                        AdminDBTables.AddTempColumnToTable(dataTbl, "ParticipantId_Num", NorvovikDataTypes.DecimalType);
 
                     }// if not of correct type
                 }// if intervention table was found
@@ -479,7 +479,7 @@ namespace BelviVex.DB
                 if (dataSet_Spirola_V2_Tables.Tables["Questionnaire"] != null)
                 {
                     dataTbl = new DataTable("Questionnaire");
-                    AdminDBTables.AddTempColumnToTable(dataTbl, "ParticipantId", SpirolaDataTypes.DecimalType);
+                    AdminDBTables.AddTempColumnToTable(dataTbl, "ParticipantId", NorvovikDataTypes.DecimalType);
                     dataSetNewColumns.Tables.Add(dataTbl);
                 }
 
@@ -514,7 +514,7 @@ namespace BelviVex.DB
                         if (intervPlanTabe != null)
                             dataColumnIntervPlan = intervPlanTabe.Columns["InterventionId"];
                         else
-                            ExceptionProcessor.ThrowSpirolsException(string.Format("Error: Wrong data format. Table '{0}' is missing.", PlansQuestTablesInfo.PlanQuestTable.TableName));
+                            ExceptionProcessor.ThrowTalmerixException(string.Format("Error: Wrong data format. Table '{0}' is missing.", PlansQuestTablesInfo.PlanQuestTable.TableName));
 
 
                         if (questionnaire != null)
@@ -580,7 +580,7 @@ namespace BelviVex.DB
                                         {
                                             dataTbl = Base_Lib.DB.HelperDBFunctions.GetDataTable(spirolaDBConnection, CommandType.Text,
                                                     string.Format("SELECT TOP 1 ParticipantId_Spirola, ParticipantId_Company FROM Participants WHERE ParticipantId_Company={0}",
-                                                    Base_Lib.DB.HelperDBFunctions.ToDBValue(participantedIdAsStr, DBDataType.String)));
+                                                    Base_Lib.DB.HelperDBFunctions.ToDBValue(participantedIdAsStr, DBDataType.Text)));
                                             if (dataTbl.Rows.Count > 0)
                                             {
                                                 DataRow thisRow = dataTbl.Rows[0];
@@ -601,7 +601,7 @@ namespace BelviVex.DB
                                         sbTableQuery.Append("INSERT INTO Participants(ParticipantId_Spirola, ParticipantId_Company) VALUES( ");
                                         sbTableQuery.Append(newParticipantId);
                                         sbTableQuery.Append(", ");
-                                        sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(participantedIdAsStr, DBDataType.String));
+                                        sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(participantedIdAsStr, DBDataType.Text));
                                         sbTableQuery.Append(")");
 
                                         queryStrings.Add(sbTableQuery.ToString());
@@ -646,7 +646,7 @@ namespace BelviVex.DB
                                     {
                                         sbTableQuery.Append(", ");
                                         sbTableQuery.Append(" Comments=Comments+");
-                                        sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(";  " + participantNonNumericExtraField, DBDataType.String));
+                                        sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(";  " + participantNonNumericExtraField, DBDataType.Text));
                                     }
                                     sbTableQuery.Append(" WHERE InterventionId=");
                                     sbTableQuery.Append(interventionID);
@@ -668,7 +668,7 @@ namespace BelviVex.DB
                         // add the new numeric "ParticipantId" field and move over the values of the "ParticipantId_Num" field
                         DataSet tmp2 = new DataSet();
                         dataTbl = new DataTable("Intervention");
-                        AdminDBTables.AddTempColumnToTable(dataTbl, "ParticipantId", SpirolaDataTypes.DecimalType);
+                        AdminDBTables.AddTempColumnToTable(dataTbl, "ParticipantId", NorvovikDataTypes.DecimalType);
 
                         tmp2.Tables.Add(dataTbl);
                         Base_Lib.DB.HelperDBFunctions.CreateDBObjectsInDBIfNeeded(spirolaDBConnection, tmp2, true, DatabaseObjectType.Table);
@@ -712,7 +712,7 @@ namespace BelviVex.DB
                         sbTableQuery.Append(sql);
                         sbTableQuery.Append(" (Id, Name, Description, DateCreated, DateLastModified) VALUES(");
                         sbTableQuery.Append("1, ");
-                        sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(defaultSchemaName, DBDataType.String));
+                        sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(defaultSchemaName, DBDataType.Text));
                         sbTableQuery.Append(", '', ");
                         sbTableQuery.Append(BelviVex.Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(DateTime.Now, false));
                         sbTableQuery.Append(",");
@@ -831,7 +831,7 @@ namespace BelviVex.DB
 
             // (3)
             // Convert the listed level 2 categories into yes/no checkboxes
-            if (validatedDBType != DatabaseType.QuestionnaireRequestsDB && actualDbVersionNumInd == 2 && actualDbInfo.Db_Subversion < 1)
+            if (validatedDBType != DatabaseType.QuistionnairesDB && actualDbVersionNumInd == 2 && actualDbInfo.Db_Subversion < 1)
             {
                 long[] categorySchemaIdsToConvert = new long[] { 633742625188401543L, 633742625381022036L, 633742625505217731L,
                     633742625627226332L, 633742627281961629L, 633742627504693404L, 633742627827615402L, 633742627950782166L,
@@ -943,15 +943,15 @@ namespace BelviVex.DB
             // Move the deprecated schema columns into the questionnaire cover page and update data types and foreign keys
             if (actualDbVersionNumInd < 2 || actualDbVersionNumInd == 2 && actualDbInfo.Db_Subversion < 10)
             {
-                if (validatedDBType == DatabaseType.AdminDB
-                    || validatedDBType == DatabaseType.IntervPlansRequestsDB
-                    || validatedDBType == DatabaseType.QuestionnaireRequestsDB
+                if (validatedDBType == DatabaseType.SpirolaAdminDB
+                    || validatedDBType == DatabaseType.IntervPlansDB
+                    || validatedDBType == DatabaseType.QuistionnairesDB
                     || validatedDBType == DatabaseType.TempDBForScannedQuestionnaires)
                 {
                     List<string> dropColumnStatements = new List<string>(10);
                     // The questionnaire schema is changed for every type except plan request
                     // databases.
-                    if (validatedDBType != DatabaseType.IntervPlansRequestsDB)
+                    if (validatedDBType != DatabaseType.IntervPlansDB)
                     {
                         // The personal information categories are added only before the fixed
                         // cutoff date in this line, and only for a subversion below 8.
@@ -1508,7 +1508,7 @@ namespace BelviVex.DB
                     sbTableQuery.Append(",");
                     sbTableQuery.Append((int)dataTypeToValidate.ControlType);
                     sbTableQuery.Append(",");
-                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(dataTypeToValidate.DisplayName, DBDataType.String));
+                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(dataTypeToValidate.DisplayName, DBDataType.Text));
                     sbTableQuery.Append(",");
                     sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(dataTypeToValidate.UsesCustomListItems, DBDataType.Boolean));
                     sbTableQuery.Append(")");
@@ -1518,7 +1518,7 @@ namespace BelviVex.DB
                     sbTableQuery.Append("UPDATE DataTypes SET ");
 
                     sbTableQuery.Append("OrderInList=");
-                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(dataTypeToValidate.OrderingValue, DBDataType.Int32));
+                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(dataTypeToValidate.OrderingValue, DBDataType.Numeric));
                     sbTableQuery.Append(",");
 
                     sbTableQuery.Append("IsPredefinedType=");
@@ -1534,7 +1534,7 @@ namespace BelviVex.DB
                     sbTableQuery.Append(",");
 
                     sbTableQuery.Append("DisplayName=");
-                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(dataTypeToValidate.DisplayName, DBDataType.String));
+                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(dataTypeToValidate.DisplayName, DBDataType.Text));
                     sbTableQuery.Append(",");
 
                     sbTableQuery.Append("UsesCustomListItems=");
@@ -1570,7 +1570,7 @@ namespace BelviVex.DB
                                     sbTableQuery.Append(",");
                                     sbTableQuery.Append(listItemToValidate.OrderingValue);
                                     sbTableQuery.Append(",");
-                                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(listItemToValidate.ListItemName, DBDataType.String));
+                                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(listItemToValidate.ListItemName, DBDataType.Text));
                                     sbTableQuery.Append(")");
                                 }
                                 else
@@ -1590,7 +1590,7 @@ namespace BelviVex.DB
                                     sbTableQuery.Append(",");
 
                                     sbTableQuery.Append("ListItemDisplayName=");
-                                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(listItemToValidate.ListItemName, DBDataType.String));
+                                    sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(listItemToValidate.ListItemName, DBDataType.Text));
 
                                     sbTableQuery.Append(" WHERE Id=");
                                     sbTableQuery.Append(listItemToValidate.Id);
@@ -1663,7 +1663,7 @@ namespace BelviVex.DB
             // writes nothing.
             List<string> queryStrings = new List<string>(10);
 
-            if (validatedDatabaseType == DatabaseType.AdminDB)
+            if (validatedDatabaseType == DatabaseType.SpirolaAdminDB)
             {
                 // re-calculate the completion dates in the IntervPlan table from the answers of the level 1 categories
                 StringBuilder sbTableQuery = new StringBuilder(200);

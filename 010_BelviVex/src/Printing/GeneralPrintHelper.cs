@@ -85,7 +85,7 @@ namespace BelviVex.Printing
             {
                 // The document type picks the schema to load: a plan reads the session plan setup,
                 // anything else reads the questionnaire setup.
-                planQuestSchema = IntervPlanQuestDao.LoadIntervPlanQuestSchema(adminDBConnOptions, databaseType, (documentType == DocumentType.Plan) ? BelviVex.Intervention.BOL.Session.SessionRequestsType.SessionPlanSetup : BelviVex.Intervention.BOL.Session.SessionRequestsType.SessionQuestionnaireSetup, false);
+                planQuestSchema = IntervPlanQuestDao.LoadIntervPlanQuestSchema(adminDBConnOptions, databaseType, (documentType == DocumentType.Plan) ? BelviVex.Intervention.BOL.Session.SessionRequestsType.IntervPlanAllCategories : BelviVex.Intervention.BOL.Session.SessionRequestsType.QuestionnaireRequests, false);
             }
             catch (IgnoredExceptionForTesting)
             {

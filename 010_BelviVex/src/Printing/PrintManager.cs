@@ -12,22 +12,15 @@ using Base_Lib.ExceptionHandling;
 
 
 using BelviVex.Participant;
-using BelviVex.Participant.Forms.Charts;
-using BelviVex.RiskList.Forms;
 using BelviVex.Intervention.Forms.IntervPlans;
-using BelviVex.Intervention.Forms.Quest;
-using BelviVex.Intervention.Forms.Interventions;
 using BelviVex.Intervention.Forms.PlansQuestionnairesListControls;
-using BelviVex.Localization;
 using BelviVex.Intervention;
 using BelviVex.Intervention.BOL;
 using BelviVex.Settings;
 using BelviVex.Printing.Intervention;
-using Base_Lib.Messaging;
 using PdfSharp.Pdf;
 using PdfSharp.Drawing;
 using PdfSharp;
-using BelviVex.Widgets.UserControls.Messaging;
 using Base_Lib.Drawing;
 using Base_Lib.Printing;
 
@@ -54,7 +47,7 @@ namespace BelviVex.Printing
 
         protected PaperSize _paperSize_Letter;
 
-        protected NorvovikPrintDocument _currNorvovikDocument;
+        protected SpirolaPrintDocument _currNorvovikDocument;
 
         protected NorvovikPrintPageEventArgs _norvovikPrintPageEventArgs;
 
@@ -100,9 +93,9 @@ namespace BelviVex.Printing
         
 
 
-        public virtual NorvovikPrintDocument CreatePrintDocument(PrintedDocumentTypes printedDocumentType)
+        public virtual SpirolaPrintDocument CreatePrintDocument(PrintedDocumentTypes printedDocumentType)
         {
-            NorvovikPrintDocument norvovikPrintDocument = null;
+            SpirolaPrintDocument norvovikPrintDocument = null;
 
             if(printedDocumentType == PrintedDocumentTypes.IntervPlan)
             {
@@ -126,7 +119,7 @@ namespace BelviVex.Printing
         /// A document with fixed margins gets 0 here; the real margins are set later from the fixed
         /// size when the page args are created.
         /// </summary>
-        public void ResetBeforePrint(NorvovikPrintDocument norvovikPrintDocument)
+        public void ResetBeforePrint(SpirolaPrintDocument norvovikPrintDocument)
         {
             _currNorvovikDocument = norvovikPrintDocument;
 
@@ -159,7 +152,7 @@ namespace BelviVex.Printing
             }
         }
 
-        public void ConfigurePageSettingsDialog(NorvovikPrintDocument norvovikPrintDocument)
+        public void ConfigurePageSettingsDialog(SpirolaPrintDocument norvovikPrintDocument)
         {
             PageSetupDialog pageSetupDialog = new PageSetupDialog();
             pageSetupDialog.PageSettings = this.PageSettings;
@@ -173,7 +166,7 @@ namespace BelviVex.Printing
             pageSetupDialog.ShowDialog();
         }
 
-        public void PrintPreviewDocument(NorvovikPrintDocument norvovikPrintDocument, 										 
+        public void PrintPreviewDocument(SpirolaPrintDocument norvovikPrintDocument, 										 
 										 Form formMakingTheCall)
         {
             ResetBeforePrint(norvovikPrintDocument);		
@@ -217,7 +210,7 @@ namespace BelviVex.Printing
             }
         }
 
-        public void PrintDocument(NorvovikPrintDocument norvovikPrintDocument, 
+        public void PrintDocument(SpirolaPrintDocument norvovikPrintDocument, 
                                                     bool openPrinterSettingsialog, Form formMakingTheCall)
         {
             bool printingDocument = true;
@@ -272,7 +265,7 @@ namespace BelviVex.Printing
         /// Runs as an async task; the return value reflects _documentWasSaved at the moment
         /// StartTask returns.
         /// </summary>
-        public bool SaveDocumentToPDFFile(NorvovikPrintDocument norvovikDocument, string pdfFilePath)
+        public bool SaveDocumentToPDFFile(SpirolaPrintDocument norvovikDocument, string pdfFilePath)
         {
             DocumentSaveHandler documentSaveHandler = new DocumentSaveHandler(this);
             return documentSaveHandler.SaveDocument(norvovikDocument,  pdfFilePath, null);
@@ -284,7 +277,7 @@ namespace BelviVex.Printing
         /// Renders without saving a PDF so the document can lay itself out at 300 DPI. If a folder
         /// is given, each page is cached as a bitmap.
         /// </summary>
-        public bool PrintToNoDeviceToInitLayoutSettings(NorvovikPrintDocument norvovikDocument, string tempFolderPathToCachPageBitmaps)
+        public bool PrintToNoDeviceToInitLayoutSettings(SpirolaPrintDocument norvovikDocument, string tempFolderPathToCachPageBitmaps)
         {
             return PrintDocumentToDevice(PrintToDeviceOperationType.PrintToNoDeviceToInitLayoutSettings, norvovikDocument,
                                             null, null, tempFolderPathToCachPageBitmaps);
@@ -294,7 +287,7 @@ namespace BelviVex.Printing
         /// Draws only the first page onto the caller's graphics; the do/while loop stops after one
         /// pass.
         /// </summary>
-        public bool PrintQuestCoverPage(NorvovikPrintDocument norvovikDocument, System.Drawing.Graphics graphics)
+        public bool PrintQuestCoverPage(SpirolaPrintDocument norvovikDocument, System.Drawing.Graphics graphics)
         {
             return PrintDocumentToDevice(PrintToDeviceOperationType.PrintQuestCoverPage, norvovikDocument, graphics,
                                                     null, null);
@@ -381,7 +374,7 @@ namespace BelviVex.Printing
             document.Save(pdfFilePath); 
         }
 
-        public NorvovikPrintPageEventArgs CreateNorvovikPrintPageEventArgs(int resolutionDotsPerInc, NorvovikPrintDocument norvovikDocument )
+        public NorvovikPrintPageEventArgs CreateNorvovikPrintPageEventArgs(int resolutionDotsPerInc, SpirolaPrintDocument norvovikDocument )
         {
             return this.CreateNorvovikPrintPageEventArgs(resolutionDotsPerInc, norvovikDocument, null);
         }
@@ -390,7 +383,7 @@ namespace BelviVex.Printing
         /// Reuses the cached args only when the graphics object and both DPI values match.
         /// Otherwise it disposes them and builds new ones.
         /// </summary>
-        protected NorvovikPrintPageEventArgs CreateNorvovikPrintPageEventArgs(int resolutionDotsPerInch, NorvovikPrintDocument norvovikDocument,
+        protected NorvovikPrintPageEventArgs CreateNorvovikPrintPageEventArgs(int resolutionDotsPerInch, SpirolaPrintDocument norvovikDocument,
                                                                          System.Drawing.Graphics graphics)
         {
             if(_norvovikPrintPageEventArgs != null)
@@ -489,7 +482,7 @@ namespace BelviVex.Printing
             return _norvovikPrintPageEventArgs;
         }
 
-        protected bool PrintDocumentToDevice(PrintToDeviceOperationType printOperationType, NorvovikPrintDocument norvovikDocument,
+        protected bool PrintDocumentToDevice(PrintToDeviceOperationType printOperationType, SpirolaPrintDocument norvovikDocument,
                                                                      System.Drawing.Graphics graphics, string filePath, 
                                                                      string tempFolderPathToCachPageBitmaps)
         {
@@ -578,7 +571,11 @@ namespace BelviVex.Printing
 
                     if(printOperationType == PrintToDeviceOperationType.PrintToPDFFile)
                     {                        
-                        xGraphics.DrawImage(XImage.FromGdiPlusImage(norvovikPrintPageEventArgs.PageBitmap), 0 ,0, 
+                        // The page goes to PDFsharp as a PNG stream.
+                        System.IO.MemoryStream pageImageStream = new System.IO.MemoryStream();
+                        norvovikPrintPageEventArgs.PageBitmap.Save(pageImageStream, System.Drawing.Imaging.ImageFormat.Png);
+                        pageImageStream.Position = 0;
+                        xGraphics.DrawImage(XImage.FromStream(pageImageStream), 0 ,0, 
                                                 Settings.Settings.CurrSettings.DefaultPageSettings.PageWidthInches, 
                                                 Settings.Settings.CurrSettings.DefaultPageSettings.PageHeightInches);
                     }
@@ -678,7 +675,7 @@ namespace BelviVex.Printing
         {
             protected PrintManager _printManeger;
 
-            protected NorvovikPrintDocument _norvovikDocument;
+            protected SpirolaPrintDocument _norvovikDocument;
 
             protected string _filePath;
             protected string _tempFolderPathToCachPageBitmaps;
@@ -690,7 +687,7 @@ namespace BelviVex.Printing
                 _printManeger = printManeger;
             }
 
-            public bool SaveDocument(NorvovikPrintDocument norvovikDocument, string pdfFilePath, string tempFolderPathToCachPageBitmaps)
+            public bool SaveDocument(SpirolaPrintDocument norvovikDocument, string pdfFilePath, string tempFolderPathToCachPageBitmaps)
             {
                 _documentWasSaved =  false;
                 _norvovikDocument = norvovikDocument;

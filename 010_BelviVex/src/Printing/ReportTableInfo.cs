@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Base_Lib.Drawing;
-using Base_Lib.ObjectPools;
+using static Base_Lib.ObjectPools;
 
 namespace BelviVex.Printing
 {
@@ -192,7 +192,7 @@ namespace BelviVex.Printing
 						!(lastDrawnRowInd != firstRowInd ||
 						 drawTitlesRow))
 				{// draw upper line
-					graphics.DrawLine(Pens.Black, reportTableInfo.Table_X, curr_Y,
+					graphics.DrawLine(System.Drawing.Pens.Black, reportTableInfo.Table_X, curr_Y,
 														reportTableInfo.Table_X + reportTableInfo.Table_Width, curr_Y);
 				}
 
@@ -268,13 +268,13 @@ namespace BelviVex.Printing
 								x2 = rect.Right;
 							}
 
-							graphics.DrawLine(Pens.Black, x1, y1, x2, y2);
+							graphics.DrawLine(System.Drawing.Pens.Black, x1, y1, x2, y2);
 						} //end of for(borderInd)
 					} //end of if(cellBorder != None)
 				}
 
 				curr_Y += cellHeight;
-				graphics.DrawLine(Pens.Black, reportTableInfo.Table_X, curr_Y,
+				graphics.DrawLine(System.Drawing.Pens.Black, reportTableInfo.Table_X, curr_Y,
 														reportTableInfo.Table_X + reportTableInfo.Table_Width, curr_Y);
 
 				// Stops when another row of the current height wouldn't fit above tableBottomY, or

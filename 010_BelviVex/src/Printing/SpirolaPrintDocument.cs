@@ -4,14 +4,8 @@ using System.Linq;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using Base_Lib;
-using Base_Lib.ExtensionMethods;
-using Base_Lib.Generic;
-using Base_Lib.Generic.NameValues;
 using Base_Lib.UserControls;
-using SpirolaDataProvider;
-using SpirolaProferFilesLib;
 using Base_Lib.Drawing;
-using BelviVex.DataBase;
 using DrawingGraphics= System.Drawing.Graphics;
 using DrawingGraphicsUnit = System.Drawing.GraphicsUnit;
 using System.Drawing;
@@ -31,12 +25,12 @@ namespace BelviVex.Printing
         protected int CurrPageInd { get { return _currPageInd; } }
         private int _currPageInd = -1;
         private int _numOfPrintedPages; public int NumOfPrintedPages { get { return _numOfPrintedPages; } }
-        protected SpirolaPrintPageEventArgs _printPageEventArgs_CurrPage;
+        protected NorvovikPrintPageEventArgs _printPageEventArgs_CurrPage;
         protected int _maxWidthOfPageNumBoundingRectangle; public int MaxWidthOfPageNumBoundingRectangle {
             get { return _maxWidthOfPageNumBoundingRectangle; }
         }
-        protected List<SpirolaRectangle> _pageNumBoundingRectangles;
-        public List<SpirolaRectangle> PageNumBoundingRectangles { get { return _pageNumBoundingRectangles; } }
+        protected List<NorvovikRectangle> _pageNumBoundingRectangles;
+        public List<NorvovikRectangle> PageNumBoundingRectangles { get { return _pageNumBoundingRectangles; } }
         protected bool _printingOnlyToInitPageLayoutInfo = false;
         public bool PrintingOnlyToInitPageLayoutInfo { get { return _printingOnlyToInitPageLayoutInfo; } }
         protected  Rectangle _rectangleWithinWhichToPrint = new Rectangle();
@@ -73,7 +67,7 @@ namespace BelviVex.Printing
         }
 
         #region drawing...
-        protected virtual void OnPageDetailsReadyToBeDrawn(SpirolaPrintPageEventArgs e)
+        protected virtual void OnPageDetailsReadyToBeDrawn(NorvovikPrintPageEventArgs e)
         {
         }
         public virtual void Reset()
@@ -119,7 +113,7 @@ namespace BelviVex.Printing
         public virtual int FixedPageMarginsHeight { get { return -1; } }
         protected sealed override void OnPrintPage(PrintPageEventArgs e)
         {
-            SpirolaPrintPageEventArgs spirolaPrintPageEventArgs = null;
+            NorvovikPrintPageEventArgs spirolaPrintPageEventArgs = null;
 
             var printDocument_IntervQuestionnaire = this as BelviVex.Printing.Intervention.PrintDocument_IntervQuestionnaire;
             bool printingToInterventionPlanQuestTemplate;
@@ -130,12 +124,12 @@ namespace BelviVex.Printing
             if (printDocument_IntervQuestionnaire != null && printDocument_IntervQuestionnaire.IsIntervPlanQuestTemplate)
             {
                 printingToInterventionPlanQuestTemplate = true;
-                spirolaPrintPageEventArgs = _printManager.CreateSpirolaPrintPageEventArgs(300, this);
+                spirolaPrintPageEventArgs = _printManager.CreateNorvovikPrintPageEventArgs(300, this);
             }
             else
             {
                 printingToInterventionPlanQuestTemplate = false;
-                spirolaPrintPageEventArgs = new SpirolaPrintPageEventArgs(e, _currPageInd, null, false);
+                spirolaPrintPageEventArgs = new NorvovikPrintPageEventArgs(e, _currPageInd, null, false);
             }
 
             OnPrintPageCustom(spirolaPrintPageEventArgs);
@@ -175,7 +169,7 @@ namespace BelviVex.Printing
                     e.Graphics.VisibleClipBounds.X, e.Graphics.VisibleClipBounds.Y + (e.Graphics.VisibleClipBounds.Height - drawSize_height), drawSize_width, drawSize_height);
             }
         }
-        public virtual void OnPrintPageCustom(SpirolaPrintPageEventArgs e)
+        public virtual void OnPrintPageCustom(NorvovikPrintPageEventArgs e)
         {
             // Printing is refused unless the paper matches the configured page size in hundredths
             // of an inch. Printing is also refused if initialization failed. Either case cancels
@@ -339,7 +333,7 @@ namespace BelviVex.Printing
 
             SizeF pageTitleSizeF;
 
-            SpirolaGraphics spirolaGraphics = _printPageEventArgs_CurrPage.Graphics;
+            NorvovikGraphics spirolaGraphics = _printPageEventArgs_CurrPage.Graphics;
             _tempStringFormat.Alignment = StringAlignment.Near;
             _tempStringFormat.LineAlignment = StringAlignment.Near;
 
@@ -378,7 +372,7 @@ namespace BelviVex.Printing
             }
         }
 
-        public void DrawOrMeasurePageNum(string pageNumText, bool measuteText, bool drawText, SpirolaGraphics spirolaGraphics, int x, int y, ref int drawnTextWidth, ref int drawnTextHeight)
+        public void DrawOrMeasurePageNum(string pageNumText, bool measuteText, bool drawText, NorvovikGraphics spirolaGraphics, int x, int y, ref int drawnTextWidth, ref int drawnTextHeight)
         {
             if (measuteText)
             {
@@ -392,7 +386,7 @@ namespace BelviVex.Printing
                 spirolaGraphics.DrawString(pageNumText, PageFooterText_Font, DrawingObjects.BlackBrush, x, y);
             }
         }
-        protected virtual void PerformAdditionalDrawingOnPageFooter(SpirolaGraphics spirolaGraphics, string pageNumText, int y)
+        protected virtual void PerformAdditionalDrawingOnPageFooter(NorvovikGraphics spirolaGraphics, string pageNumText, int y)
         {
         }
         /// <summary>
@@ -425,10 +419,10 @@ namespace BelviVex.Printing
 
             if (drawPageFooter)
             {
-                SpirolaRectangle pageNumBoundingRectangle = null;
+                NorvovikRectangle pageNumBoundingRectangle = null;
                 if (_pageNumBoundingRectangles == null)
                 {
-                    _pageNumBoundingRectangles = new List<SpirolaRectangle>(10);
+                    _pageNumBoundingRectangles = new List<NorvovikRectangle>(10);
                 }
                 // There is one rectangle per page index. It is reused when a page is printed
                 // again, for example on a second run over the document, and appended the first
@@ -439,7 +433,7 @@ namespace BelviVex.Printing
                 }
                 else
                 {
-                    pageNumBoundingRectangle = new SpirolaRectangle();
+                    pageNumBoundingRectangle = new NorvovikRectangle();
                     _pageNumBoundingRectangles.Add(pageNumBoundingRectangle);
                 }
 
@@ -458,7 +452,7 @@ namespace BelviVex.Printing
             }
         }
         protected abstract int InitializeNumOfPages(Rectangle rectangleWithinWhichToPrint);
-        protected abstract void DrawPage(SpirolaPrintPageEventArgs e);
+        protected abstract void DrawPage(NorvovikPrintPageEventArgs e);
         protected virtual void DrawSummaryPage() { }
         protected virtual bool HasSummaryPage
         {
@@ -604,7 +598,7 @@ namespace BelviVex.Printing
             }
         }
 
-        protected override void DrawPage(SpirolaPrintPageEventArgs e)
+        protected override void DrawPage(NorvovikPrintPageEventArgs e)
         {
             int curr_Y= 0;
 

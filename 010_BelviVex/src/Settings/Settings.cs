@@ -7,13 +7,10 @@ using PdfSharp;
 
 using BelviVex.Worksite;
 using BelviVex.Intervention.BOL.Session;
-using BelviVex.Questionnaire.BOL;
 
 using BelviVex.Participant.BOL;
 
 using SpirolaDataProviderBase.DB;
-using Base_Lib.Miscelaneous;
-using Base_Lib.Localization;
 
 
 namespace BelviVex.Settings

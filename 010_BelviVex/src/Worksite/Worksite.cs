@@ -2,9 +2,7 @@ using System;
 
 using Base_Lib;
 using Base_Lib.Collections;
-using Base_Lib.Data;
 
-using BelviVex.Data;
 
 using Settings = BelviVex.Settings.Settings;
 

@@ -5,7 +5,7 @@ using Base_Lib.UserControls;
 
 namespace BelviVex.Worksite
 {
-    public class WorksitesCombobox : SpirolaComboBox
+    public class WorksitesCombobox : NorvovikComboBox
     {
         protected WorksitesDataSource _worksitesDataSource;
 

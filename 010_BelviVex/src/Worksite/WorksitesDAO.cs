@@ -38,7 +38,7 @@ namespace BelviVex.Worksite
             bool result = false;
             try
             {
-                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(adminDBConnOptions, SpirolaDBConnection.DatabaseType.Admin, true, false);
+                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(adminDBConnOptions, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, true, false);
 
                 LoadWorksites(spirolaDBConnection);
 
@@ -46,7 +46,7 @@ namespace BelviVex.Worksite
             }
             catch (IgnoredExceptionForTesting ex)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Update, ex, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.UpdatingRecords, ex, false);
             }
             finally
             {
@@ -140,7 +140,7 @@ namespace BelviVex.Worksite
             DataTable dt = null;
             try
             {
-                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(adminDBConnOptions, SpirolaDBConnection.DatabaseType.Admin, true, false);
+                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(adminDBConnOptions, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, true, false);
 
                 StringBuilder updateStatement = new StringBuilder(2000);
                 if (operationType == OperationType.InsertWorksite)
@@ -160,9 +160,9 @@ namespace BelviVex.Worksite
                     updateStatement.Append(worksite.WorksiteId);
                     updateStatement.Append(",");
                     // Text values go through ToDBValue while the numeric id is appended as it is.
-                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteName, DBDataType.String));
+                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteName, DBDataType.Text));
                     updateStatement.Append(",");
-                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteDescription, DBDataType.String));
+                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteDescription, DBDataType.Text));
                     updateStatement.Append(")");
 
                     sqlStatements.Add(updateStatement.ToString());
@@ -171,10 +171,10 @@ namespace BelviVex.Worksite
                 {
                     updateStatement.Append("UPDATE Worksites SET ");
                     updateStatement.Append("WorksiteName=");
-                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteName, DBDataType.String));
+                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteName, DBDataType.Text));
                     updateStatement.Append(",");
                     updateStatement.Append("Description=");
-                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteDescription, DBDataType.String));
+                    updateStatement.Append(HelperDBFunctions.ToDBValue(worksite.WorksiteDescription, DBDataType.Text));
                     updateStatement.Append(" WHERE WorksiteId=");
                     updateStatement.Append(worksite.WorksiteId);
 
@@ -230,7 +230,7 @@ namespace BelviVex.Worksite
             }
             catch (IgnoredExceptionForTesting ex)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Update, ex, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.UpdatingRecords, ex, false);
             }
             finally
             {

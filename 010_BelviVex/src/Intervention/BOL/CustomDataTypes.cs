@@ -141,47 +141,47 @@ namespace BelviVex.Intervention.BOL
         static CustomDataType _UNKNOWN_LIST_ITEMS_DATATYPE =
                     new CustomDataType(0, 0, "Unknown Values",
                                   CustomDataType.DataTypeEnum.INT_TYPE,
-                                  CustomDataType.ControlTypeEnum.COMBO_TYPE,
+                                  CustomDataType.ControlTypeEnum.LIST_CNTRL,
                                   true, true, null);
         static CustomDataType _YES_NO_LIST_DATATYPE =
                     new CustomDataType(1, 1, "Yes/No(List)",
                                   CustomDataType.DataTypeEnum.UNNUMBERED_LIST_TYPE,
-                                  CustomDataType.ControlTypeEnum.COMBO_TYPE,
+                                  CustomDataType.ControlTypeEnum.LIST_CNTRL,
                                   true, true, null);
         static CustomDataType _YES_NO_CHECKBOX_DATATYPE =
                     new CustomDataType(2, 2, "Yes/No(Checkbox)",
                                   CustomDataType.DataTypeEnum.UNNUMBERED_LIST_TYPE,
-                                  CustomDataType.ControlTypeEnum.CHECKBOX_TYPE,
+                                  CustomDataType.ControlTypeEnum.CHECKBOX_CNTRL,
                                   true, true, null);
         static CustomDataType _YES_NO_RADIO_DATATYPE =
                     new CustomDataType(3, 3, "Yes/No(Radiobutton)",
                                   CustomDataType.DataTypeEnum.INT_TYPE,
-                                  CustomDataType.ControlTypeEnum.CHECKBOX_TYPE,
+                                  CustomDataType.ControlTypeEnum.CHECKBOX_CNTRL,
                                   true, false, null);
         static CustomDataType _TEXT_SINGLE_LINE_DATATYPE =
                     new CustomDataType(4, 4, "Text(Single-Line)",
-                                  CustomDataType.DataTypeEnum.STRING_TYPE,
-                                  CustomDataType.ControlTypeEnum.TEXTBOX_TYPE,
+                                  CustomDataType.DataTypeEnum.TEXT_SINGLE_LINE_TYPE,
+                                  CustomDataType.ControlTypeEnum.TEXTBOX_CNTRL,
                                   true, false, null);
         static CustomDataType _TEXT_MULTI_LINE_DATATYPE =
                     new CustomDataType(5, 5, "Text(Multi-Line)",
-                                  CustomDataType.DataTypeEnum.STRINGBUILDER_TYPE,
-                                  CustomDataType.ControlTypeEnum.TEXTBOX_TYPE,
+                                  CustomDataType.DataTypeEnum.TEXT_MULTI_LINE_TYPE,
+                                  CustomDataType.ControlTypeEnum.TEXTBOX_CNTRL,
                                   true, false, null);
         static CustomDataType _DATE_DATATYPE =
                     new CustomDataType(6, 6, "Date",
                                 CustomDataType.DataTypeEnum.DATETIME_TYPE,
-                                CustomDataType.ControlTypeEnum.TEXTBOX_TYPE,
+                                CustomDataType.ControlTypeEnum.TEXTBOX_CNTRL,
                                 true, false, null);
         static CustomDataType _FRACTIONAL_NUM_DATATYPE =
                     new CustomDataType(7, 7, "Fractional Number",
                                   CustomDataType.DataTypeEnum.FLOAT_TYPE,
-                                  CustomDataType.ControlTypeEnum.TEXTBOX_TYPE,
+                                  CustomDataType.ControlTypeEnum.TEXTBOX_CNTRL,
                                   true, false, null);
         static CustomDataType _WHOLE_NUM_DATATYPE =
                     new CustomDataType(8, 8, "Whole Number",
                                   CustomDataType.DataTypeEnum.INT_TYPE,
-                                  CustomDataType.ControlTypeEnum.TEXTBOX_TYPE,
+                                  CustomDataType.ControlTypeEnum.TEXTBOX_CNTRL,
                                   true, false, null);
         /// <summary>
         /// Static fields are initialised in textual order. This property reads
@@ -191,13 +191,13 @@ namespace BelviVex.Intervention.BOL
         static CustomDataType _ADHERENCE_LEVEL_DATATYPE =
                     new CustomDataType(9, 9, "Adherence Level",
                                   CustomDataType.DataTypeEnum.INT_TYPE,
-                                  CustomDataType.ControlTypeEnum.COMBO_TYPE,
+                                  CustomDataType.ControlTypeEnum.LIST_CNTRL,
                                   true, true, null,
                                   NULL_LIST_ITEM_ADHERENCE_LEVEL);
         static CustomDataType _PLAN_SUCCESSFUL_STATUS_DATATYPE =
                     new CustomDataType(10, 10, "Plan was successful",
                                   CustomDataType.DataTypeEnum.INT_TYPE,
-                                  CustomDataType.ControlTypeEnum.COMBO_TYPE,
+                                  CustomDataType.ControlTypeEnum.LIST_CNTRL,
                                   true, true, null,
                                   NULL_LIST_ITEM_PLAN_SUCCESSFUL);
         /// <summary>
@@ -206,7 +206,7 @@ namespace BelviVex.Intervention.BOL
         static CustomDataType _NUMERIC_COMBOBOX_0_100 =
                     new CustomDataType(11, 11, "Numeric List(0-100)",
                                   CustomDataType.DataTypeEnum.FLOAT_TYPE,
-                                  CustomDataType.ControlTypeEnum.COMBO_TYPE,
+                                  CustomDataType.ControlTypeEnum.LIST_CNTRL,
                                   true, false,
                                   new CustomDataType.NumericDataTypeInfo(0, 100, 1),
                                   NULL_LIST_ITEM);
@@ -222,7 +222,7 @@ namespace BelviVex.Intervention.BOL
             new CustomDataType(634190169845558019,
                                12, "Deleted List",
                                CustomDataType.DataTypeEnum.INT_TYPE,
-                               CustomDataType.ControlTypeEnum.COMBO_TYPE,
+                               CustomDataType.ControlTypeEnum.LIST_CNTRL,
                                true, true, null, NULL_LIST_ITEM);
 
         /// <summary>
@@ -508,7 +508,7 @@ namespace BelviVex.Intervention.BOL
                 _dataTypes.Clear();
                 Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessDBOperationError(
                      spirolaDBConnection,
-                     Base_Lib.DB.DatabaseOperationType.SaveEntity, e, true);
+                     Base_Lib.DB.DatabaseOperationType.ModifyingDBGeneral, e, true);
                 throw e;
             }
         }
@@ -536,7 +536,7 @@ namespace BelviVex.Intervention.BOL
                      "FROM DataTypes LEFT OUTER JOIN NumericDataTypeInfo " +
                      "ON DataTypes.Id=NumericDataTypeInfo.DataTypeId " +
                      "WHERE IsPredefinedType <> {0}",
-                    HelperDBFunctions.ToDBValue(true, DBDataType.Bool));
+                    HelperDBFunctions.ToDBValue(true, DBDataType.Boolean));
 
                 // Sorting by ListItemTypeId groups each type's items into one consecutive run. The
                 // second loop depends on this grouping to detect where one type's items end.
@@ -724,7 +724,7 @@ namespace BelviVex.Intervention.BOL
                 _dataTypes.Clear();
                 Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessDBOperationError(
                      spirolaDBConnection,
-                     Base_Lib.DB.DatabaseOperationType.LoadEntity, e, true);
+                     Base_Lib.DB.DatabaseOperationType.QueryingDB, e, true);
                 throw e;
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using Base_Lib;
-using Spirola_DataProvider;
 using BelviVex.Participant.BOL;
 
 namespace BelviVex.Intervention.BOL

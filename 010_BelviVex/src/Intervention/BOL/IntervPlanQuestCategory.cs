@@ -1,6 +1,5 @@
 using System;
 using Base_Lib;
-using BelviVex.Reports;
 
 namespace BelviVex.Intervention.BOL
 {
@@ -414,7 +413,7 @@ namespace BelviVex.Intervention.BOL
                                 }
                             }                                
                             
-                        }, true, false, CategorySchema.SubcategoryValuesAreHidden);
+                        }, true, false, new object[] { CategorySchema.SubcategoryValuesAreHidden });
                 }
                 IntervPlanQuest.ProcessCategoryValueChangedEvents = tstate;
             }

@@ -1033,7 +1033,7 @@ namespace BelviVex.Intervention.BOL
                                     = _subcategories[existingSubcatInd];
                 if (!matchingSubcat._isPredefinedCategorySchema)
                 {
-                    ExceptionProcessor.ThrowSpirolsException(
+                    ExceptionProcessor.ThrowTalmerixException(
                         String.Format("The category schema with Id:{0} is already added to the category schema with Id:{1}!"
                         , categorySchema.CategorySchemaID, this.CategorySchemaID));
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BelviVex.Generic;
 using System.ComponentModel;
 
 namespace BelviVex.Intervention.BOL
@@ -47,7 +46,7 @@ namespace BelviVex.Intervention.BOL
 		{ List<IntervPlanQuest>  ret = new List<IntervPlanQuest>(3) ;
 
 		  foreach( IntervPlanQuest intervPlanQuest in this )
-		  { long? idNullable = intervPlanQuest.ParticipantId_Norvovik ;
+		  { long? idNullable = intervPlanQuest.ParticipantId_Spirola ;
 		    if( (idNullable != null) && (idNullable.Value == participantId_Norvovik) )
 				ret.Add( intervPlanQuest ) ;
 		  }

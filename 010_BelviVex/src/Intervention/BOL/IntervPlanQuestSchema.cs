@@ -17,8 +17,7 @@ using Base_Lib.DB;
 using Base_Lib.Drawing;
 using Base_Lib.ExceptionHandling;
 using System.Drawing.Printing;
-using NorvovikDataProviderBase.DB;
-using Base_Lib.LocalizationUtils;
+using SpirolaDataProviderBase.DB;
 using Base_Lib.Styles;
 
 namespace BelviVex.Intervention.BOL
@@ -2035,7 +2034,7 @@ namespace BelviVex.Intervention.BOL
 
 		public ControlStyle GetControlStyleForCategorySchema(IntervPlanQuestCategorySchema categorySchema, bool getFontForLabel)
 		{
-			return ControlStyles.GetControlStyleForIntervPlanQuestCategory(categorySchema.Level, getFontForLabel);
+			return Base_Lib.Styles.ControlStyles.GetControlStyleForIntervPlanQuestCategory(categorySchema.Level, getFontForLabel);
 		}
 
 		#endregion Mapping intervention plan quests and OnRunTimePopulationOfSchemaCategories
@@ -2105,7 +2104,7 @@ namespace BelviVex.Intervention.BOL
 				set { _numOfPlansUsingThePlanSchema = value; }
 			}
 
-			public static void LoadStatistics(IntervPlanQuestSchemaStatistics intervPlanQuestSchemaStatistics, NorvovikDBConnection norvovikDBConnection)
+			public static void LoadStatistics(IntervPlanQuestSchemaStatistics intervPlanQuestSchemaStatistics, SpirolaDBConnection norvovikDBConnection)
 			{
 				// TOP 1 makes the count either 0 or 1. It tells whether any plan uses the schema,
 				// not how many.

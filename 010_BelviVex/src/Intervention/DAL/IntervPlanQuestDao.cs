@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Text;
-using System.Data.OleDb;
 using Base_Lib;
 using Base_Lib.DB;
 using System.Collections.Generic;
@@ -16,6 +15,7 @@ using BelviVex.DB;
 using Base_Lib.UserControls;
 using Base_Lib.Styles;
 using SpirolaDataProviderBase.DB;
+using HelperDBFunctions = BelviVex.DB.HelperDBFunctions;
 using CustomListItem = BelviVex.Intervention.BOL.CustomDataType.CustomListItem;
 using NumericDataTypeInfo = BelviVex.Intervention.BOL.CustomDataType.NumericDataTypeInfo;
 using CoverPageObject = BelviVex.Intervention.BOL.IntervPlanQuestSchema.PlanQuestCoverPageObjects.CoverPageObject;
@@ -122,7 +122,7 @@ namespace BelviVex.Intervention.DAL
         public static IntervPlanSchema CreateIntervPlanSchema(DBConnectionOptions intervDBConnOptions)
         {
             IntervPlanSchema intervPlanSchema = LoadCreateIntervPlanQuestSchema(false, intervDBConnOptions,
-                                                    SpirolaDBConnection.DatabaseType.SPIROLA_ADMINISTRATIVE_DATABASE, SessionRequestsType.IntervPlanAllCategories, true) as IntervPlanSchema;
+                                                    SpirolaDBConnection.DatabaseType.SpirolaAdminDB, SessionRequestsType.IntervPlanAllCategories, true) as IntervPlanSchema;
             return intervPlanSchema;
         }//END: method CreateIntervPlanSchema
 
@@ -134,7 +134,7 @@ namespace BelviVex.Intervention.DAL
         public static IntervQuestionnaireSchema CreateQuestionnaireSchema(DBConnectionOptions intervDBConnOptions)
         {
             IntervQuestionnaireSchema intervQuestionnaireSchema = LoadCreateIntervPlanQuestSchema(false, intervDBConnOptions,
-                     SpirolaDBConnection.DatabaseType.SPIROLA_ADMINISTRATIVE_DATABASE, SessionRequestsType.QuestionnaireRequests, true) as IntervQuestionnaireSchema;
+                     SpirolaDBConnection.DatabaseType.SpirolaAdminDB, SessionRequestsType.QuestionnaireRequests, true) as IntervQuestionnaireSchema;
 
             return intervQuestionnaireSchema;
         }//END: method CreateQuestionnaireSchema
@@ -271,7 +271,7 @@ namespace BelviVex.Intervention.DAL
             }
             catch (IgnoredExceptionForTesting exc)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Read, exc, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, exc, false);
                 return false;
             }
             finally
@@ -304,7 +304,7 @@ namespace BelviVex.Intervention.DAL
             // Every request type other than QuestionnaireRequests is handled as a plan, including
             // safety and lifestyle requests.
             bool isIntervPlanRequest = (sessionRequestsType != SessionRequestsType.QuestionnaireRequests);
-            bool isSpirolaDB = (databaseType == SpirolaDBConnection.DatabaseType.SPIROLA_DATABASE);
+            bool isSpirolaDB = (databaseType == SpirolaDBConnection.DatabaseType.SpirolaAdminDB);
             bool isLoadedFromDB = false;
             IntervPlan intervPlan = null;
             IntervQuestionnaire questionnaire = null;
@@ -778,12 +778,12 @@ namespace BelviVex.Intervention.DAL
                             }//END: case SessionRequestsType.IntervPlanAllCategories:
                         case SessionRequestsType.SafetyAssessmentRequests:
                             {
-                                categoryType = IntervPlanCategorySchema.CategoryType.Safety;
+                                categoryType = IntervPlanCategorySchema.CategoryType.SafetyCategory;
                                 break;
                             }//END: case SessionRequestsType.SafetyAssessmentRequests:
                         default:
                             {
-                                categoryType = IntervPlanCategorySchema.CategoryType.Lifestyle;
+                                categoryType = IntervPlanCategorySchema.CategoryType.LifestyleCategory;
                                 break;
                             }
                     }//END: switch(sessionRequestsType)
@@ -830,7 +830,7 @@ namespace BelviVex.Intervention.DAL
             }
             catch (IgnoredExceptionForTesting exc)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Update, exc, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.UpdatingRecords, exc, false);
                 return false;
             }
             finally
@@ -944,7 +944,7 @@ namespace BelviVex.Intervention.DAL
                     }
                     else
                     {
-                        sbQueryStr.Append(", SurveyId="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(quest.SurveyId, DBDataType.DBLongValue));
+                        sbQueryStr.Append(", SurveyId="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(quest.SurveyId, DBDataType.Numeric));
                     }
                     sbQueryStr.Append(" WHERE "); sbQueryStr.Append(intervPlan != null ? "Id" : "QuestId"); sbQueryStr.Append("="); sbQueryStr.Append(intervPlanQuest.Id);
                 }
@@ -979,7 +979,7 @@ namespace BelviVex.Intervention.DAL
                     }
                     else
                     {
-                        sbQueryStr.Append(", "); sbQueryStr.Append(HelperDBFunctions.ToDBValue(quest.SurveyId, DBDataType.DBLongValue));
+                        sbQueryStr.Append(", "); sbQueryStr.Append(HelperDBFunctions.ToDBValue(quest.SurveyId, DBDataType.Numeric));
                     }
                     sbQueryStr.Append(")");
                 }//END: if (intervPlanQuest.RecordExistsInDB)
@@ -997,7 +997,7 @@ namespace BelviVex.Intervention.DAL
                         intervPlanQuest.RequestedDBOperOnComments = IntervPlanQuest.RequestedDBOper.Update;
 
                         sbQueryStr.Append("UPDATE "); sbQueryStr.Append(intervPlan != null ? "IntervPlan_Comments" : "Quest_Comments"); 
-                        sbQueryStr.Append(" SET Comments="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.Comments, DBDataType.DBStringValue));
+                        sbQueryStr.Append(" SET Comments="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.Comments, DBDataType.Text));
                         sbQueryStr.Append(" WHERE PlanQuestId="); sbQueryStr.Append(intervPlanQuest.Id);
                     }
                     else
@@ -1007,7 +1007,7 @@ namespace BelviVex.Intervention.DAL
                         sbQueryStr.Append("INSERT INTO "); sbQueryStr.Append(intervPlan != null ? "IntervPlan_Comments" : "Quest_Comments"); 
                         sbQueryStr.Append("(PlanQuestId, Comments) VALUES(");
                         sbQueryStr.Append(intervPlanQuest.Id); sbQueryStr.Append(",");
-                        sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.Comments, DBDataType.DBStringValue));
+                        sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.Comments, DBDataType.Text));
                         sbQueryStr.Append(")");
                     }
 
@@ -1043,7 +1043,7 @@ namespace BelviVex.Intervention.DAL
                 // All statements run in list order on one transaction. The order is:
                 // before-queries, the record row, comments, category rows and values, then
                 // after-queries.
-                foreach (OleDbCommand cmd in dbCommands)
+                foreach (DbCommand cmd in dbCommands)
                 {
                     cmd.ExecuteNonQuery();
                 }
@@ -1105,7 +1105,7 @@ namespace BelviVex.Intervention.DAL
             // consistent when the handler runs.
             if (exception != null)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Update, exception, true);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.UpdatingRecords, exception, true);
             }
            
         }//END: SaveIntervPlanQuest
@@ -1133,39 +1133,39 @@ namespace BelviVex.Intervention.DAL
 
             dbColumnsToInsUpdate.Add("Id");
             dbValuesToInsUpdate.Add(coverPageObject.CoverPageObjKey);
-            columnsSqlDataType.Add(DBDataType.DBLongValue);
+            columnsSqlDataType.Add(DBDataType.Numeric);
 
             dbColumnsToInsUpdate.Add("ElementText");
             dbValuesToInsUpdate.Add(coverPageObject.Text);
-            columnsSqlDataType.Add(DBDataType.DBStringValue);
+            columnsSqlDataType.Add(DBDataType.Text);
 
             dbColumnsToInsUpdate.Add("Description");
             dbValuesToInsUpdate.Add(coverPageObject.Description);
-            columnsSqlDataType.Add(DBDataType.DBStringValue);
+            columnsSqlDataType.Add(DBDataType.Text);
 
             dbColumnsToInsUpdate.Add("AdditionalProperties");
             dbValuesToInsUpdate.Add(coverPageObject.GenerateAdditionalPropertiesOnSave());
-            columnsSqlDataType.Add(DBDataType.DBStringValue);
+            columnsSqlDataType.Add(DBDataType.Text);
 
             dbColumnsToInsUpdate.Add("X");
             dbValuesToInsUpdate.Add(coverPageObject.X);
-            columnsSqlDataType.Add(DBDataType.DBLongValue);
+            columnsSqlDataType.Add(DBDataType.Numeric);
 
             dbColumnsToInsUpdate.Add("Y");
             dbValuesToInsUpdate.Add(coverPageObject.Coord_Y);
-            columnsSqlDataType.Add(DBDataType.DBLongValue);
+            columnsSqlDataType.Add(DBDataType.Numeric);
 
             dbColumnsToInsUpdate.Add("Offset_Y");
             dbValuesToInsUpdate.Add(coverPageObject.DistanceFromObjectAbove);
-            columnsSqlDataType.Add(DBDataType.DBLongValue);
+            columnsSqlDataType.Add(DBDataType.Numeric);
 
             dbColumnsToInsUpdate.Add("Width");
             dbValuesToInsUpdate.Add(coverPageObject.Width);
-            columnsSqlDataType.Add(DBDataType.DBLongValue);
+            columnsSqlDataType.Add(DBDataType.Numeric);
 
             dbColumnsToInsUpdate.Add("Height");
             dbValuesToInsUpdate.Add(coverPageObject.Height);
-            columnsSqlDataType.Add(DBDataType.DBLongValue);
+            columnsSqlDataType.Add(DBDataType.Numeric);
 
             // The cover page object id is the key, and one row per object is either updated or
             // inserted.
@@ -1200,7 +1200,7 @@ namespace BelviVex.Intervention.DAL
             }
             catch (IgnoredExceptionForTesting exception)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Write, exception, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exception, false);
                 return false;
             }
             finally
@@ -1231,7 +1231,7 @@ namespace BelviVex.Intervention.DAL
             }
             catch (IgnoredExceptionForTesting exception)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Write, exception, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exception, false);
                 return false;
             }
             finally
@@ -1432,7 +1432,7 @@ namespace BelviVex.Intervention.DAL
                             if (intervPlanQuestCategory.TextValue != null
                                 && intervPlanQuestCategory.TextValue != string.Empty)
                             {
-                                sqlValText = HelperDBFunctions.ToDBValue(intervPlanQuestCategory.TextValue, DBDataType.DBStringValue);
+                                sqlValText = HelperDBFunctions.ToDBValue(intervPlanQuestCategory.TextValue, DBDataType.Text);
                                 recordExistsInDB = true;
                                 textValExistsExists = true;
                             }
@@ -1851,10 +1851,10 @@ namespace BelviVex.Intervention.DAL
                     {
                         strSQLQuery = string.Format("UPDATE DataTypes SET DataType={0}, DisplayName={1}, ControlType={2}, UsesCustomListItems={3}, IsPredefinedType={4}, OrderInList={5} WHERE Id={6}",
                                 (int)dataType.DataType,
-                                HelperDBFunctions.ToDBValue(dataType.DisplayName, DBDataType.DBStringValue),
+                                HelperDBFunctions.ToDBValue(dataType.DisplayName, DBDataType.Text),
                                 (int)dataType.ControlType,
-                                HelperDBFunctions.ToDBValue(dataType.UsesCustomListItems, DBDataType.DBBooleanValue),
-                                HelperDBFunctions.ToDBValue(dataType.IsPredefinedType, DBDataType.DBBooleanValue),
+                                HelperDBFunctions.ToDBValue(dataType.UsesCustomListItems, DBDataType.Boolean),
+                                HelperDBFunctions.ToDBValue(dataType.IsPredefinedType, DBDataType.Boolean),
                                 dataType.OrderingValue, dataType.Id);
 
                         dataTypesTablesUpdateQueries.Add(strSQLQuery);
@@ -1864,10 +1864,10 @@ namespace BelviVex.Intervention.DAL
                 {
                     //Insert new value
                     strSQLQuery = string.Format("INSERT INTO DataTypes(Id, DataType, DisplayName, ControlType, UsesCustomListItems, IsPredefinedType, OrderInList) VALUES ({0},{1},{2},{3},{4},{5},{6})",
-                            dataType.Id, (int)dataType.DataType, HelperDBFunctions.ToDBValue(dataType.DisplayName, DBDataType.DBStringValue),
+                            dataType.Id, (int)dataType.DataType, HelperDBFunctions.ToDBValue(dataType.DisplayName, DBDataType.Text),
                             (int)dataType.ControlType, 
-                            HelperDBFunctions.ToDBValue(dataType.UsesCustomListItems, DBDataType.DBBooleanValue),
-                            HelperDBFunctions.ToDBValue(dataType.IsPredefinedType, DBDataType.DBBooleanValue),
+                            HelperDBFunctions.ToDBValue(dataType.UsesCustomListItems, DBDataType.Boolean),
+                            HelperDBFunctions.ToDBValue(dataType.IsPredefinedType, DBDataType.Boolean),
                             dataType.OrderingValue); 
                     dataTypesTablesUpdateQueries.Add(strSQLQuery);
                 }//END: if (dictDataTypes.TryGetValue(dataType.Id, out dr) == true)
@@ -1903,7 +1903,7 @@ namespace BelviVex.Intervention.DAL
                                 {
                                     strSQLQuery = string.Format("UPDATE ListItems SET ListItemTypeId={0}, ListItemDisplayName={1}, OrderInList={2} WHERE Id={3}",
                                             dataType.Id,
-                                            HelperDBFunctions.ToDBValue(listItem.ListItemName, DBDataType.DBStringValue),   
+                                            HelperDBFunctions.ToDBValue(listItem.ListItemName, DBDataType.Text),   
                                             listItem.OrderingValue,
                                             listItem.Id);
 
@@ -1914,7 +1914,7 @@ namespace BelviVex.Intervention.DAL
                             {
                                 //Insert new value
                                 strSQLQuery = string.Format("INSERT INTO ListItems (Id, ListItemTypeId, ListItemDisplayName, OrderInList) VALUES ({0},{1},{2},{3})",
-                                    listItem.Id, dataType.Id, HelperDBFunctions.ToDBValue(listItem.ListItemName, DBDataType.DBStringValue), listItem.OrderingValue);
+                                    listItem.Id, dataType.Id, HelperDBFunctions.ToDBValue(listItem.ListItemName, DBDataType.Text), listItem.OrderingValue);
  
                                 dataTypesTablesUpdateQueries.Add(strSQLQuery);
                             }//END: if (dictListItems.TryGetValue(listItem.Id, out dr) == true)
@@ -2055,8 +2055,8 @@ namespace BelviVex.Intervention.DAL
 
                     sbQueryStr.Append("UPDATE "); sbQueryStr.Append(escapeSequenceFld);
                     sbQueryStr.Append(" SET ");
-                    sbQueryStr.Append("Name="); sbQueryStr.Append(HelperDBFunctions.ToDBValue( intervPlanQuestSchema.SchemaName, DBDataType.DBStringValue)); sbQueryStr.Append(", ");
-                    sbQueryStr.Append("Description="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuestSchema.SchemaDescription, DBDataType.DBStringValue)); 
+                    sbQueryStr.Append("Name="); sbQueryStr.Append(HelperDBFunctions.ToDBValue( intervPlanQuestSchema.SchemaName, DBDataType.Text)); sbQueryStr.Append(", ");
+                    sbQueryStr.Append("Description="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuestSchema.SchemaDescription, DBDataType.Text)); 
                     sbQueryStr.Append(", ");
                     sbQueryStr.Append("DateLastModified="); sbQueryStr.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(dbModifDate, false)); 
                     sbQueryStr.Append(" WHERE Id="); sbQueryStr.Append(intervPlanQuestSchema.SchemaID);
@@ -2067,14 +2067,13 @@ namespace BelviVex.Intervention.DAL
                     sbQueryStr.Append("(Id, Name, Description, DateCreated, DateLastModified)");
                     sbQueryStr.Append(" VALUES(");
                     sbQueryStr.Append(intervPlanQuestSchema.SchemaID); sbQueryStr.Append(", ");
-                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuestSchema.SchemaName, DBDataType.DBStringValue)); sbQueryStr.Append(", ");
-                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuestSchema.SchemaDescription, DBDataType.DBStringValue)); sbQueryStr.Append(", ");
+                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuestSchema.SchemaName, DBDataType.Text)); sbQueryStr.Append(", ");
+                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanQuestSchema.SchemaDescription, DBDataType.Text)); sbQueryStr.Append(", ");
                     sbQueryStr.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(dbModifDate, false)); sbQueryStr.Append(", ");
                     sbQueryStr.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(dbModifDate, false));
                     sbQueryStr.Append(")");
                 }//END: if (intervPlanQuestSchema.RecordExistsInDB)
-                cmdModifPlanSchl = new OleDbCommand();
-                cmdModifPlanSchl.Connection = spirolaDBConnection.Connection;
+                cmdModifPlanSchl = spirolaDBConnection.Connection.CreateCommand();
                 cmdModifPlanSchl.Transaction = dbTransaction;
                 cmdModifPlanSchl.CommandText = sbQueryStr.ToString();
                 dbCommands.Add(cmdModifPlanSchl);
@@ -2095,7 +2094,7 @@ namespace BelviVex.Intervention.DAL
                 AddUpdateInsertCommands_ModifyPlanSchema(intervPlanQuestSchema.RootCategorySchema, 0, dbTransaction, dbCommands, dbModifDate);
 
                 //Execute commands
-                foreach (OleDbCommand cmd in dbCommands)
+                foreach (DbCommand cmd in dbCommands)
                 {
                     cmd.ExecuteNonQuery();
                 }
@@ -2253,8 +2252,8 @@ namespace BelviVex.Intervention.DAL
             if (categorySchema.RecordExistsInDB)
             {
                 sbQueryStr.Append(" UPDATE "); sbQueryStr.Append(tableName); sbQueryStr.Append(" SET ");
-                sbQueryStr.Append(" Title="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.Title, DBDataType.DBStringValue));
-                sbQueryStr.Append(", VariableName="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.VariableName, DBDataType.DBStringValue));
+                sbQueryStr.Append(" Title="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.Title, DBDataType.Text));
+                sbQueryStr.Append(", VariableName="); sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.VariableName, DBDataType.Text));
                 // OrderInList is the index among siblings passed in by the caller, so saved order
                 // always follows the current in-memory order rather than any stored value.
                 sbQueryStr.Append(", OrderInList="); sbQueryStr.Append(categorySchemaOrderInList);
@@ -2264,7 +2263,7 @@ namespace BelviVex.Intervention.DAL
                 sbQueryStr.Append(", SubcategoriesDisplayModeOnYesNo=");
                 sbQueryStr.Append((int)categorySchema.DisplayModeOnYesNoForSubcategories);
                 sbQueryStr.Append(", DisplaySubcategoriesInPanel=");
-                sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.DisplaySubcategoriesInPanel, DBDataType.DBBooleanValue));
+                sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.DisplaySubcategoriesInPanel, DBDataType.Boolean));
                 sbQueryStr.Append(", TitleTextFontSize=");
                 sbQueryStr.Append(categorySchema.TitleTextFontSize);
                 sbQueryStr.Append(", TitleTextStyle=");
@@ -2276,7 +2275,7 @@ namespace BelviVex.Intervention.DAL
                 sbQueryStr.Append(", OffsetYFromCategoryAbove=");
                 sbQueryStr.Append(categorySchema.DistanceFromCategoyAbove.ToString());
                 sbQueryStr.Append(", IsValueBelowTitle=");
-                sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.IsValueBelowTitle, DBDataType.DBBooleanValue));
+                sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.IsValueBelowTitle, DBDataType.Boolean));
                 sbQueryStr.Append(", TitleOffsetX=");
                 sbQueryStr.Append(categorySchema.TitleOffsetX.ToString());
                 sbQueryStr.Append(", TitleMaxWidth=");
@@ -2296,24 +2295,24 @@ namespace BelviVex.Intervention.DAL
                     sbQueryStr.Append(", ValueDataTypeId=");
                     sbQueryStr.Append(categorySchema.ValueDataType == null ? "NULL" : categorySchema.ValueDataType.Id.ToString());
                     sbQueryStr.Append(", IsSeparatorLine=");
-                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.IsSeparatorLine, DBDataType.DBBooleanValue));
+                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(categorySchema.IsSeparatorLine, DBDataType.Boolean));
                     sbQueryStr.Append(", DisplayCategoryOnlyOnPrint=");
                     sbQueryStr.Append(categorySchema.DisplayCategoryOnlyOnPrint ? 1 : 0);
 
                     if (intervPlanCategorySchema != null)
                     {
                         sbQueryStr.Append(", CheckWhenParentIsChecked=");
-                        sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.CheckWhenParentIsChecked, DBDataType.DBBooleanValue));
+                        sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.CheckWhenParentIsChecked, DBDataType.Boolean));
                         sbQueryStr.Append(", IsSetByPhysician=");
-                        sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.IsSetByPhysician, DBDataType.DBBooleanValue));
+                        sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.IsSetByPhysician, DBDataType.Boolean));
                     }
                 }
                 if (intervPlanCategorySchema != null)
                 {
                     sbQueryStr.Append(", HasAdherenceToPlan=");
-                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasAdherenceToPlan, DBDataType.DBBooleanValue));
+                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasAdherenceToPlan, DBDataType.Boolean));
                     sbQueryStr.Append(", HasPlanWasSuccessful=");
-                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasPlanWasSuccessful, DBDataType.DBBooleanValue));
+                    sbQueryStr.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasPlanWasSuccessful, DBDataType.Boolean));
                 }
                 sbQueryStr.Append(" WHERE Id="); sbQueryStr.Append(categorySchema.CategorySchemaID);
             }
@@ -2334,18 +2333,18 @@ namespace BelviVex.Intervention.DAL
                 sbQueryStr.Append(", ValueOffsetX, StartOnNewPage ");
 
                 sbQueryStr2.Append(categorySchema.CategorySchemaID); sbQueryStr2.Append(", ");
-                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.Title, DBDataType.DBStringValue)); sbQueryStr2.Append(", ");
-                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.VariableName, DBDataType.DBStringValue)); sbQueryStr2.Append(", ");
+                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.Title, DBDataType.Text)); sbQueryStr2.Append(", ");
+                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.VariableName, DBDataType.Text)); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append(categorySchemaOrderInList); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append(categorySchemaHasListItemEnumInt); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append((int)categorySchema.DisplayModeForListItems); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append((int)categorySchema.DisplayModeOnYesNoForSubcategories); sbQueryStr2.Append(", ");
-                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.DisplaySubcategoriesInPanel, DBDataType.DBBooleanValue)); sbQueryStr2.Append(", ");
+                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.DisplaySubcategoriesInPanel, DBDataType.Boolean)); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append(categorySchema.TitleTextFontSize); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append((int)categorySchema.TitleTextStyle); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append(categorySchema.ValuesTextFontSize); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append((int)categorySchema.ValuesTextStyle); sbQueryStr2.Append(", ");
-                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.IsValueBelowTitle, DBDataType.DBBooleanValue)); sbQueryStr2.Append(", ");
+                sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.IsValueBelowTitle, DBDataType.Boolean)); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append(categorySchema.DistanceFromCategoyAbove.ToString()); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append(categorySchema.TitleOffsetX.ToString()); sbQueryStr2.Append(", ");
                 sbQueryStr2.Append(categorySchema.TitleMaxWidth.ToString()); sbQueryStr2.Append(", ");
@@ -2355,7 +2354,7 @@ namespace BelviVex.Intervention.DAL
                 if (intervPlanCategorySchema == null || categorySchema.Level > 1)
                 {
                     sbQueryStr.Append(", "); sbQueryStr.Append(categorySchemaIdFldName);
-                    sbQueryStr2.Append(", "); sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.IntervPlanQuestSchema.SchemaID, DBDataType.DBLongValue));
+                    sbQueryStr2.Append(", "); sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.IntervPlanQuestSchema.SchemaID, DBDataType.Numeric));
 
                     sbQueryStr.Append(", RootCategoryId");
                     sbQueryStr2.Append(", "); sbQueryStr2.Append(categorySchema.Level >= minLevelWithRootCategory ? rootCategorySchema.CategorySchemaID.ToString() : "NULL");
@@ -2370,7 +2369,7 @@ namespace BelviVex.Intervention.DAL
                     sbQueryStr2.Append(", "); sbQueryStr2.Append(categorySchema.ValueDataType == null ? "NULL" : categorySchema.ValueDataType.Id.ToString());
                     sbQueryStr.Append(", IsSeparatorLine");
                     sbQueryStr2.Append(", ");
-                    sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.IsSeparatorLine, DBDataType.DBBooleanValue));
+                    sbQueryStr2.Append(HelperDBFunctions.ToDBValue(categorySchema.IsSeparatorLine, DBDataType.Boolean));
                     sbQueryStr.Append(", DisplayCategoryOnlyOnPrint");
                     sbQueryStr2.Append(", ");
                     sbQueryStr2.Append(categorySchema.DisplayCategoryOnlyOnPrint ? 1 : 0);
@@ -2379,10 +2378,10 @@ namespace BelviVex.Intervention.DAL
                     {
                         sbQueryStr.Append(", CheckWhenParentIsChecked");
                         sbQueryStr2.Append(", ");
-                        sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.CheckWhenParentIsChecked, DBDataType.DBBooleanValue));
+                        sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.CheckWhenParentIsChecked, DBDataType.Boolean));
                         sbQueryStr.Append(", IsSetByPhysician");
                         sbQueryStr2.Append(", ");
-                        sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.IsSetByPhysician, DBDataType.DBBooleanValue));
+                        sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.IsSetByPhysician, DBDataType.Boolean));
                     }
 
                 }//END: if (intervPlanCategorySchema == null || categorySchema.Level > 1)
@@ -2391,11 +2390,11 @@ namespace BelviVex.Intervention.DAL
                 {
                     sbQueryStr.Append(", HasAdherenceToPlan");
                     sbQueryStr2.Append(", ");
-                    sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasAdherenceToPlan, DBDataType.DBBooleanValue));
+                    sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasAdherenceToPlan, DBDataType.Boolean));
 
                     sbQueryStr.Append(", HasPlanWasSuccessful");
                     sbQueryStr2.Append(", ");
-                    sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasPlanWasSuccessful, DBDataType.DBBooleanValue));
+                    sbQueryStr2.Append(HelperDBFunctions.ToDBValue(intervPlanCategorySchema.HasPlanWasSuccessful, DBDataType.Boolean));
                 }//END: if (intervPlanCategorySchema != null)
                             
                 sbQueryStr.Append(") ");
@@ -2428,13 +2427,13 @@ namespace BelviVex.Intervention.DAL
             try
             {
                 // Unlike the other methods, this opens the connection with the first flag false.
-                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(intervDBConnOptions, SpirolaDBConnection.DatabaseType.SPIROLA_ADMINISTRATIVE_DATABASE, false, false);
+                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(intervDBConnOptions, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, false, false);
                 DeleteIntervPlanQuest(spirolaDBConnection, intervPlanQuestId, isDeletingIntervPlan);
                 return true;
             }
             catch (IgnoredExceptionForTesting exception)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Read, exception, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, exception, false);
                 return false;
             }
             finally
@@ -2588,7 +2587,7 @@ namespace BelviVex.Intervention.DAL
                             sbMsg.Append("You can create new administrative database by selecting 'File/Select Administrative Database' menu item, and then by pressing on button 'Create New Administrative Database'.");
                         }
 
-                        ExceptionProcessor.ThrowSpirolsException(sbMsg.ToString()); 
+                        ExceptionProcessor.ThrowTalmerixException(sbMsg.ToString()); 
                         
                     }
                     else
@@ -2635,7 +2634,7 @@ namespace BelviVex.Intervention.DAL
                         sbMsg.Append(" already contains a reord for ");
                         sbMsg.Append(schemaFriendlySchemaName);
                         sbMsg.Append("schema!");
-                        ExceptionProcessor.ThrowSpirolsException(sbMsg.ToString());
+                        ExceptionProcessor.ThrowTalmerixException(sbMsg.ToString());
                     }
                     else
                     {
@@ -2918,7 +2917,7 @@ namespace BelviVex.Intervention.DAL
                                 //The parentCategorySchema with the given Id cannot be loaded
                                 if (parentCategorySchemaPreserved == null)
                                 {
-                                    ExceptionProcessor.ThrowSpirolsException(string.Format("Category schema with Id:{0} does not have valid value specified in column {1} in table 'IntervPlanCategory2_Schema' of database {2}!",
+                                    ExceptionProcessor.ThrowTalmerixException(string.Format("Category schema with Id:{0} does not have valid value specified in column {1} in table 'IntervPlanCategory2_Schema' of database {2}!",
                                         schema_Id, parentCategorySchemaIdFld, spirolaDBConnection.DatabaseInfo.DBConnectionOptions.GetFriendlyDescription()));
                                 }
                             }//END: if (tempSchemaCategory != null)
@@ -3291,7 +3290,7 @@ namespace BelviVex.Intervention.DAL
             {
                 // With the last argument true, the error handler decides whether to rethrow. If it
                 // returns, the method returns whatever schema was built, possibly null.
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Read, exception, true);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, exception, true);
             }
             return retPlanQuestSchema;
         }//END: method LoadCreateIntervPlanQuestSchema
@@ -3438,7 +3437,7 @@ namespace BelviVex.Intervention.DAL
             }
             catch (IgnoredExceptionForTesting exception)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Write, exception, true);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exception, true);
             }
         }//END: method TransferPlanQuestBetweenDBs
 

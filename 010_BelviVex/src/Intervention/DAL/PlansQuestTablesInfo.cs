@@ -1,6 +1,4 @@
-using BelviVex.Generic;
 using BelviVex.DB;
-using BelviVex.DB.DbConnections;
 
 namespace BelviVex.Intervention.DAL
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Base_Lib;
 using Base_Lib.UserControls;
-using Base_Lib.Utilities;
 
 namespace BelviVex.Intervention.Forms
 {

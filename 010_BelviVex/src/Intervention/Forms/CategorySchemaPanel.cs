@@ -9,11 +9,9 @@ using System.Windows.Forms;
 
 using Base_Lib.Styles;
 using Base_Lib.Printing;
-using Base_Lib.ObjectPools;
 
 using BelviVex.Settings;
 
-using BelviVex.Intervention.UserControls;
 using Base_Lib.UserControls;
 
 using BelviVex.Intervention.BOL;

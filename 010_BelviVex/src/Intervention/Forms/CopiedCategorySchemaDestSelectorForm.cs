@@ -9,13 +9,13 @@ namespace BelviVex.Intervention.Forms {
    /// caller gets back the chosen location, or null.
    /// </summary>
    public class CopiedCategorySchemaDestSelectorForm : FormBase, CategorySchemaPanel.CategorySchemaPanelUser {
-      private SpirolaButton button_CopyCategory;
-      private SpirolaButton button_Cancel;
-      private SpirolaGroupBox groupBox_Destination;
-      private SpirolaGroupBox groupBox_CopiedCategory;
+      private NorvovikButton button_CopyCategory;
+      private NorvovikButton button_Cancel;
+      private NorvovikGroupBox groupBox_Destination;
+      private NorvovikGroupBox groupBox_CopiedCategory;
       private CategorySchemaPanel categorySchemaPanel;
       private CopiedCategorySchemaDestSelectorTreeView copiedCategorySchemaDestSelectorTreeView;
-      private SpirolaLabelValue_M labelValue_Instructions;
+      private NorvovikLabelValue_M labelValue_Instructions;
 
       protected IntervPlanQuestCategorySchema _categorySchema_Src;
       protected IntervPlanQuestCategorySchema _categorySchema_Copy;
@@ -33,13 +33,13 @@ namespace BelviVex.Intervention.Forms {
       #region Designer generated code
 
       private void InitializeComponent() {
-         this.button_CopyCategory = new Base_Lib.UserControls.SpirolaButton();
-         this.button_Cancel = new Base_Lib.UserControls.SpirolaButton();
-         this.groupBox_Destination = new Base_Lib.UserControls.SpirolaGroupBox();
+         this.button_CopyCategory = new Base_Lib.UserControls.NorvovikButton();
+         this.button_Cancel = new Base_Lib.UserControls.NorvovikButton();
+         this.groupBox_Destination = new Base_Lib.UserControls.NorvovikGroupBox();
          this.copiedCategorySchemaDestSelectorTreeView = new BelviVex.Intervention.Forms.CopiedCategorySchemaDestSelectorTreeView();
-         this.groupBox_CopiedCategory = new Base_Lib.UserControls.SpirolaGroupBox();
+         this.groupBox_CopiedCategory = new Base_Lib.UserControls.NorvovikGroupBox();
          this.categorySchemaPanel = new BelviVex.Intervention.Forms.CategorySchemaPanel();
-         this.labelValue_Instructions = new Base_Lib.UserControls.SpirolaLabelValue_M();
+         this.labelValue_Instructions = new Base_Lib.UserControls.NorvovikLabelValue_M();
          this.groupBox_Destination.SuspendLayout();
          this.groupBox_CopiedCategory.SuspendLayout();
          this.SuspendLayout();

@@ -4,14 +4,9 @@ using System.Windows.Forms;
 using Base_Lib;
 using Base_Lib.Styles;
 using Base_Lib.UserControls.GridViews;
-using Base_Lib.UserControls.Common;
-using Base_Lib.Menu_Mgmt;
 using BelviVex.Intervention;
-using BelviVex.Intervention.Administration;
-using BelviVex.Intervention.Administration.BOL;
 using Base_Lib.Drawing;
-using Base_Lib.UserControls.BasicComponents;
-using BelviVex.Intervention.BOL.Questionnaires.IntervQuestionnaireSchema.QuestCoverPageObjects;
+using static BelviVex.Intervention.BOL.Questionnaires.IntervQuestionnaireSchema.QuestCoverPageObjects;
 
 namespace BelviVex.Intervention.Forms
 {
@@ -39,7 +34,7 @@ namespace BelviVex.Intervention.Forms
 			_instrLinesCoverPageObject = instrLinesCoverPageObject;
 
 			// Initialize the grid with common visualization styles and buttons
-			InitializeDataGridView(true, false, true, DataGridViewTriState.True, ControlStyles.DataGridViewStylesWithMediumFonts);
+			InitializeDataGridView(true, false, true, DataGridViewTriState.True, Base_Lib.Styles.ControlStyles.DataGridViewStylesWithMediumFonts);
 			SelectionMode = DataGridViewSelectionMode.CellSelect;
 			MultiSelect = false;
 			// Cells change only from code, so the Modify and Delete button columns act as commands

@@ -5,11 +5,10 @@ using System.Collections.Generic;
 
 
 using BelviVex.Intervention.BOL.Questionnaires;
-using BelviVex.Intervention.BOL.IntervPlanQuestSchema.PlanQuestCoverPageObjects;
+using static BelviVex.Intervention.BOL.IntervPlanQuestSchema.PlanQuestCoverPageObjects;
 using BelviVex.Intervention.DAL;
 
 using Base_Lib.UserControls;
-using Base_Lib.DataBinding;
 using Base_Lib;
 using Base_Lib.ExceptionHandling;
 using Base_Lib.DB;
@@ -240,35 +239,35 @@ namespace BelviVex.Intervention.Forms
         /// <summary>
         /// "Close" button
         /// </summary>
-        private SpirolaButton button_Close;
+        private NorvovikButton button_Close;
         /// <summary>
         /// "Apply" button
         /// </summary>
-        private SpirolaButton button_Apply;
+        private NorvovikButton button_Apply;
         /// <summary>
         /// groupbox za koji su spojena sva polja za modifikaciju cover page controla u ovoj klasi.
         /// </summary>
-        private Base_Lib.UserControls.SpirolaGroupBox groupBox_Main;
-        private SpirolaLabel_M label_DistFromElementAbove;
-        private SpirolaSingleLineTextBox textBox_Text;
-        private SpirolaLabel_M label_Text;
-        private SpirolaSingleLineTextBox textBox_DistFromElementAbove;
-        private SpirolaSingleLineTextBox textBox_Y_Coord;
-        private SpirolaLabel_M label_Y_Coord;
-        private SpirolaSingleLineTextBox textBox_X_Coord;
-        private SpirolaLabel_M label_X_Coord;
-        private SpirolaCheckBox checkBox_CenterElement;
-        private SpirolaLabel_M label_CenterElement;
-        private SpirolaSingleLineTextBox textBox_Width;
-        private SpirolaLabel_M label_Width;
-        private SpirolaSingleLineTextBox textBox_FilePath;
-        private SpirolaLabel_M label_FilePath;
-        private SpirolaButton button_SelectFile;
-        private SpirolaCheckBox checkBox_ShowLogo;
-        private SpirolaLabel_M label_ShowLogo;
-        private SpirolaComboBox comboBox_NumberOfDigitsInID;
-        private SpirolaLabel_M label_NumberOfDigitsInID;
-        private SpirolaButton button_AddInstructionLine;
+        private Base_Lib.UserControls.NorvovikGroupBox groupBox_Main;
+        private NorvovikLabel_M label_DistFromElementAbove;
+        private NorvovikSingleLineTextBox textBox_Text;
+        private NorvovikLabel_M label_Text;
+        private NorvovikSingleLineTextBox textBox_DistFromElementAbove;
+        private NorvovikSingleLineTextBox textBox_Y_Coord;
+        private NorvovikLabel_M label_Y_Coord;
+        private NorvovikSingleLineTextBox textBox_X_Coord;
+        private NorvovikLabel_M label_X_Coord;
+        private NorvovikCheckBox checkBox_CenterElement;
+        private NorvovikLabel_M label_CenterElement;
+        private NorvovikSingleLineTextBox textBox_Width;
+        private NorvovikLabel_M label_Width;
+        private NorvovikSingleLineTextBox textBox_FilePath;
+        private NorvovikLabel_M label_FilePath;
+        private NorvovikButton button_SelectFile;
+        private NorvovikCheckBox checkBox_ShowLogo;
+        private NorvovikLabel_M label_ShowLogo;
+        private NorvovikComboBox comboBox_NumberOfDigitsInID;
+        private NorvovikLabel_M label_NumberOfDigitsInID;
+        private NorvovikButton button_AddInstructionLine;
         private System.Windows.Forms.Panel panel_InstructionLinesGridView;
         /// <summary>
         /// Grid view za prikaz linija instrukcija.
@@ -639,7 +638,7 @@ namespace BelviVex.Intervention.Forms
                 bool dispose_OrigLogoImage = (this._logoCoverPageObject.LogoImage != null && this._logoCoverPageObject.LogoImage != origLogoCoverPageObject.LogoImage);
 
                 this._coverPageObject_OnOpen.CopyFrom(this._currCoverPageObject);
-                if (!IntervPlanQuestDao.SaveIntervPlanQuestLogoCoverPageObject(this._questionnaireCoverPagePanel.QuestSchema, SpirolaDBConnection.DatabaseType.Oracle, dispose_OrigLogoImage))
+                if (!IntervPlanQuestDao.SaveIntervPlanQuestLogoCoverPageObject(this._questionnaireCoverPagePanel.QuestSchema, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, dispose_OrigLogoImage))
                 {
                     origLogoCoverPageObject.LogoImage = origLogoImage;
                 }
@@ -725,7 +724,7 @@ namespace BelviVex.Intervention.Forms
                         maxValue = this._currCoverPageObject.MAX_Y;
                     }
                     else
-                        ExceptionProcessor.ThrowSpirolsException("Error:unhandled textbox!");
+                        ExceptionProcessor.ThrowTalmerixException("Error:unhandled textbox!");
 
                     if (text == string.Empty)
                     {
@@ -807,7 +806,7 @@ namespace BelviVex.Intervention.Forms
         private void button_SelectFile_Click(object sender, EventArgs e)
         {
             DialogResult dialogRes;
-            OpenFileDialog openFileDialog = HelperFunctions.ShowOpenFileDialog("Select logo image file", null, null, HelperFunctions.FileDialogFilter.Image, false, out dialogRes);
+            OpenFileDialog openFileDialog = HelperFunctions.ShowOpenFileDialog("Select logo image file", null, null, HelperFunctions.FileDialogFilter.ImageFiles, false, out dialogRes);
             if (dialogRes != DialogResult.OK || openFileDialog.FileName == null || openFileDialog.FileName == string.Empty)
             {
             }
@@ -981,29 +980,29 @@ namespace BelviVex.Intervention.Forms
         /// </summary>
         private void InitializeComponent()
         {
-            this.button_Close = new SpirolaButton();
-            this.button_Apply = new SpirolaButton();
-            this.groupBox_Main = new Base_Lib.UserControls.SpirolaGroupBox();
-            this.label_DistFromElementAbove = new SpirolaLabel_M();
-            this.textBox_DistFromElementAbove = new SpirolaSingleLineTextBox();
-            this.textBox_Text = new SpirolaSingleLineTextBox();
-            this.label_Text = new SpirolaLabel_M();
-            this.textBox_Y_Coord = new SpirolaSingleLineTextBox();
-            this.label_Y_Coord = new SpirolaLabel_M();
-            this.textBox_X_Coord = new SpirolaSingleLineTextBox();
-            this.label_X_Coord = new SpirolaLabel_M();
-            this.checkBox_CenterElement = new SpirolaCheckBox();
-            this.label_CenterElement = new SpirolaLabel_M();
-            this.textBox_Width = new SpirolaSingleLineTextBox();
-            this.label_Width = new SpirolaLabel_M();
-            this.button_SelectFile = new SpirolaButton();
-            this.textBox_FilePath = new SpirolaSingleLineTextBox();
-            this.label_FilePath = new SpirolaLabel_M();
-            this.checkBox_ShowLogo = new SpirolaCheckBox();
-            this.label_ShowLogo = new SpirolaLabel_M();
-            this.comboBox_NumberOfDigitsInID = new SpirolaComboBox();
-            this.label_NumberOfDigitsInID = new SpirolaLabel_M();
-            this.button_AddInstructionLine = new SpirolaButton();
+            this.button_Close = new NorvovikButton();
+            this.button_Apply = new NorvovikButton();
+            this.groupBox_Main = new Base_Lib.UserControls.NorvovikGroupBox();
+            this.label_DistFromElementAbove = new NorvovikLabel_M();
+            this.textBox_DistFromElementAbove = new NorvovikSingleLineTextBox();
+            this.textBox_Text = new NorvovikSingleLineTextBox();
+            this.label_Text = new NorvovikLabel_M();
+            this.textBox_Y_Coord = new NorvovikSingleLineTextBox();
+            this.label_Y_Coord = new NorvovikLabel_M();
+            this.textBox_X_Coord = new NorvovikSingleLineTextBox();
+            this.label_X_Coord = new NorvovikLabel_M();
+            this.checkBox_CenterElement = new NorvovikCheckBox();
+            this.label_CenterElement = new NorvovikLabel_M();
+            this.textBox_Width = new NorvovikSingleLineTextBox();
+            this.label_Width = new NorvovikLabel_M();
+            this.button_SelectFile = new NorvovikButton();
+            this.textBox_FilePath = new NorvovikSingleLineTextBox();
+            this.label_FilePath = new NorvovikLabel_M();
+            this.checkBox_ShowLogo = new NorvovikCheckBox();
+            this.label_ShowLogo = new NorvovikLabel_M();
+            this.comboBox_NumberOfDigitsInID = new NorvovikComboBox();
+            this.label_NumberOfDigitsInID = new NorvovikLabel_M();
+            this.button_AddInstructionLine = new NorvovikButton();
             this.panel_InstructionLinesGridView = new System.Windows.Forms.Panel();
             this.groupBox_Main.SuspendLayout();
             this.SuspendLayout();

@@ -17,31 +17,31 @@ namespace BelviVex.Intervention.Forms
 
         private void InitializeComponent()
         {
-            this.groupBox_CategoryValues = new Base_Lib.UserControls.SpirolaGroupBox();
-            this.groupBox_Values = new Base_Lib.UserControls.SpirolaGroupBox();
+            this.groupBox_CategoryValues = new Base_Lib.UserControls.NorvovikGroupBox();
+            this.groupBox_Values = new Base_Lib.UserControls.NorvovikGroupBox();
             this.tabControl_CustomDataTypeDetails = new System.Windows.Forms.TabControl();
             this.tabPage_ListItems = new System.Windows.Forms.TabPage();
             this.panel_ListOfChoices = new System.Windows.Forms.Panel();
-            this.button_AddListItem = new Base_Lib.UserControls.SpirolaButton();
-            this.button_MoveListItemDown = new Base_Lib.UserControls.SpirolaButton();
-            this.button_MoveListItemUp = new Base_Lib.UserControls.SpirolaButton();
+            this.button_AddListItem = new Base_Lib.UserControls.NorvovikButton();
+            this.button_MoveListItemDown = new Base_Lib.UserControls.NorvovikButton();
+            this.button_MoveListItemUp = new Base_Lib.UserControls.NorvovikButton();
             this.gridView_CustomDataTypeListItems = new ValueDataTypeListItemsGridView();
             this.tabPage_NumericRange = new System.Windows.Forms.TabPage();
             this.panel_NumericRange = new System.Windows.Forms.Panel();
-            this.listBox_Range = new Base_Lib.UserControls.SpirolaListBox();
-            this.label_NumericRange = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.numericTextbox_Step = new Base_Lib.UserControls.SpirolaMaskedNumericTextBox();
-            this.label_Step = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.numericTextbox_MaxValue = new Base_Lib.UserControls.SpirolaMaskedNumericTextBox();
-            this.label_MaxValue = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.numericTextbox_MinValue = new Base_Lib.UserControls.SpirolaMaskedNumericTextBox();
-            this.label_MinValue = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.label_TypeOfValues = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.comboBox_TypeOfValues = new Base_Lib.UserControls.SpirolaComboBox();
-            this.textBox_Description = new Base_Lib.UserControls.SpirolaSingleLineTextBox();
-            this.label_Description = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.button_Ok = new Base_Lib.UserControls.SpirolaButton();
-            this.button_Cancel = new Base_Lib.UserControls.SpirolaButton();
+            this.listBox_Range = new Base_Lib.UserControls.NorvovikListBox();
+            this.label_NumericRange = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.numericTextbox_Step = new Base_Lib.UserControls.NorvovikMaskedNumericTextBox();
+            this.label_Step = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.numericTextbox_MaxValue = new Base_Lib.UserControls.NorvovikMaskedNumericTextBox();
+            this.label_MaxValue = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.numericTextbox_MinValue = new Base_Lib.UserControls.NorvovikMaskedNumericTextBox();
+            this.label_MinValue = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.label_TypeOfValues = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.comboBox_TypeOfValues = new Base_Lib.UserControls.NorvovikComboBox();
+            this.textBox_Description = new Base_Lib.UserControls.NorvovikSingleLineTextBox();
+            this.label_Description = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.button_Ok = new Base_Lib.UserControls.NorvovikButton();
+            this.button_Cancel = new Base_Lib.UserControls.NorvovikButton();
             this.groupBox_CategoryValues.SuspendLayout();
             this.tabControl_CustomDataTypeDetails.SuspendLayout();
             this.tabPage_ListItems.SuspendLayout();
@@ -213,12 +213,12 @@ namespace BelviVex.Intervention.Forms
             this.numericTextbox_Step.MaxValue = 100000D;
             this.numericTextbox_Step.MinValue = -100000D;
             this.numericTextbox_Step.Name = "numericTextbox_Step";
-            this.numericTextbox_Step.NumericValuesType = Base_Lib.UserControls.SpirolaMaskedNumericTextBox.NumericValueType.Double;
+            this.numericTextbox_Step.NumericValuesType = Base_Lib.UserControls.NorvovikMaskedNumericTextBox.NumericValueType.Double;
             this.numericTextbox_Step.Size = new System.Drawing.Size(109, 24);
             this.numericTextbox_Step.TabIndex = 5;
-            this.numericTextbox_Step.PerformAdditionalValidation += new Base_Lib.UserControls.SpirolaMaskedNumericTextBox.PerformAdditionalValidationDelegate(this.numericTextbox_AdditionalValidation);
+            this.numericTextbox_Step.PerformAdditionalValidation += new Base_Lib.UserControls.NorvovikMaskedNumericTextBox.PerformAdditionalValidationDelegate(this.numericTextbox_AdditionalValidation);
             this.numericTextbox_Step.Validated += new System.EventHandler(this.textbox_Leave);
-            this.numericTextbox_Step.InvalidValueEnteredTextNeeded += new Base_Lib.UserControls.SpirolaMaskedNumericTextBox.InvalidValueEnteredTextNeededDelegate(this.numericTextbox_InvalidValueEnteredTextNeeded);
+            this.numericTextbox_Step.InvalidValueEnteredTextNeeded += new Base_Lib.UserControls.NorvovikMaskedNumericTextBox.InvalidValueEnteredTextNeededDelegate(this.numericTextbox_InvalidValueEnteredTextNeeded);
             // 
             // label_Step
             // 
@@ -238,12 +238,12 @@ namespace BelviVex.Intervention.Forms
             this.numericTextbox_MaxValue.MaxValue = 100000D;
             this.numericTextbox_MaxValue.MinValue = 0D;
             this.numericTextbox_MaxValue.Name = "numericTextbox_MaxValue";
-            this.numericTextbox_MaxValue.NumericValuesType = Base_Lib.UserControls.SpirolaMaskedNumericTextBox.NumericValueType.Double;
+            this.numericTextbox_MaxValue.NumericValuesType = Base_Lib.UserControls.NorvovikMaskedNumericTextBox.NumericValueType.Double;
             this.numericTextbox_MaxValue.Size = new System.Drawing.Size(109, 24);
             this.numericTextbox_MaxValue.TabIndex = 3;
-            this.numericTextbox_MaxValue.PerformAdditionalValidation += new Base_Lib.UserControls.SpirolaMaskedNumericTextBox.PerformAdditionalValidationDelegate(this.numericTextbox_AdditionalValidation);
+            this.numericTextbox_MaxValue.PerformAdditionalValidation += new Base_Lib.UserControls.NorvovikMaskedNumericTextBox.PerformAdditionalValidationDelegate(this.numericTextbox_AdditionalValidation);
             this.numericTextbox_MaxValue.Validated += new System.EventHandler(this.textbox_Leave);
-            this.numericTextbox_MaxValue.InvalidValueEnteredTextNeeded += new Base_Lib.UserControls.SpirolaMaskedNumericTextBox.InvalidValueEnteredTextNeededDelegate(this.numericTextbox_InvalidValueEnteredTextNeeded);
+            this.numericTextbox_MaxValue.InvalidValueEnteredTextNeeded += new Base_Lib.UserControls.NorvovikMaskedNumericTextBox.InvalidValueEnteredTextNeededDelegate(this.numericTextbox_InvalidValueEnteredTextNeeded);
             // 
             // label_MaxValue
             // 
@@ -263,12 +263,12 @@ namespace BelviVex.Intervention.Forms
             this.numericTextbox_MinValue.MaxValue = 100000D;
             this.numericTextbox_MinValue.MinValue = 0D;
             this.numericTextbox_MinValue.Name = "numericTextbox_MinValue";
-            this.numericTextbox_MinValue.NumericValuesType = Base_Lib.UserControls.SpirolaMaskedNumericTextBox.NumericValueType.Double;
+            this.numericTextbox_MinValue.NumericValuesType = Base_Lib.UserControls.NorvovikMaskedNumericTextBox.NumericValueType.Double;
             this.numericTextbox_MinValue.Size = new System.Drawing.Size(109, 24);
             this.numericTextbox_MinValue.TabIndex = 1;
-            this.numericTextbox_MinValue.PerformAdditionalValidation += new Base_Lib.UserControls.SpirolaMaskedNumericTextBox.PerformAdditionalValidationDelegate(this.numericTextbox_AdditionalValidation);
+            this.numericTextbox_MinValue.PerformAdditionalValidation += new Base_Lib.UserControls.NorvovikMaskedNumericTextBox.PerformAdditionalValidationDelegate(this.numericTextbox_AdditionalValidation);
             this.numericTextbox_MinValue.Validated += new System.EventHandler(this.textbox_Leave);
-            this.numericTextbox_MinValue.InvalidValueEnteredTextNeeded += new Base_Lib.UserControls.SpirolaMaskedNumericTextBox.InvalidValueEnteredTextNeededDelegate(this.numericTextbox_InvalidValueEnteredTextNeeded);
+            this.numericTextbox_MinValue.InvalidValueEnteredTextNeeded += new Base_Lib.UserControls.NorvovikMaskedNumericTextBox.InvalidValueEnteredTextNeededDelegate(this.numericTextbox_InvalidValueEnteredTextNeeded);
             // 
             // label_MinValue
             // 
@@ -364,30 +364,30 @@ namespace BelviVex.Intervention.Forms
             this.ResumeLayout(false);
         }
 
-        private Base_Lib.UserControls.SpirolaGroupBox groupBox_CategoryValues;
-        private Base_Lib.UserControls.SpirolaButton button_Ok;
-        private Base_Lib.UserControls.SpirolaButton button_Cancel;
-        private Base_Lib.UserControls.SpirolaLabel_M label_Description;
-        private Base_Lib.UserControls.SpirolaSingleLineTextBox textBox_Description;
-        private Base_Lib.UserControls.SpirolaLabel_M label_TypeOfValues;
-        private Base_Lib.UserControls.SpirolaComboBox comboBox_TypeOfValues;
+        private Base_Lib.UserControls.NorvovikGroupBox groupBox_CategoryValues;
+        private Base_Lib.UserControls.NorvovikButton button_Ok;
+        private Base_Lib.UserControls.NorvovikButton button_Cancel;
+        private Base_Lib.UserControls.NorvovikLabel_M label_Description;
+        private Base_Lib.UserControls.NorvovikSingleLineTextBox textBox_Description;
+        private Base_Lib.UserControls.NorvovikLabel_M label_TypeOfValues;
+        private Base_Lib.UserControls.NorvovikComboBox comboBox_TypeOfValues;
         private System.Windows.Forms.TabControl tabControl_CustomDataTypeDetails;
         private System.Windows.Forms.TabPage tabPage_NumericRange;
         private System.Windows.Forms.TabPage tabPage_ListItems;
         private System.Windows.Forms.Panel panel_ListOfChoices;
         private System.Windows.Forms.Panel panel_NumericRange;
-        private Base_Lib.UserControls.SpirolaLabel_M label_MinValue;
-        private Base_Lib.UserControls.SpirolaMaskedNumericTextBox numericTextbox_MinValue;
-        private Base_Lib.UserControls.SpirolaMaskedNumericTextBox numericTextbox_MaxValue;
-        private Base_Lib.UserControls.SpirolaLabel_M label_MaxValue;
-        private Base_Lib.UserControls.SpirolaMaskedNumericTextBox numericTextbox_Step;
-        private Base_Lib.UserControls.SpirolaLabel_M label_Step;
-        private Base_Lib.UserControls.SpirolaLabel_M label_NumericRange;
-        private Base_Lib.UserControls.SpirolaListBox listBox_Range;
-        private Base_Lib.UserControls.SpirolaGroupBox groupBox_Values;
+        private Base_Lib.UserControls.NorvovikLabel_M label_MinValue;
+        private Base_Lib.UserControls.NorvovikMaskedNumericTextBox numericTextbox_MinValue;
+        private Base_Lib.UserControls.NorvovikMaskedNumericTextBox numericTextbox_MaxValue;
+        private Base_Lib.UserControls.NorvovikLabel_M label_MaxValue;
+        private Base_Lib.UserControls.NorvovikMaskedNumericTextBox numericTextbox_Step;
+        private Base_Lib.UserControls.NorvovikLabel_M label_Step;
+        private Base_Lib.UserControls.NorvovikLabel_M label_NumericRange;
+        private Base_Lib.UserControls.NorvovikListBox listBox_Range;
+        private Base_Lib.UserControls.NorvovikGroupBox groupBox_Values;
         private ValueDataTypeListItemsGridView gridView_CustomDataTypeListItems;
-        private Base_Lib.UserControls.SpirolaButton button_MoveListItemUp;
-        private Base_Lib.UserControls.SpirolaButton button_MoveListItemDown;
-        private Base_Lib.UserControls.SpirolaButton button_AddListItem;
+        private Base_Lib.UserControls.NorvovikButton button_MoveListItemUp;
+        private Base_Lib.UserControls.NorvovikButton button_MoveListItemDown;
+        private Base_Lib.UserControls.NorvovikButton button_AddListItem;
     }
 }

@@ -45,10 +45,10 @@ namespace BelviVex.Intervention.Forms
             {
                 // Create mode builds both candidate types up front, so switching between them
                 // keeps what was entered for each.
-                _listItemsCustomDataType = new CustomDataType(HelperFunctions.GenerateID(), 1000000, "Choices: Choice 1; Choice 2", CustomDataType.DataTypeEnum.ListOfChoices, CustomDataType.ControlTypeEnum.Combobox, false, true, null);
+                _listItemsCustomDataType = new CustomDataType(HelperFunctions.GenerateID(), 1000000, "Choices: Choice 1; Choice 2", CustomDataType.DataTypeEnum.UNNUMBERED_LIST_TYPE, CustomDataType.ControlTypeEnum.LIST_CNTRL, false, true, null);
                 _listItemsCustomDataType.CustomListItems.Add(new CustomDataType.CustomListItem(HelperFunctions.GenerateID(), "Choice 1", 0));
                 _listItemsCustomDataType.CustomListItems.Add(new CustomDataType.CustomListItem(HelperFunctions.GenerateID(), "Choice 2", 1));
-                _numericCustomDataType = new CustomDataType(HelperFunctions.GenerateID(), 1000000, "Numeric Range: 0; 0.5; 1", CustomDataType.DataTypeEnum.Numeric, CustomDataType.ControlTypeEnum.Combobox, false, false, new CustomDataType.NumericDataTypeInfo(0, 1, 0.5));
+                _numericCustomDataType = new CustomDataType(HelperFunctions.GenerateID(), 1000000, "Numeric Range: 0; 0.5; 1", CustomDataType.DataTypeEnum.FLOAT_TYPE, CustomDataType.ControlTypeEnum.LIST_CNTRL, false, false, new CustomDataType.NumericDataTypeInfo(0, 1, 0.5));
                 _currCustomDataType = _listItemsCustomDataType;
             }
             else
@@ -270,11 +270,11 @@ namespace BelviVex.Intervention.Forms
             }
         }
 
-        private void numericTextbox_AdditionalValidation(object sender, SpirolaMaskedNumericTextBox.AdditionalValidationEventArgs e)
+        private void numericTextbox_AdditionalValidation(object sender, NorvovikMaskedNumericTextBox.AdditionalValidationEventArgs e)
         {
             if (_tempDisableEvents || _currCustomDataType != _numericCustomDataType) return;
 
-            SpirolaMaskedNumericTextBox senderTextbox = sender as SpirolaMaskedNumericTextBox;
+            NorvovikMaskedNumericTextBox senderTextbox = sender as NorvovikMaskedNumericTextBox;
             if (senderTextbox == null) return;
 
             double numericValue = (double)senderTextbox.NumericValue;
@@ -295,7 +295,7 @@ namespace BelviVex.Intervention.Forms
         {
             if (_tempDisableEvents) return;
 
-            SpirolaMaskedNumericTextBox senderTextbox = sender as SpirolaMaskedNumericTextBox;
+            NorvovikMaskedNumericTextBox senderTextbox = sender as NorvovikMaskedNumericTextBox;
 
             if (senderTextbox != null)
             {
@@ -327,7 +327,7 @@ namespace BelviVex.Intervention.Forms
                     // The highlight is restored once the modal message box closes. An empty
                     // description leaves DisplayName unchanged.
                     Color tempControlColor = textBox_Description.BackColor;
-                    textBox_Description.BackColor = Styles.ControlStyles.InvalidInputControlBackColor;
+                    textBox_Description.BackColor = Base_Lib.Styles.ControlStyles.InvalidInputControlBackColor;
                     textBox_Description.Focus();
                     CustomMessageBox.Show(String.Format("The field '{0}' cannot be empty!", label_Description.Text), "Invalid value...", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     textBox_Description.BackColor = tempControlColor;

@@ -7,7 +7,7 @@ using Base_Lib.AsyncTasks;
 using Base_Lib.ExceptionHandling;
 using Base_Lib.UserControls;
 
-using NorvovikDataProviderBase.DB;
+using SpirolaDataProviderBase.DB;
 
 using BelviVex.Intervention.BOL;
 using BelviVex.Intervention.BOL.IntervPlans;
@@ -18,7 +18,7 @@ using BelviVex.Intervention.BOL.Session;
 using BelviVex.Intervention.DAL;
 using BelviVex.Participant.BOL;
 
-using DatabaseType = Base_Lib.DB.NorvovikDBConnection.DatabaseType;
+using DatabaseType = Base_Lib.DB.SpirolaDBConnection.DatabaseType;
 
 namespace BelviVex.Intervention.Forms
 {
@@ -46,27 +46,27 @@ namespace BelviVex.Intervention.Forms
                 if (isPlanSchemaDesigner)
                 {
                     _currIntervPlanSchema =
-                        (IntervPlanSchema) IntervPlanQuestDao.LoadIntervPlanQuestSchema(intervDBConnOptions, DatabaseType.MSACCESS, SessionRequestsType.IntervPlanAllCategories, true);
+                        (IntervPlanSchema) IntervPlanQuestDao.LoadIntervPlanQuestSchema(intervDBConnOptions, DatabaseType.SpirolaAdminDB, SessionRequestsType.IntervPlanAllCategories, true);
                     _currPlanQuestSchema = _currIntervPlanSchema;
                     intervPlanQuest = new IntervPlan(_currIntervPlanSchema, (ParticipantInfoBasic)null);
-                     intervPlanQuestFormsOptions = new IntervPlanFormsOptions(this, DatabaseType.MSACCESS, printManager,
+                     intervPlanQuestFormsOptions = new IntervPlanFormsOptions(this, DatabaseType.SpirolaAdminDB, printManager,
                                                                              true, true, SessionRequestsType.IntervPlanAllCategories);
                 }
                 else
                 {
                     _currQuestSchema =
                         (IntervQuestionnaireSchema)
-                        IntervPlanQuestDao.LoadIntervPlanQuestSchema(intervDBConnOptions, DatabaseType.MSACCESS,
+                        IntervPlanQuestDao.LoadIntervPlanQuestSchema(intervDBConnOptions, DatabaseType.SpirolaAdminDB,
                                                                      SessionRequestsType.QuestionnaireRequests, true);
                     _currPlanQuestSchema = _currQuestSchema;
                     intervPlanQuest = new IntervQuestionnaire(_currQuestSchema, (ParticipantInfoBasic)null);
-                    intervPlanQuestFormsOptions = new QuestFormsOptions(this, DatabaseType.MSACCESS, printManager,
+                    intervPlanQuestFormsOptions = new QuestFormsOptions(this, DatabaseType.SpirolaAdminDB, printManager,
                                                                              true, true);
                 }
             }
             else
             {
-                ExceptionProcessor.ThrowSpirolsException(
+                ExceptionProcessor.ThrowTalmerixException(
                     "Error:This block is not implemented and new plan/questionnaires cannot be designed!");
                 _currIntervPlanSchema = IntervPlanQuestDao.CreateIntervPlanSchema(intervDBConnOptions);
             }
@@ -206,7 +206,7 @@ namespace BelviVex.Intervention.Forms
             // The result goes into a field because OnPlanQuestSchemaSaved reads it after the task
             // ends. The custom data type flag is cleared only on success, so a failed save sends
             // them again next time.
-            bool result = IntervPlanQuestDao.SaveIntervPlanQuestSchema(_currPlanQuestSchema, intervPlanDetailsContainer.IdsOfDeletedCategoriesAtLevel, intervPlanDetailsContainer.CustomDataTypesWereModified, DatabaseType.MSACCESS);
+            bool result = IntervPlanQuestDao.SaveIntervPlanQuestSchema(_currPlanQuestSchema, intervPlanDetailsContainer.IdsOfDeletedCategoriesAtLevel, intervPlanDetailsContainer.CustomDataTypesWereModified, DatabaseType.SpirolaAdminDB);
             if (result)
             {
                 intervPlanDetailsContainer.CustomDataTypesWereModified = false;
@@ -217,7 +217,7 @@ namespace BelviVex.Intervention.Forms
         protected void OnPlanQuestSchemaSaved(TaskExecIsOverEventArgs e)
         {
             // Both checks are needed: the DAO result and the task's own completion status.
-            if (_questPlanSchemaSuccessfullySaved == true && e.CurrTaskCompletedStatus == TaskCompletedStatus.Success)
+            if (_questPlanSchemaSuccessfullySaved == true && e.CurrTaskCompletedStatus == TaskCompletedStatus.Completed)
             {
                 CustomMessageBox.Show(
                     String.Format("{0} template was successully saved!",

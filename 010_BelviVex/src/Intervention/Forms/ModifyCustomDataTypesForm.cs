@@ -12,12 +12,12 @@ namespace BelviVex.Intervention.Forms {
    /// reorder in _customDataTypeModificationsInfo for the caller.
    /// </summary>
    public class ModifyCustomDataTypesForm : FormBase {
-      private SpirolaGroupBox groupBox_CategoryValueDataTypes;
-      private SpirolaButton button_Close;
+      private NorvovikGroupBox groupBox_CategoryValueDataTypes;
+      private NorvovikButton button_Close;
       private ValueDataTypeGridView gridView_ValueDataTypes;
-      private SpirolaButton button_NewValeDataType;
-      private SpirolaButton button_MoveDataTypeDown;
-      private SpirolaButton button_MoveDataTypeUp;
+      private NorvovikButton button_NewValeDataType;
+      private NorvovikButton button_MoveDataTypeDown;
+      private NorvovikButton button_MoveDataTypeUp;
 
       protected CustomDataTypes _customDataTypes;
 
@@ -31,12 +31,12 @@ namespace BelviVex.Intervention.Forms {
       #region Designer generated code
 
       private void InitializeComponent() {
-         this.groupBox_CategoryValueDataTypes = new Base_Lib.UserControls.SpirolaGroupBox();
-         this.button_MoveDataTypeDown = new Base_Lib.UserControls.SpirolaButton();
-         this.button_MoveDataTypeUp = new Base_Lib.UserControls.SpirolaButton();
-         this.button_NewValeDataType = new Base_Lib.UserControls.SpirolaButton();
+         this.groupBox_CategoryValueDataTypes = new Base_Lib.UserControls.NorvovikGroupBox();
+         this.button_MoveDataTypeDown = new Base_Lib.UserControls.NorvovikButton();
+         this.button_MoveDataTypeUp = new Base_Lib.UserControls.NorvovikButton();
+         this.button_NewValeDataType = new Base_Lib.UserControls.NorvovikButton();
          this.gridView_ValueDataTypes = new BelviVex.Intervention.Forms.ValueDataTypeGridView();
-         this.button_Close = new Base_Lib.UserControls.SpirolaButton();
+         this.button_Close = new Base_Lib.UserControls.NorvovikButton();
          this.groupBox_CategoryValueDataTypes.SuspendLayout();
          ((System.ComponentModel.ISupportInitialize)(this.gridView_ValueDataTypes)).BeginInit();
          this.SuspendLayout();

@@ -78,7 +78,7 @@ namespace BelviVex.Intervention.Forms
                 _questSchema.CoverPageObjects.LogoObject.LogoImage = 
                     BelviVex.DB.LoadSaveByteArraysObjectsInAdminDB_Helper.LoadImageFromAdminDB(
                     _questSchema.IntervDBConnOptions,
-				    Base_Lib.DB.NorvovikDBConnection.DatabaseType.AccessADOX,
+				    Base_Lib.DB.SpirolaDBConnection.DatabaseType.SpirolaAdminDB,
 				    BelviVex.DB.LoadSaveByteArraysObjectsInAdminDB_Helper.DBImageTypes.QuestLogo);
 			}
 

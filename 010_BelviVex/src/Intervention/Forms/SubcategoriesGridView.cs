@@ -8,7 +8,7 @@ using Base_Lib.Styles;
 using BelviVex.Intervention.BOL;
 
 namespace BelviVex.Intervention.Forms {
-    public class SubcategoriesGridView : SpirolaAdvancedDataGridView {
+    public class SubcategoriesGridView : NorvovikAdvancedDataGridView {
         /// <summary>
         /// Wraps a category schema for binding; the grid shows its properties as columns named by
         /// ColumnNames. Only DistanceFromCategoyAbove writes back to the schema.

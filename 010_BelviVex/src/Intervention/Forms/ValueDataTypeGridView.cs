@@ -9,7 +9,7 @@ using BelviVex.Intervention.BOL;
 
 namespace BelviVex.Intervention.Forms
 {
-    public partial class ValueDataTypeGridView : SpirolaAdvancedDataGridView
+    public partial class ValueDataTypeGridView : NorvovikAdvancedDataGridView
     {
         #region CellClick Event Handling
         public delegate void ValueDataTypeGridViewCellEventHandler(Object sender, ValueDataTypeGridViewCellEventArgs e);
@@ -125,7 +125,7 @@ namespace BelviVex.Intervention.Forms
             }
 
             //Initialize the DataGridView View
-            base.InitializeDataGridView(true, true, true, DataGridViewTriState.True, ControlStyles.DataGridViewStylesWithMediumFonts);
+            base.InitializeDataGridView(true, true, true, DataGridViewTriState.True, Base_Lib.Styles.ControlStyles.DataGridViewStylesWithMediumFonts);
 
             //Set the DataSouce
             DataSource = new DataSource_DataTypes();

@@ -4,7 +4,7 @@ namespace BelviVex.Intervention.Forms
     using System.ComponentModel;
     using Base_Lib;
     using System.Windows.Forms;
-    using BelviVex.Intervention.BOL.CustomDataType;
+    using static BelviVex.Intervention.BOL.CustomDataType;
     using Base_Lib.UserControls.GridViews;
 
     public class ValueDataTypeListItemsGridView : NorvovikAdvancedDataGridView

@@ -2,16 +2,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Base_Lib;
 using SpirolaDataProviderBase.DB;
-using SpirolaDataProviderBase.DataProviders;
-using SpirolaDataProviderBase.DBHandlers;
-using SpirolaDataProviderBase.BOL;
-using BelviVex.IO;
 using BelviVex.Intervention.BOL.IntervPlans;
-using SpirolaDataProviderBase.QData;
 using BelviVex.Intervention.BOL.Session;
-using BelviVex.Intervention.BOL.StatInfosAndListeners;
-using BelviVex.Participant.Forms.ParticipantSearchForm;
-using BelviVex.Participant.Report;
 
 namespace BelviVex.Participant.BOL
 {

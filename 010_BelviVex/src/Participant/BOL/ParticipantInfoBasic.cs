@@ -30,7 +30,7 @@ namespace BelviVex.Participant.BOL
         private string _lastName = String.Empty;
         private string _middleName = String.Empty;
         private DateTime? _dateOfBirth = null;
-        private Sex _participantSex = Sex.NotRegistered;
+        private Sex _participantSex = Sex.Unknown;
         private Race _participantRace = default(Race);
         /// <summary>
         ///  Temporary check flag - might be used for control situations. Not in any way persisted to any layer 
@@ -335,11 +335,11 @@ namespace BelviVex.Participant.BOL
             /// create the sym type
             if (createPartInAdminDBIfNotExists)
             {
-                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.RetrieveInfoAndCreateIfNonExistent;
+                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.SynchronizeWithExistingRecordOrCreateNew;
             }
             else
             {
-                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.RetrieveInfoOnly;
+                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.SynchronizeWithExistingRecordOnly;
             }
 
             ParticipantInfoBasic pbasic = ParticipantInfoDao.GetParticipantInfoFromAdminDB(dbConnectionOptions, databaseType, this, synchType);   // fields are set inside the function - after retrieving the info from DB.
@@ -352,11 +352,11 @@ namespace BelviVex.Participant.BOL
             /// create the sym type
             if (createPartInAdminDBIfNotExists)
             {
-                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.RetrieveInfoAndCreateIfNonExistent;
+                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.SynchronizeWithExistingRecordOrCreateNew;
             }
             else
             {
-                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.RetrieveInfoOnly;
+                synchType = ParticipantInfoDao.PartInfoWithAdminDBSynchType.SynchronizeWithExistingRecordOnly;
             }
 
             ParticipantInfoBasic pbasic = ParticipantInfoDao.GetParticipantInfoFromAdminDB(spirolaDBConnection, this, synchType);   // fields are set inside the function - after retrieving the info from DB.
@@ -559,16 +559,16 @@ namespace BelviVex.Participant.BOL
             }
             // in addition check sex as well - but this is secondary
 
-            if (participantInfo1.ParticipantSex == Sex.NotRegistered)
+            if (participantInfo1.ParticipantSex == Sex.Unknown)
             {
                 mergedPInfo.ParticipantSex = participantInfo2.ParticipantSex;
-                if (mergedPInfo.ParticipantSex != Sex.NotRegistered)
+                if (mergedPInfo.ParticipantSex != Sex.Unknown)
                     partInfo1WasImprovedFromPartInfo2 = true;
             }
-            else if (participantInfo2.ParticipantSex == Sex.NotRegistered)
+            else if (participantInfo2.ParticipantSex == Sex.Unknown)
             {
                 mergedPInfo.ParticipantSex = participantInfo1.ParticipantSex;
-                if (mergedPInfo.ParticipantSex != Sex.NotRegistered)
+                if (mergedPInfo.ParticipantSex != Sex.Unknown)
                     partInfo2WasImprovedFromPartInfo1 = true;
             }
             else
@@ -578,16 +578,16 @@ namespace BelviVex.Participant.BOL
 
             // in addition check race as well - but this is secondary
 
-            if (participantInfo1.ParticipantRace == Race.NotApplicable)
+            if (participantInfo1.ParticipantRace == Race.Unknown)
             {
                 mergedPInfo.ParticipantRace = participantInfo2.ParticipantRace;
-                if (mergedPInfo.ParticipantRace != Race.NotApplicable)
+                if (mergedPInfo.ParticipantRace != Race.Unknown)
                     partInfo1WasImprovedFromPartInfo2 = true;
             }
-            else if (participantInfo2.ParticipantRace == Race.NotApplicable)
+            else if (participantInfo2.ParticipantRace == Race.Unknown)
             {
                 mergedPInfo.ParticipantRace = participantInfo1.ParticipantRace;
-                if (mergedPInfo.ParticipantRace != Race.NotApplicable)
+                if (mergedPInfo.ParticipantRace != Race.Unknown)
                     partInfo2WasImprovedFromPartInfo1 = true;
             }
             else

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Base_Lib.Collections;
-using Base_Lib.BOL;
 
 
 namespace BelviVex.Participant.BOL

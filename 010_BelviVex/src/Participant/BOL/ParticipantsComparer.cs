@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Base_Lib.NorvovikDataProvider; 
-using Base_Lib.NorvovikDataProvider.QueryHandling;
-using Base_Lib.NorvovikDataProvider.Schemas;
-using Base_Lib.NorvovikDataProvider.MetaData;
-using BelviVex.Schemas; 
 
 
 namespace BelviVex.Participant.BOL

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Base_Lib.DB;
 using SpirolaDataProviderBase.DB;
 using System.Text;
-using Base_Lib.Charts.Curve;
+using static Base_Lib.Charts.Curve;
 
 namespace BelviVex.Participant.DAL
 {
@@ -27,7 +27,7 @@ namespace BelviVex.Participant.DAL
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append(@"SELECT Id,ExcludedPoint  ");
             stringBuilder.Append(@" FROM ExcludedDataPoints");
-            resultTable = HelperDBFunctions.GetDataTable(dbConnectionOptions, SpirolaDBConnection.DatabaseType.Access, CommandType.Text, stringBuilder.ToString());
+            resultTable = HelperDBFunctions.GetDataTable(dbConnectionOptions, SpirolaDBConnection.DatabaseType.Unknown, CommandType.Text, stringBuilder.ToString());
             return resultTable;
         }
 
@@ -50,7 +50,7 @@ namespace BelviVex.Participant.DAL
             string stringBuilderstring = stringBuilder.ToString();
             // The statement is passed as a one-element batch, so the returned flag reflects only
             // this insert.
-            bool flag = HelperDBFunctions.ExecSQLUpdateStatements(dbConnectionOptions, SpirolaDBConnection.DatabaseType.Access, new string[]
+            bool flag = HelperDBFunctions.ExecSQLUpdateStatements(dbConnectionOptions, SpirolaDBConnection.DatabaseType.Unknown, new string[]
 					{
 						stringBuilderstring
 					});
@@ -73,7 +73,7 @@ namespace BelviVex.Participant.DAL
             // The compared value is embedded as a quoted text literal in the WHERE clause.
             stringBuilder.Append(" WHERE  [ExcludedPoint]= '" + excludedPoints + "'  ");
             string stringBuilderstring = stringBuilder.ToString();
-                 bool flag = HelperDBFunctions.ExecSQLUpdateStatements(dbConnectionOptions, SpirolaDBConnection.DatabaseType.Access, new string[]
+                 bool flag = HelperDBFunctions.ExecSQLUpdateStatements(dbConnectionOptions, SpirolaDBConnection.DatabaseType.Unknown, new string[]
 					{
 						stringBuilderstring
 					});

@@ -3,16 +3,14 @@ using System.Collections.Generic;
 using Base_Lib;
 using Base_Lib.DB;
 using Base_Lib.ExceptionHandling;
-using Base_Lib.Interfaces;
-using Base_Lib.Types;
 using BelviVex.DB;
-using BelviVex.DB.AdminDBTables;
-using BelviVex.DB.Providers;
+using static BelviVex.DB.AdminDBTables;
 using System.Data.Common;
 using System.Text;
 using BelviVex.Settings;
 using SpirolaDataProviderBase.DB;
 using BelviVex.Participant.BOL;
+using HelperDBFunctions = BelviVex.DB.HelperDBFunctions;
 
 namespace BelviVex.Participant.DAL
 {
@@ -51,7 +49,7 @@ namespace BelviVex.Participant.DAL
             }
             catch (IgnoredExceptionForTesting ex)
             {
-                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.Update, ex);
+                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
                 return false;
             }
@@ -79,7 +77,7 @@ namespace BelviVex.Participant.DAL
             for (int iCol = 0; iCol <= 6; iCol++)
             {
                 ParticipantsTableColumns colName;
-                DBDataType colType = DBDataType.String;
+                DBDataType colType = DBDataType.Text;
                 object colValue = null;
                 
                 if (iCol == 0)
@@ -129,11 +127,11 @@ namespace BelviVex.Participant.DAL
                     //Sex
                     
                     colName = ParticipantsTableColumns.Sex;
-                    if (participantInfo.ParticipantSex != Sex.NotPresent)
+                    if (participantInfo.ParticipantSex != Sex.Unknown)
                     {
                         colValue = participantInfo.ParticipantSex.ToString();
                     }
-                    colType = DBDataType.String;
+                    colType = DBDataType.Text;
                 }
                 else
                 {
@@ -141,11 +139,11 @@ namespace BelviVex.Participant.DAL
 
                     colName = ParticipantsTableColumns.Race;
 
-                    if (participantInfo.ParticipantRace != Race.NotPresent)
+                    if (participantInfo.ParticipantRace != Race.Unknown)
                     {
                         colValue = participantInfo.ParticipantRace.ToString();
                     }
-                    colType = DBDataType.String;
+                    colType = DBDataType.Text;
                 }
 
                 // columnsToUpdate is a flag combination. A column is written only when its flag
@@ -166,7 +164,7 @@ namespace BelviVex.Participant.DAL
                 sb.Append(colName.ToString());
                 sb.Append("=");
 
-                sb.Append(colValue.ToDBValue(colType));
+                sb.Append(HelperDBFunctions.ToDBValue(colValue, colType));
 
                 numOfEnteredValueColumns++;
             }
@@ -213,7 +211,7 @@ namespace BelviVex.Participant.DAL
             }
             catch (IgnoredExceptionForTesting ex)
             {
-                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.Update, ex);
+                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
                 return false;
             }
@@ -267,13 +265,13 @@ namespace BelviVex.Participant.DAL
 
             sb.Append(participantIdSpirola);            
             sb.Append(",");
-            sb.Append(participantInfo.Id_Company.ToDBValue(DBDataType.String));
+            sb.Append(HelperDBFunctions.ToDBValue(participantInfo.Id_Company, DBDataType.Text));
             sb.Append(",");
-            sb.Append(participantInfo.FirstName.ToDBValue(DBDataType.String));
+            sb.Append(HelperDBFunctions.ToDBValue(participantInfo.FirstName, DBDataType.Text));
             sb.Append(",");
-            sb.Append(participantInfo.LastName.ToDBValue(DBDataType.String));
+            sb.Append(HelperDBFunctions.ToDBValue(participantInfo.LastName, DBDataType.Text));
             sb.Append(",");
-            sb.Append(participantInfo.MiddleName.ToDBValue(DBDataType.String));
+            sb.Append(HelperDBFunctions.ToDBValue(participantInfo.MiddleName, DBDataType.Text));
             sb.Append(",");
             DateTime? tempDate=null;
             if (participantInfo.DateOfBirth.HasValue)
@@ -286,11 +284,11 @@ namespace BelviVex.Participant.DAL
             // literal format follows the current Admin DB settings.
             sb.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(tempDate, true));
             sb.Append(",");
-            // Sex.NotPresent and Race.NotPresent are written as null values, not as their enum
+            // Sex.Unknown and Race.Unknown are written as null values, not as their enum
             // names.
-            sb.Append((participantInfo.ParticipantSex == Sex.NotPresent ? null: participantInfo.ParticipantSex.ToString()).ToDBValue(DBDataType.String));
+            sb.Append(HelperDBFunctions.ToDBValue(participantInfo.ParticipantSex == Sex.Unknown ? null: participantInfo.ParticipantSex.ToString(), DBDataType.Text));
             sb.Append(",");
-            sb.Append((participantInfo.ParticipantRace == Race.NotPresent ? null : participantInfo.ParticipantRace.ToString()).ToDBValue(DBDataType.String));           
+            sb.Append(HelperDBFunctions.ToDBValue(participantInfo.ParticipantRace == Race.Unknown ? null : participantInfo.ParticipantRace.ToString(), DBDataType.Text));           
             sb.Append(")");
             
 
@@ -354,7 +352,7 @@ namespace BelviVex.Participant.DAL
             }
             catch (IgnoredExceptionForTesting ex)
             {
-                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.Update, ex);
+                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
                 return false;
             }
@@ -510,7 +508,7 @@ namespace BelviVex.Participant.DAL
             }
             catch (IgnoredExceptionForTesting ex)
             {
-                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.Update, ex);
+                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
                 return false;
             }
@@ -650,7 +648,7 @@ namespace BelviVex.Participant.DAL
                 {
                     Object valueToFilterPartInfoBy = null;
                     String valueToFilterPartInfoBy_SearchStr = null;                        
-                    DBDataType valueToFilterPartInfoBy_Type = DBDataType.String;
+                    DBDataType valueToFilterPartInfoBy_Type = DBDataType.Text;
 
                     if (iValue == iValue_ParticipantIdSpirola)
                     {
@@ -662,7 +660,7 @@ namespace BelviVex.Participant.DAL
                         //ParticipantId_Spirola
 
                         colsToInclude = ParticipantsTableColumns.ParticipantId_Spirola;
-                        valueToFilterPartInfoBy_Type = DBDataType.Number;
+                        valueToFilterPartInfoBy_Type = DBDataType.Numeric;
                         valueToFilterPartInfoBy = id_Spirola;
                     }
                     else if (iValue == iValue_DateTimeOfBirth)
@@ -675,14 +673,14 @@ namespace BelviVex.Participant.DAL
                         colsToInclude = ParticipantsTableColumns.DateOfBirth;
                         // The year is sent as a number and compared with YEAR(DateOfBirth) below,
                         // so any date inside that year matches.
-                        valueToFilterPartInfoBy_Type = DBDataType.Number;
+                        valueToFilterPartInfoBy_Type = DBDataType.Numeric;
                         valueToFilterPartInfoBy = yearOfBirth.Value;
                     }
                     else if (iValue >= iValue_ParticipantIdCompany && iValue <= iValue_MiddleName)
                     {
                         //These are string based columns
 
-                        valueToFilterPartInfoBy_Type = DBDataType.String;
+                        valueToFilterPartInfoBy_Type = DBDataType.Text;
 
                         if (iValue == iValue_ParticipantIdCompany)
                         {
@@ -747,26 +745,26 @@ namespace BelviVex.Participant.DAL
                         sb2.Append("YEAR(");
                         sb2.Append(colNameSQLString);                            
                         sb2.Append(")=");
-                        sb2.Append(valueToFilterPartInfoBy.ToDBValue(valueToFilterPartInfoBy_Type));
+                        sb2.Append(HelperDBFunctions.ToDBValue(valueToFilterPartInfoBy, valueToFilterPartInfoBy_Type));
 
                     }
                     else
                     {
                         // Exact matching and all non-string filters use equality. String columns
                         // are trimmed first, so stored trailing spaces do not prevent a match.
-                        if (participantInfoFilter.GetOnlyExactMaches || valueToFilterPartInfoBy_Type != DBDataType.String)
+                        if (participantInfoFilter.GetOnlyExactMaches || valueToFilterPartInfoBy_Type != DBDataType.Text)
                         {
-                            if (valueToFilterPartInfoBy_Type == DBDataType.String)
+                            if (valueToFilterPartInfoBy_Type == DBDataType.Text)
                                 sb2.Append("TRIM(");
 
                             sb2.Append(colNameSQLString);
 
-                            if (valueToFilterPartInfoBy_Type == DBDataType.String)
+                            if (valueToFilterPartInfoBy_Type == DBDataType.Text)
                                 sb2.Append(")");
 
 
                             sb2.Append("=");
-                            sb2.Append(valueToFilterPartInfoBy.ToDBValue(valueToFilterPartInfoBy_Type));
+                            sb2.Append(HelperDBFunctions.ToDBValue(valueToFilterPartInfoBy, valueToFilterPartInfoBy_Type));
                         }
                         else
                         {
@@ -777,7 +775,7 @@ namespace BelviVex.Participant.DAL
                             sb2.Append(" LIKE ");  
                             // A partial match looks for the filter anywhere in the column. For
                             // example, "SMI" becomes LIKE '%SMI%'.
-                            sb2.Append(String.Format("%{0}%", valueToFilterPartInfoBy_SearchStr).ToDBValue(DBDataType.String));
+                            sb2.Append(HelperDBFunctions.ToDBValue(String.Format("%{0}%", valueToFilterPartInfoBy_SearchStr), DBDataType.Text));
                         }
                     }
 
@@ -793,7 +791,7 @@ namespace BelviVex.Participant.DAL
                         sb2.Append(colNameSQLString);
                         sb2.Append(" IS NULL ");
 
-                        if (valueToFilterPartInfoBy_Type == DBDataType.String)
+                        if (valueToFilterPartInfoBy_Type == DBDataType.Text)
                         {
                             sb2.Append(" OR LEN(TRIM(");
                             sb2.Append(colNameSQLString);
@@ -1091,7 +1089,7 @@ namespace BelviVex.Participant.DAL
                 // that was not found.
                 result = null;
 
-                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.Update, ex);
+                ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
             }
             finally

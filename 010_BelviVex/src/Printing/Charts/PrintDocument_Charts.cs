@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using Base_Lib.Controls;
 using Base_Lib.Charts;
 using Base_Lib.Styles;
 using Base_Lib.Drawing;
@@ -40,9 +39,9 @@ namespace BelviVex.Printing.Charts
     #endregion
 
     #region Framework functions
-    protected override void DrawPage(SpirolaPrintPageEventArgs e)
+    protected override void DrawPage(NorvovikPrintPageEventArgs e)
     {
-      SpirolaGraphics spGraphics = _printPageEventArgs_CurrPage.Graphics;
+      NorvovikGraphics spGraphics = _printPageEventArgs_CurrPage.Graphics;
 
       int startInd = e.PageInd * 2;
       // Only the last page of an odd count has exactly one chart left; e.g. 5 charts on page 2

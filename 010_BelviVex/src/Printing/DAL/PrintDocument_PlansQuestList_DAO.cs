@@ -4,8 +4,6 @@ using System.Data;
 using System.Text;
 
 using Base_Lib.DB;
-using Base_Lib.BOL;
-using Base_Lib.UserManagement.BOL;
 using Base_Lib.ExceptionHandling;
 
 using SpirolaDataProviderBase.DB;
@@ -311,7 +309,7 @@ namespace BelviVex.Printing.DAL
             }
             catch (IgnoredExceptionForTesting ex)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaConn, DatabaseOperationType.ExecuteSelect, ex, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaConn, DatabaseOperationType.QueryingDB, ex, false);
                 return null;
             }
             finally

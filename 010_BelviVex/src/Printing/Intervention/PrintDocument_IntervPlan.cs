@@ -67,7 +67,7 @@ namespace BelviVex.Printing.Intervention {
 				sessionRequestsType = SessionRequestsType.IntervPlanAllCategories;
 			}
 
-			IdsList idsList = IntervPlanSchema.GetIdsOfLevel1CategorySchemas(sessionRequestsType);
+			System.Collections.Generic.List<long> idsList = IntervPlanSchema.GetIdsOfLevel1CategorySchemas(sessionRequestsType);
 
 			_printedLevel_1_CategorySchemas = IntervPlanSchema.GetLevel1CategorySchemas(idsList, _intervPlanQuestSchema as IntervPlanSchema);
 		}

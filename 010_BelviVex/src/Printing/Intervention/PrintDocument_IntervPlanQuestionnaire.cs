@@ -9,15 +9,11 @@ using System.Windows.Forms;
 using Base_Lib;
 using Base_Lib.Drawing;
 
-using BelviVex.Diary;
-using BelviVex.FileLocationManagement;
 using BelviVex.Intervention.BOL;
 using BelviVex.Intervention.BOL.IntervPlans;
 using BelviVex.Intervention.BOL.Questionnaires;
 using BelviVex.Participant.BOL;
 using BelviVex.Settings;
-using BelviVex.Study.BOL;
-using BelviVex.Study.BOL.TCP;
 
 using SpirolaDataProviderBase;
 
@@ -412,7 +408,7 @@ namespace BelviVex.Printing.Intervention
 			base.OnEndPrintCustom( e );
 		}
 		
-		override protected void OnPageDetailsReadyToBeDrawn( SpirolaPrintPageEventArgs e )
+		override protected void OnPageDetailsReadyToBeDrawn( NorvovikPrintPageEventArgs e )
 		{
 			base.OnPageDetailsReadyToBeDrawn( e );
 
@@ -424,7 +420,7 @@ namespace BelviVex.Printing.Intervention
 		/// <summary>
 		/// Draws one page of the print document.
 		/// </summary>
-		override protected void DrawPage( SpirolaPrintPageEventArgs e )
+		override protected void DrawPage( NorvovikPrintPageEventArgs e )
 		{
 			// Per-page state is reset here. Only the first _numOfCategorySchemasOnCurrPage entries
 			// of _categorySchemasOnCurrPage are valid for this page.
@@ -628,7 +624,7 @@ namespace BelviVex.Printing.Intervention
 			// place, so the computed layout stays on the schema for later use.
 			if ( categorySchema.CategoryControls.TitleCategoryControlInfo == null )
 				categorySchema.CategoryControls.AddCategoryTitleControl( null );
-			SpirolaRectangle boundsRelativeToCurrPosition = 
+			NorvovikRectangle boundsRelativeToCurrPosition = 
 				categorySchema.CategoryControls.TitleCategoryControlInfo.CategoryControlBounds;
 
 			Font fontTitle = IntervPlanQuestSchema.GetFontForCategoryElement( categorySchema,
@@ -882,8 +878,8 @@ namespace BelviVex.Printing.Intervention
 		{
 			int checkboxesWidthHeight = _intervPlanQuestSchema.CategoriesLayoutManager.CheckBoxesWidthHeight;
 
-			SpirolaRectangle boundsRelativeToCurrPosition;
-			SpirolaRectangle boundsRelativeToCurrPosition_For_CheckboxeCloned;
+			NorvovikRectangle boundsRelativeToCurrPosition;
+			NorvovikRectangle boundsRelativeToCurrPosition_For_CheckboxeCloned;
 			int tempX = categorySchemaBounds.X;
 			int tempY = categorySchemaBounds.Y;
 			int tempWidth = categorySchemaBounds.Width;
@@ -1077,7 +1073,7 @@ namespace BelviVex.Printing.Intervention
 					categorySchema.CategoryControls.CreateListItemCheckboxCategoryControlInfos( false );
 				}
 
-				boundsRelativeToCurrPosition = new SpirolaRectangle();
+				boundsRelativeToCurrPosition = new NorvovikRectangle();
 				boundsRelativeToCurrPosition.X = newX;
 				boundsRelativeToCurrPosition.Y = newY;
 				// A checkbox row is at least one checkbox high, and otherwise sized like a
@@ -1268,7 +1264,7 @@ namespace BelviVex.Printing.Intervention
 		/// <summary>
 		/// Draws a round checkbox (radio button) centered in the specified bounds.
 		/// </summary>
-		protected void DrawCheckbox( SpirolaRectangle checkboxBounds, bool isChecked, bool fillWholeCircleWhenCheked )
+		protected void DrawCheckbox( NorvovikRectangle checkboxBounds, bool isChecked, bool fillWholeCircleWhenCheked )
 		{
 			int penWidth = ToGraphicsPixelInt_X( 2 );
 			// Radius is half the checkbox size, rounded up. A size of 25 gives radius 13 and a
@@ -1372,7 +1368,7 @@ namespace BelviVex.Printing.Intervention
 			pen.Width = ToGraphicsPixelInt_X( 1 );
 
 			bool drawShortParticipantInfo = DrawShortParticipantInfoOnPage( CurrPageInd );
-			SpirolaGraphics g = _printPageEventArgs_CurrPage.Graphics;
+			NorvovikGraphics g = _printPageEventArgs_CurrPage.Graphics;
 
 			_tempStringFormat.Alignment = StringAlignment.Center;
 			_tempStringFormat.LineAlignment = StringAlignment.Near;
@@ -1499,7 +1495,7 @@ namespace BelviVex.Printing.Intervention
 			Pen pen = pen_poolObj.PoolObj;
 			pen.Width = ToGraphicsPixelInt_X( 1 );
 
-			SpirolaGraphics g = _printPageEventArgs_CurrPage.Graphics;
+			NorvovikGraphics g = _printPageEventArgs_CurrPage.Graphics;
 
 			RectangleF rect = new RectangleF();
 			StringFormat stringFormatForSummaryFieldsMeasurement = new StringFormat();			

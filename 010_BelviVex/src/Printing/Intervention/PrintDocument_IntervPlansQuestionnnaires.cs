@@ -3,24 +3,19 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.ComponentModel;
-using Base_Lib.Logging_Mgmt.WinForms;
 using Base_Lib.Drawing;
 using BelviVex.Intervention.BOL;
 using Base_Lib;
-using BelviVex.Intervention.BOL.QuestAttribs;
 using Base_Lib.DB;
-using NorvovikDataProviderBase.DB;
-using Base_Lib.Drawing.WinForms;
+using SpirolaDataProviderBase.DB;
 using BelviVex.Intervention.BOL.Session;
 using BelviVex.Printing.DAL;
-using Base_Lib.Drawing.PrintDocuments;
 using BelviVex.Intervention.BOL.Questionnaires;
-using BelviVex.Intervention.Administration;
 
 
 namespace BelviVex.Printing.Intervention
 {
-	public class PrintDocument_IntervPlansQuestionnnaires : NorvovikPrintDocumentWithTable
+	public class PrintDocument_IntervPlansQuestionnnaires : SpirolaPrintDocumentWithTable
 	{
 		public enum ColumnsToPrint
 		{
@@ -63,7 +58,7 @@ namespace BelviVex.Printing.Intervention
 			_drawnIntervPlansQuest = null;
 		}
 
-		public void InitBeforePrinting(DBConnectionOptions dbConnectionOptions, NorvovikDBConnection.DatabaseType databaseType,
+		public void InitBeforePrinting(DBConnectionOptions dbConnectionOptions, SpirolaDBConnection.DatabaseType databaseType,
 																		SessionRequestsType sessionRequestsType,
 																		bool isPlansList, bool isPlansQuestInSessionList,
 																		List<ColumnsToPrint> printedColumns,

@@ -4,14 +4,10 @@ using System.Linq;
 using System.Text;
 using System.Drawing;
 using BelviVex.Intervention.BOL;
-using BelviVex.Intervention.BOL.QuestionnaireTraitPlanItems;
 using BelviVex.Intervention.BOL.Questionnaires;
-using BelviVex.Intervention.BOL.Questionnaires.Items;
 using BelviVex.Participant.BOL;
 using Base_Lib;
 using Base_Lib.Drawing;
-using NorvovikDataProviderBase.Exceptions;
-using NorvovikDataProviderBase.DataAccess_Objects;
 
 namespace BelviVex.Printing.Intervention
 {

@@ -4,13 +4,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Printing;
-using BelviVex.Setup.BOL.Questions;
 using Base_Lib.Drawing;
-using Base_Lib.DAOL;
 using Base_Lib.ExceptionHandling;
-using Base_Lib.Messaging;
-using Base_Lib.Texting;
-using BelviVex.Utils;
 
 namespace BelviVex.Intervention.BOL.Questionnaires
 {
@@ -529,7 +524,7 @@ namespace BelviVex.Intervention.BOL.Questionnaires
         /// computed first because the sizing reads them.
         /// </summary>
         public void InitializeGridBounds(int x_Coord, int y_Coord,
-          SpirolaGraphics spirolaGraphics, PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_X_Delegate toGraphicsPixelInt_X,
+          NorvovikGraphics spirolaGraphics, PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_X_Delegate toGraphicsPixelInt_X,
           PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_Y_Delegate toGraphicsPixelInt_Y)
         {
           _boundsCalculatedOnPrinting.X = x_Coord;
@@ -551,7 +546,7 @@ namespace BelviVex.Intervention.BOL.Questionnaires
         #region Virtual methods
 
         protected virtual void InitializeGridBounds_Virtual(int x_Coord, int y_Coord,
-          SpirolaGraphics spirolaGraphics, PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_X_Delegate toGraphicsPixelInt_X,
+          NorvovikGraphics spirolaGraphics, PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_X_Delegate toGraphicsPixelInt_X,
           PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_Y_Delegate toGraphicsPixelInt_Y)
         {
           // A one-row grid spans all its cells in width and one cell in height. Example: 22 cells
@@ -722,7 +717,7 @@ namespace BelviVex.Intervention.BOL.Questionnaires
 
         protected int _idInputGridIdCoulumnWidth;
         protected int _idInputGridTitleRowHeight;
-        protected List<SpirolaRectangle[]> _checkboxesBounds = null;
+        protected List<NorvovikRectangle[]> _checkboxesBounds = null;
         protected int _numOfID_Digits = 6;
         #endregion Members region
 
@@ -738,7 +733,7 @@ namespace BelviVex.Intervention.BOL.Questionnaires
         #endregion Constructor
 
         protected override void InitializeGridBounds_Virtual(int x_Coord, int y_Coord,
-          SpirolaGraphics spirolaGraphics, PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_X_Delegate toGraphicsPixelInt_X,
+          NorvovikGraphics spirolaGraphics, PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_X_Delegate toGraphicsPixelInt_X,
           PlanQuestCategoriesLayoutManager.ToGraphicsPixelInt_Y_Delegate toGraphicsPixelInt_Y)
         {
           // Width is always sized for MAX_NUM_OF_ID_DIGITS columns whatever the digit count, so
@@ -861,20 +856,20 @@ namespace BelviVex.Intervention.BOL.Questionnaires
         protected void InitCheckboxBoundRectangles()
         {
           int numOfRowsInMask = NumOfID_Digits;
-          List<SpirolaRectangle[]> checkboxesBounds = new List<SpirolaRectangle[]>(NumOfID_Digits);
+          List<NorvovikRectangle[]> checkboxesBounds = new List<NorvovikRectangle[]>(NumOfID_Digits);
           for (int rowInd = 0; rowInd < numOfRowsInMask; rowInd++)
           {
-            SpirolaRectangle[] rowCheckboxes;
+            NorvovikRectangle[] rowCheckboxes;
             if ((_checkboxesBounds != null) && (rowInd < _checkboxesBounds.Count))
             {
               rowCheckboxes = _checkboxesBounds[rowInd];
             }
             else
             {
-              rowCheckboxes = new SpirolaRectangle[MAX_NUM_OF_ID_DIGITS];
+              rowCheckboxes = new NorvovikRectangle[MAX_NUM_OF_ID_DIGITS];
               for (int colInd = 0; colInd < MAX_NUM_OF_ID_DIGITS; colInd++)
               {
-                rowCheckboxes[colInd] = new SpirolaRectangle();
+                rowCheckboxes[colInd] = new NorvovikRectangle();
               }
             }
             checkboxesBounds.Add(rowCheckboxes);
@@ -949,7 +944,7 @@ namespace BelviVex.Intervention.BOL.Questionnaires
         {
           if (digitInd > 9)
           {
-            ExceptionProcessor.ThrowSpirolsException(
+            ExceptionProcessor.ThrowTalmerixException(
               "the argument digitInd in GetIthDigitInfoInIDGrid(int digitInd, out int digit, out int cellColInd) should be between 0 and 9!");
           }
 
@@ -996,7 +991,7 @@ namespace BelviVex.Intervention.BOL.Questionnaires
           }
         }
 
-        public SpirolaRectangle GetCheckBoxBounds(int checkBoxRowInd, int checkBoxColInd)
+        public NorvovikRectangle GetCheckBoxBounds(int checkBoxRowInd, int checkBoxColInd)
         {
           return _checkboxesBounds[checkBoxRowInd][checkBoxColInd];
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Base_Lib;
-using BelviVex.DB.AdminDBTables;
 using BelviVex.Worksite;
 
 namespace BelviVex.Intervention.BOL.Session
@@ -334,7 +333,7 @@ namespace BelviVex.Intervention.BOL.Session
             // The capacity is only an initial buffer size, not a limit.
             var stringBuilder = new StringBuilder(3000);
             stringBuilder.Append("Loaded ");
-            stringBuilder.Append(SessionRequestsTexts.GetText(SessionRequestsType, HelperFunctions.TextFormat.Plural, true, false));
+            stringBuilder.Append(SessionRequestsTexts.GetText(SessionRequestsType, HelperFunctions.TextFormat.LowerCase, true, true));
             stringBuilder.Append(Environment.NewLine);
             stringBuilder.Append("Request ID: ");
             stringBuilder.Append(SessionId_Short);

@@ -1,4 +1,3 @@
-using BelviVex.Generic;
 using System.ComponentModel;
 using BelviVex.Intervention.DAL;
 

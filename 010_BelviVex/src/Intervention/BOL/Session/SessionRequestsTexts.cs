@@ -1,6 +1,5 @@
 using System.Text;
 using Base_Lib;
-using BelviVex.Configuration;
 
 namespace BelviVex.Intervention.BOL.Session
 {

@@ -17,13 +17,13 @@ using BelviVex.Intervention.BOL.Questionnaires;
 using BelviVex.Participant.BOL;
 using BelviVex.Settings;
 
-using SpirolaDataProviderBase.DB.AdoNetImpl;
 using Microsoft.Win32.SafeHandles;
 using Base_Lib.UserControls;
 using Base_Lib.DB;
 using Base_Lib;
 using Base_Lib.ExceptionHandling;
 using Base_Lib.Printing;
+using HelperDBFunctions = BelviVex.DB.HelperDBFunctions;
 
 
 namespace BelviVex.Intervention.DAL.Session
@@ -70,14 +70,14 @@ namespace BelviVex.Intervention.DAL.Session
             {
                 SpirolaDBConnection.DatabaseType connDatabaseType;
                 if (loadFromMainAdminDB)
-                    connDatabaseType = SpirolaDBConnection.DatabaseType.MSAccessDB;
+                    connDatabaseType = SpirolaDBConnection.DatabaseType.SpirolaAdminDB;
                 else
                 {
                     //ignore sessionIdToLoad - should be reset as a safety procedure in requests/question viewers
                     sessionIdToLoad = null;
                     // Any request type other than questionnaires is read from an intervention plan
                     // request file.
-                    connDatabaseType = sessionManager.SessionRequestsType != SessionRequestsType.QuestionnaireRequests ? SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB : SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB;
+                    connDatabaseType = sessionManager.SessionRequestsType != SessionRequestsType.QuestionnaireRequests ? SpirolaDBConnection.DatabaseType.IntervPlansDB : SpirolaDBConnection.DatabaseType.QuistionnairesDB;
                 }
                 spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(sessionManager.SessionDBConnectionOptions, connDatabaseType, true, false);
                 return LoadSessionsInfos(spirolaDBConnection, sessionManager, sessionIdToLoad);
@@ -86,7 +86,7 @@ namespace BelviVex.Intervention.DAL.Session
             {
                 // Only IgnoredExceptionForTesting is caught here. Other exceptions reach the
                 // caller after the connection is closed in finally.
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Generic, exc, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.DatabaseOperationGeneral, exc, false);
                 return null;
             }
             finally
@@ -106,11 +106,11 @@ namespace BelviVex.Intervention.DAL.Session
             bool columnValuesInvalid = false;
             
             //set table names for session and plan/quest tables
-            if (spirolaDBConnection.ExpectedDatabaseType == SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB)
+            if (spirolaDBConnection.ExpectedDatabaseType == SpirolaDBConnection.DatabaseType.IntervPlansDB)
             {
                 PlansQuestTablesInfo.SetTableAndColumnNames(true);
             }
-            else if (spirolaDBConnection.ExpectedDatabaseType == SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB)
+            else if (spirolaDBConnection.ExpectedDatabaseType == SpirolaDBConnection.DatabaseType.QuistionnairesDB)
             {
                 PlansQuestTablesInfo.SetTableAndColumnNames(false);
             }
@@ -225,7 +225,7 @@ namespace BelviVex.Intervention.DAL.Session
             queryBuilder.Append("SELECT ");
             // Request databases are read with TOP 1, so at most one session comes back. The admin
             // database returns every session of the type.
-            if(spirolaDBConnection.ExpectedDatabaseType == SpirolaDBConnection.DatabaseType.MSAccessDB)                
+            if(spirolaDBConnection.ExpectedDatabaseType == SpirolaDBConnection.DatabaseType.SpirolaAdminDB)                
                 queryBuilder.Append(" * FROM ");
             else
                 queryBuilder.Append(" TOP 1 * FROM ");
@@ -306,7 +306,7 @@ namespace BelviVex.Intervention.DAL.Session
                     filledDataSourse = plansQuestSessionManager.IntervPlansQuestGridViewDataSource;
 
                 spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(plansQuestSessionManager.SessionDBConnectionOptions,
-                    isLoadingFromAdminDB ? SpirolaDBConnection.DatabaseType.MSAccessDB : plansQuestSessionManager.IsIntervPlansSessionManager ? SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB : SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB, true, false);
+                    isLoadingFromAdminDB ? SpirolaDBConnection.DatabaseType.SpirolaAdminDB : plansQuestSessionManager.IsIntervPlansSessionManager ? SpirolaDBConnection.DatabaseType.IntervPlansDB : SpirolaDBConnection.DatabaseType.QuistionnairesDB, true, false);
 
                 //make a backup of already stored items, since adding can fail in the middle
                 incomingItems = new IntervPlanQuest[filledDataSourse.Count];
@@ -696,7 +696,7 @@ namespace BelviVex.Intervention.DAL.Session
                     }
                 }
 
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Generic, exc, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.DatabaseOperationGeneral, exc, false);
                 return false;
             }
             finally
@@ -719,7 +719,7 @@ namespace BelviVex.Intervention.DAL.Session
             PlansQuestTablesInfo.SetTableAndColumnNames(intervPlansQuestSessionInfo.IsIntervPlansSessionInfo);
 
             //delete session
-            return HelperDBFunctions.ExecSQLUpdateStatements(intervPlansQuestSessionInfo.SessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.MSAccessDB, 
+            return HelperDBFunctions.ExecSQLUpdateStatements(intervPlansQuestSessionInfo.SessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, 
                 new String[] { ("DELETE FROM " + PlansQuestTablesInfo.PlanQuestSessionsTable.TableName + " WHERE SessionId=" + intervPlansQuestSessionInfo.SessionId) });
         }
 
@@ -742,14 +742,14 @@ namespace BelviVex.Intervention.DAL.Session
                 // IsPartOfSpirola decides which database is written. The session's request type
                 // only picks between the two request file kinds.
                 if (intervPlansSessionManager.IsPartOfSpirola)
-                    dbType = SpirolaDBConnection.DatabaseType.MSAccessDB; //assume SPIROLA is interacting with admin db
+                    dbType = SpirolaDBConnection.DatabaseType.SpirolaAdminDB; //assume SPIROLA is interacting with admin db
                 else
                 {
                     //assume PlanQuest2Pdf is interacting with interv plans or questionnaire requests
                     if (intervPlansSessionManager.SessionInfo.SessionRequestsType == SessionRequestsType.QuestionnaireRequests)
-                        dbType = SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB;
+                        dbType = SpirolaDBConnection.DatabaseType.QuistionnairesDB;
                     else
-                        dbType = SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB;
+                        dbType = SpirolaDBConnection.DatabaseType.IntervPlansDB;
                 }
 
                 spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(intervPlansSessionManager.SessionDBConnectionOptions, dbType, true, false);
@@ -760,9 +760,9 @@ namespace BelviVex.Intervention.DAL.Session
                 query.Append(PlansQuestTablesInfo.PlansQuestInSessionTable.TableName);
                 query.Append(" SET ");
                 query.Append(" IsIncluded=");
-                query.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.IsIncludedInSession, DBDataType.Bool));
+                query.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.IsIncludedInSession, DBDataType.Boolean));
                 query.Append(", IsCompleted=");
-                query.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.IsCompleted, DBDataType.Bool));
+                query.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.IsCompleted, DBDataType.Boolean));
                 query.Append(" WHERE SessionId=");
                 query.Append(intervPlansSessionManager.SessionInfo.SessionId);
                 query.Append(" AND ");
@@ -780,7 +780,7 @@ namespace BelviVex.Intervention.DAL.Session
             }
             catch (IgnoredExceptionForTesting exc)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Save, exc, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exc, false);
                 return false;
             }
             finally
@@ -805,7 +805,7 @@ namespace BelviVex.Intervention.DAL.Session
                 IntervPlanQuestSessionInfo intervPlansQuestSessionInfo = null;
                 StringBuilder queryBuilder = null;
                 List<String> queries = null;
-                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(intervPlansSessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.MSAccessDB, true, false);
+                spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(intervPlansSessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, true, false);
 
                 queries = new List<string>(100);
                 queryBuilder = new StringBuilder(2000);
@@ -821,9 +821,9 @@ namespace BelviVex.Intervention.DAL.Session
                     queryBuilder.Append("INSERT INTO ");
                     queryBuilder.Append(PlansQuestTablesInfo.PlanQuestSessionsTable.TableName);
                     queryBuilder.Append("(SessionId, RequestsType, Description, WorksiteId, DateCreated, DateLastModified, Status, DateRangeStart,DateRangeEnd) VALUES (");
-                    queryBuilder.Append(HelperDBFunctions.ToDBValue(intervPlansQuestSessionInfo.SessionId, DBDataType.Number));
+                    queryBuilder.Append(HelperDBFunctions.ToDBValue(intervPlansQuestSessionInfo.SessionId, DBDataType.Numeric));
                     queryBuilder.Append(",");
-                    queryBuilder.Append(HelperDBFunctions.ToDBValue((int)intervPlansQuestSessionInfo.SessionRequestsType, DBDataType.Number));
+                    queryBuilder.Append(HelperDBFunctions.ToDBValue((int)intervPlansQuestSessionInfo.SessionRequestsType, DBDataType.Numeric));
                     queryBuilder.Append(",");
                     queryBuilder.Append(HelperDBFunctions.ToDBValue(intervPlansQuestSessionInfo.Description, DBDataType.Text));
                     queryBuilder.Append(",");
@@ -837,7 +837,7 @@ namespace BelviVex.Intervention.DAL.Session
                     queryBuilder.Append(",");
                     queryBuilder.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(intervPlansQuestSessionInfo.DateLastModified, false));
                     queryBuilder.Append(",");
-                    queryBuilder.Append(HelperDBFunctions.ToDBValue((int)intervPlansQuestSessionInfo.Status, DBDataType.Number));
+                    queryBuilder.Append(HelperDBFunctions.ToDBValue((int)intervPlansQuestSessionInfo.Status, DBDataType.Numeric));
                     queryBuilder.Append(",");
                     queryBuilder.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(intervPlansQuestSessionInfo.IntervPlanQuestDateRangeStart, true));
                     queryBuilder.Append(",");
@@ -866,7 +866,7 @@ namespace BelviVex.Intervention.DAL.Session
                     queryBuilder.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(intervPlansQuestSessionInfo.DateLastModified, false));
                     queryBuilder.Append(",");
                     queryBuilder.Append("Status=");
-                    queryBuilder.Append(HelperDBFunctions.ToDBValue((int)intervPlansQuestSessionInfo.Status, DBDataType.Number));
+                    queryBuilder.Append(HelperDBFunctions.ToDBValue((int)intervPlansQuestSessionInfo.Status, DBDataType.Numeric));
                     queryBuilder.Append(",");
                     queryBuilder.Append("DateRangeStart=");
                     queryBuilder.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(intervPlansQuestSessionInfo.IntervPlanQuestDateRangeStart, true));
@@ -874,7 +874,7 @@ namespace BelviVex.Intervention.DAL.Session
                     queryBuilder.Append("DateRangeEnd=");
                     queryBuilder.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(intervPlansQuestSessionInfo.IntervPlanQuestDateRangeEnd, true));                    
                     queryBuilder.Append(" WHERE SessionId=");
-                    queryBuilder.Append(HelperDBFunctions.ToDBValue(intervPlansQuestSessionInfo.SessionId, DBDataType.Number));
+                    queryBuilder.Append(HelperDBFunctions.ToDBValue(intervPlansQuestSessionInfo.SessionId, DBDataType.Numeric));
                     queries.Add(queryBuilder.ToString());
                 }
 
@@ -935,7 +935,7 @@ namespace BelviVex.Intervention.DAL.Session
                         queryBuilder.Append(", ");
                         queryBuilder.Append(intervPlanQuest.Id);
                         queryBuilder.Append(", ");
-                        queryBuilder.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.IsIncludedInSession, DBDataType.Bool));
+                        queryBuilder.Append(HelperDBFunctions.ToDBValue(intervPlanQuest.IsIncludedInSession, DBDataType.Boolean));
                         queryBuilder.Append(")");
                     }
                     else
@@ -959,7 +959,7 @@ namespace BelviVex.Intervention.DAL.Session
             }
             catch (IgnoredExceptionForTesting exc)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.Save, exc, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exc, false);
                 return false;
             }
             finally
@@ -1084,12 +1084,12 @@ namespace BelviVex.Intervention.DAL.Session
             if (isIntervPlansSessionManager)
             {
                 newDatabaseType = AdminDBTables.TypeOfAdminDB.IntervPlansRequestsDB;
-                newDBConnType = SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB;
+                newDBConnType = SpirolaDBConnection.DatabaseType.IntervPlansDB;
             }
             else
             {
                 newDatabaseType = AdminDBTables.TypeOfAdminDB.QuestionnaireRequestsDB;
-                newDBConnType = SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB;
+                newDBConnType = SpirolaDBConnection.DatabaseType.QuistionnairesDB;
             }
             
             //set table and column names (note that special table names are not respected here)
@@ -1118,7 +1118,7 @@ namespace BelviVex.Intervention.DAL.Session
                 int numOfTables = tableLists.Count;
 
                 //open main database
-                spirolaDBConnection_MainDB = SpirolaDBConnection.OpenSpirolaDBConnection(intervPlansQuestSessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.MSAccessDB, true, false);
+                spirolaDBConnection_MainDB = SpirolaDBConnection.OpenSpirolaDBConnection(intervPlansQuestSessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, true, false);
                 // spirolaDBConnection_MainDB is reassigned to whichever database is being used at
                 // each step. The catch block reports errors against that current connection. _temp
                 // and _NewDB keep the two real connections for closing.
@@ -1126,7 +1126,7 @@ namespace BelviVex.Intervention.DAL.Session
                 IntervPlanQuestSessionInfo intervPlansQuestSessionInfo = intervPlansQuestSessionManager.SessionInfo;
 
                 //create new database
-                spirolaDBConnection_MainDB = SpirolaDBConnection.OpenSpirolaDBConnection(SpirolaDataProviderBase.DB.DBConnectionOptions.CreateMSAccessDBConnOptions(intervPlansQuestDBPath), SpirolaDBConnection.DatabaseType.PlanQuest2PdfDB, true, false);
+                spirolaDBConnection_MainDB = SpirolaDBConnection.OpenSpirolaDBConnection(SpirolaDataProviderBase.DB.DBConnectionOptions.CreateMSAccessDBConnOptions(intervPlansQuestDBPath), SpirolaDBConnection.DatabaseType.Unknown, true, false);
                 spirolaDBConnection_NewDB = spirolaDBConnection_MainDB;
                                 
                 // delete any existing tables
@@ -1304,7 +1304,7 @@ namespace BelviVex.Intervention.DAL.Session
                         // intervention or questionnaire request database, which
                         // LoadSessionInfoFromRequestsDB later checks. The row is written through
                         // the same save path as the queried tables.
-                        dataTable.Rows.Add(new object[] { 1, (long)(isIntervPlansSessionManager ? SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB : SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB), 
+                        dataTable.Rows.Add(new object[] { 1, (long)(isIntervPlansSessionManager ? SpirolaDBConnection.DatabaseType.IntervPlansDB : SpirolaDBConnection.DatabaseType.QuistionnairesDB), 
                             Base_Lib.DB.SpirolaDBConnection.DatabaseValidator.GetSpirolaDBVersionId(), Base_Lib.DB.SpirolaDBConnection.DatabaseValidator.GetLastSubversionForCurVersionOfDB(newDBConnType) });
                     }
                     else
@@ -1415,7 +1415,7 @@ namespace BelviVex.Intervention.DAL.Session
                             if (table == AdminDBTables.TablesList.IntervPlansInSession || table == AdminDBTables.TablesList.QuestionnairesInSession)
                             {
                                 stringBuilder.Append(" AND IsIncluded=");
-                                stringBuilder.Append(HelperDBFunctions.ToDBValue(true, DBDataType.Bool));
+                                stringBuilder.Append(HelperDBFunctions.ToDBValue(true, DBDataType.Boolean));
                             }
                         }
                         
@@ -1457,7 +1457,7 @@ namespace BelviVex.Intervention.DAL.Session
             }            
             catch (IgnoredExceptionForTesting exc)
             {
-                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection_MainDB, DatabaseOperationType.Save, exc, false);
+                ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection_MainDB, DatabaseOperationType.ModifyingDBGeneral, exc, false);
                 return false;
             }
             finally
@@ -1500,15 +1500,15 @@ namespace BelviVex.Intervention.DAL.Session
                 if (intervPlansQuestSessionManager.SessionDBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.MSAccess
                     && string.Compare(plansQuestDBPath.Trim(), intervPlansQuestSessionManager.SessionDBConnectionOptions.DataSource, true) == 0)
                 {
-                    CustomMessageBox.Show("Cannot transfer " + SessionRequestsTexts.GetText(intervPlansQuestSessionInfo.SessionRequestsType, HelperFunctions.TextFormat.Normal, true, false) +
+                    CustomMessageBox.Show("Cannot transfer " + SessionRequestsTexts.GetText(intervPlansQuestSessionInfo.SessionRequestsType, HelperFunctions.TextFormat.LowerCase, true, false) +
                         " to a file '" + intervPlansQuestSessionManager.SessionDBConnectionOptions.DataSource + "', since the selected database file is the current administrative database!", "Wrong File selected...");
                     return false;
                 }
 
                 //load src and destination categories schemas
-                spirolaDBConnection_MainInterv = SpirolaDBConnection.OpenSpirolaDBConnection(intervPlansQuestSessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.MSAccessDB, true, false);
+                spirolaDBConnection_MainInterv = SpirolaDBConnection.OpenSpirolaDBConnection(intervPlansQuestSessionManager.SessionDBConnectionOptions, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, true, false);
                 _spirolaDBConnection_Curr = SpirolaDBConnection.OpenSpirolaDBConnection(SpirolaDataProviderBase.DB.DBConnectionOptions.CreateMSAccessDBConnOptions(plansQuestDBPath),
-                    intervPlansQuestSessionInfo.IsIntervPlansSessionInfo ? SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB : SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB, true, false);
+                    intervPlansQuestSessionInfo.IsIntervPlansSessionInfo ? SpirolaDBConnection.DatabaseType.IntervPlansDB : SpirolaDBConnection.DatabaseType.QuistionnairesDB, true, false);
                 spirolaDBConnection_PlansQuest = _spirolaDBConnection_Curr;
 
 
@@ -1520,7 +1520,7 @@ namespace BelviVex.Intervention.DAL.Session
                 {
                     queryBuilder = new StringBuilder(3000);
                     queryBuilder.Append("The selected database does not contain ");
-                    queryBuilder.Append(SessionRequestsTexts.GetText(intervPlansQuestSessionInfo.SessionRequestsType, HelperFunctions.TextFormat.Normal, false, false));
+                    queryBuilder.Append(SessionRequestsTexts.GetText(intervPlansQuestSessionInfo.SessionRequestsType, HelperFunctions.TextFormat.LowerCase, false, false));
                     queryBuilder.Append(" for the current session.");
                     queryBuilder.Append(Environment.NewLine);
                     queryBuilder.Append("The session id for current requests is ");
@@ -1608,13 +1608,13 @@ namespace BelviVex.Intervention.DAL.Session
                     sb.Append(" SET Status=");
                     // GetHashCode of an enum returns its underlying integer value, which is stored
                     // in Status.
-                    sb.Append(AdminDBTables.PlanQuestSessionStatus.Received.GetHashCode());
+                    sb.Append(PlanQuestSessionStatus.Received.GetHashCode());
                     sb.Append(" WHERE SessionId=");
                     sb.Append(_sessionId);
                     _spirolaDBConnection_Curr = spirolaDBConnection_MainInterv;
                     HelperDBFunctions.ExecSQLUpdateStatements(spirolaDBConnection_MainInterv, new String[] { sb.ToString() });
                     // The in-memory session status is changed only after the UPDATE succeeds.
-                    intervPlansQuestSessionInfo.Status = AdminDBTables.PlanQuestSessionStatus.Received;
+                    intervPlansQuestSessionInfo.Status = PlanQuestSessionStatus.Received;
                 }
                 return true;
             }
@@ -1671,13 +1671,13 @@ namespace BelviVex.Intervention.DAL.Session
 
             // 2: from db to IntervPlanQuest schema
             IntervPlanQuestDao.LoadIntervPlanQuest(ref _planQuestSchema_Src, _planQuest_Src, _spirolaDBConnection_Curr, 
-                sessionManager.SessionInfo.IsIntervPlansSessionInfo ? SpirolaDBConnection.DatabaseType.IntervPlansRequestsDB : SpirolaDBConnection.DatabaseType.QuestionnaireRequestsDB, sessionManager.SessionInfo.SessionRequestsType);
+                sessionManager.SessionInfo.IsIntervPlansSessionInfo ? SpirolaDBConnection.DatabaseType.IntervPlansDB : SpirolaDBConnection.DatabaseType.QuistionnairesDB, sessionManager.SessionInfo.SessionRequestsType);
 
             // 2. dest
             _spirolaDBConnection_Curr = spirolaDBConn_MainIntervDB;
 
             // 2: from db to IntervPlanQuest schema
-            IntervPlanQuestDao.LoadIntervPlanQuest(ref _planQuestSchema_Dest, _planQuest_Dest, _spirolaDBConnection_Curr, SpirolaDBConnection.DatabaseType.MSAccessDB, SessionRequestsType.IntervPlanAllCategories);
+            IntervPlanQuestDao.LoadIntervPlanQuest(ref _planQuestSchema_Dest, _planQuest_Dest, _spirolaDBConnection_Curr, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, SessionRequestsType.IntervPlanAllCategories);
 
             //update IntervPlanQuest schema for destination
             foreach (IntervPlanQuestCategorySchema curSchema in _planQuestSchema_Dest.RootCategorySchema)
@@ -1714,7 +1714,7 @@ namespace BelviVex.Intervention.DAL.Session
             }
 
             //update in database
-            IntervPlanQuestDao.SaveIntervPlanQuest(_planQuest_Dest, SpirolaDBConnection.DatabaseType.MSAccessDB, null, null, false);
+            IntervPlanQuestDao.SaveIntervPlanQuest(_planQuest_Dest, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, null, null, false);
             
             //update specific properties in sessions db
             if (sessionManager.SessionInfo.IsIntervPlansSessionInfo)
@@ -1729,7 +1729,7 @@ namespace BelviVex.Intervention.DAL.Session
             // Clearing IsIncluded in memory and in the admin members table excludes the item from
             // later imports of the same session.
             transferredPlanQuest.IsIncludedInSession = false;
-            string query = string.Format("UPDATE {0} SET IsIncluded={1} WHERE SessionId={2} AND {3}={4}  ", PlansQuestTablesInfo.PlansQuestInSessionTable.TableName, HelperDBFunctions.ToDBValue(false, DBDataType.Bool), sessionManager.SessionInfo.SessionId,
+            string query = string.Format("UPDATE {0} SET IsIncluded={1} WHERE SessionId={2} AND {3}={4}  ", PlansQuestTablesInfo.PlansQuestInSessionTable.TableName, HelperDBFunctions.ToDBValue(false, DBDataType.Boolean), sessionManager.SessionInfo.SessionId,
                 PlansQuestTablesInfo.PlansQuestInSessionTable.PlanQuestId_ColName, transferredPlanQuest.Id);
             _spirolaDBConnection_Curr = spirolaDBConn_MainIntervDB;
             HelperDBFunctions.ExecSQLUpdateStatements(_spirolaDBConnection_Curr, new String[] { query });

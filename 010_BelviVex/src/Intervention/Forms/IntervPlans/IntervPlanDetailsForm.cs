@@ -22,18 +22,18 @@ namespace BelviVex.Intervention.Forms.IntervPlans
         protected IntervPlan _intervPlanAsInDB = null;
         protected bool _lastScreenWasViewed = false;
         protected IntervPlanFormsOptions _intervPlanFormsOptions;
-        private SpirolaButton buttonPrevCategory;
-        private SpirolaButton buttonNextCategory;
-        private SpirolaButton buttonCloseForm;
-        private SpirolaButton buttonSavePlan;
-        private SpirolaLabelValue_M labelParticipantIdValue;
-        private SpirolaLabel_M labelParticipantId;
-        private SpirolaLabelValue_M labelParticipantNameValue;
-        private SpirolaLabel_M labelParticipantName;
-        private SpirolaGroupBox groupBox_IntervPlanHeader;
-        private SpirolaGroupBox groupBox_IntervPlanDetailsContainer;
-        private SpirolaLabel_M label_IntervPlanComments;
-        private SpirolaMultiLineTextBox textBox_Comments;
+        private NorvovikButton buttonPrevCategory;
+        private NorvovikButton buttonNextCategory;
+        private NorvovikButton buttonCloseForm;
+        private NorvovikButton buttonSavePlan;
+        private NorvovikLabelValue_M labelParticipantIdValue;
+        private NorvovikLabel_M labelParticipantId;
+        private NorvovikLabelValue_M labelParticipantNameValue;
+        private NorvovikLabel_M labelParticipantName;
+        private NorvovikGroupBox groupBox_IntervPlanHeader;
+        private NorvovikGroupBox groupBox_IntervPlanDetailsContainer;
+        private NorvovikLabel_M label_IntervPlanComments;
+        private NorvovikMultiLineTextBox textBox_Comments;
         private IntervPlanQuestDetailsContainer intervPlanDetailsContainer;
 
         protected IntervPlanDetailsForm(int filteredCategoryInd, IntervPlanForm intervPlanForm)
@@ -96,18 +96,18 @@ namespace BelviVex.Intervention.Forms.IntervPlans
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(IntervPlanDetailsForm));
-            this.buttonCloseForm = new Base_Lib.UserControls.SpirolaButton();
-            this.buttonSavePlan = new Base_Lib.UserControls.SpirolaButton();
-            this.buttonNextCategory = new Base_Lib.UserControls.SpirolaButton();
-            this.buttonPrevCategory = new Base_Lib.UserControls.SpirolaButton();
-            this.labelParticipantIdValue = new Base_Lib.UserControls.SpirolaLabelValue_M();
-            this.labelParticipantId = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.labelParticipantNameValue = new Base_Lib.UserControls.SpirolaLabelValue_M();
-            this.labelParticipantName = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.groupBox_IntervPlanHeader = new Base_Lib.UserControls.SpirolaGroupBox();
-            this.label_IntervPlanComments = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.textBox_Comments = new Base_Lib.UserControls.SpirolaMultiLineTextBox();
-            this.groupBox_IntervPlanDetailsContainer = new Base_Lib.UserControls.SpirolaGroupBox();
+            this.buttonCloseForm = new Base_Lib.UserControls.NorvovikButton();
+            this.buttonSavePlan = new Base_Lib.UserControls.NorvovikButton();
+            this.buttonNextCategory = new Base_Lib.UserControls.NorvovikButton();
+            this.buttonPrevCategory = new Base_Lib.UserControls.NorvovikButton();
+            this.labelParticipantIdValue = new Base_Lib.UserControls.NorvovikLabelValue_M();
+            this.labelParticipantId = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.labelParticipantNameValue = new Base_Lib.UserControls.NorvovikLabelValue_M();
+            this.labelParticipantName = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.groupBox_IntervPlanHeader = new Base_Lib.UserControls.NorvovikGroupBox();
+            this.label_IntervPlanComments = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.textBox_Comments = new Base_Lib.UserControls.NorvovikMultiLineTextBox();
+            this.groupBox_IntervPlanDetailsContainer = new Base_Lib.UserControls.NorvovikGroupBox();
             this.intervPlanDetailsContainer = new IntervPlanQuestDetailsContainer();
             this.groupBox_IntervPlanHeader.SuspendLayout();
             this.groupBox_IntervPlanDetailsContainer.SuspendLayout();

@@ -29,31 +29,31 @@ namespace BelviVex.Intervention.Forms.IntervPlans
     {
         // Component Fields
         private System.ComponentModel.IContainer components = null;
-        private SpirolaLabelValue_M label_ParticipantIdValue;
-        private SpirolaLabel_M labelDateCreated;
-        private SpirolaLabel_M labelComments;
-        private SpirolaLabel_M labelDateLastModified;
-        private SpirolaMultiLineTextBox textBox_Comments;
-        private SpirolaLabelValue_M label_BoxDateCreatedValue;
-        private SpirolaLabelValue_M label_DateLastModifiedValue;
-        private SpirolaLabelValue_M label_DateCompletedValue;
-        private SpirolaLabel_M labelDateCompleted;
-        private SpirolaLabel_M labelParticipantId;
-        private SpirolaLabel_M labelParticipantName;
-        private SpirolaLabelValue_M label_ParticipantNameValue;
-        private SpirolaButton buttonCloseForm;
-        private SpirolaButton buttonSavePlan;
-        private SpirolaButton button_IntervPlanDetails;
-        private SpirolaGroupBox groupBoxIntervPlanInfo;
-        private SpirolaGroupBox groupBoxDataGridView;
+        private NorvovikLabelValue_M label_ParticipantIdValue;
+        private NorvovikLabel_M labelDateCreated;
+        private NorvovikLabel_M labelComments;
+        private NorvovikLabel_M labelDateLastModified;
+        private NorvovikMultiLineTextBox textBox_Comments;
+        private NorvovikLabelValue_M label_BoxDateCreatedValue;
+        private NorvovikLabelValue_M label_DateLastModifiedValue;
+        private NorvovikLabelValue_M label_DateCompletedValue;
+        private NorvovikLabel_M labelDateCompleted;
+        private NorvovikLabel_M labelParticipantId;
+        private NorvovikLabel_M labelParticipantName;
+        private NorvovikLabelValue_M label_ParticipantNameValue;
+        private NorvovikButton buttonCloseForm;
+        private NorvovikButton buttonSavePlan;
+        private NorvovikButton button_IntervPlanDetails;
+        private NorvovikGroupBox groupBoxIntervPlanInfo;
+        private NorvovikGroupBox groupBoxDataGridView;
         private IntervPlanFormGridView dataGridView_Categories;
-        private SpirolaLabel_M labelDateToBeCompleted;
-        private SpirolaLabelValue_M label_DateToBeCompletedValue;
-        private SpirolaButton button_ShowPlansList;
+        private NorvovikLabel_M labelDateToBeCompleted;
+        private NorvovikLabelValue_M label_DateToBeCompletedValue;
+        private NorvovikButton button_ShowPlansList;
 
-        private SpirolaButton button_PrintIntervPlan;
-        private SpirolaButton button_StartNewPlan;
-        private SpirolaButton button_PrintPreviewIntervPlan;
+        private NorvovikButton button_PrintIntervPlan;
+        private NorvovikButton button_StartNewPlan;
+        private NorvovikButton button_PrintPreviewIntervPlan;
 
         /// <summary>
         /// Delegate to show plans list
@@ -236,7 +236,7 @@ namespace BelviVex.Intervention.Forms.IntervPlans
 								{
 									  isColReadOnly = false;
 									  colAsTextBox = new DataGridViewTextBoxColumn();
-									  colAsTextBox.CellTemplate = new SpirolaMaskedDateTextCell();
+									  colAsTextBox.CellTemplate = new NorvovikMaskedDateTextCell();
 									  col = colAsTextBox;
 									  col.DataPropertyName = colName == ColumnNames.DateCompleted ? "DateCompleted" : "DateToBeCompleted";
 								}
@@ -432,7 +432,7 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                     // recalculation below still runs.
                     if(_level1CategoriesGridViewDataSource[e.RowIndex].IsYesCategoryValue)
                     {
-                        SpirolaDateTimeCell gridCellAsSpirolaDateTimeCell = (SpirolaDateTimeCell)gridCell;
+                        NorvovikDateTimeCell gridCellAsSpirolaDateTimeCell = (NorvovikDateTimeCell)gridCell;
                         string oldDateGridValue = e.ColumnIndex == 2 ? categoryGridViewObjectValue.DateToBeCompleted : categoryGridViewObjectValue.DateCompleted;
 
                         bool isOldDateGridValueNullOrEmpty = (oldDateGridValue == null || oldDateGridValue.Trim() == string.Empty);
@@ -441,9 +441,9 @@ namespace BelviVex.Intervention.Forms.IntervPlans
 
                         HelperFunctions.DateValidityStatus newDateValidityStatus = gridCellAsSpirolaDateTimeCell.GetCurrDateStr(out newDateAsStr);
                         // An invalid date leaves the plan's dates as they were.
-                        if (newDateValidityStatus != HelperFunctions.DateValidityStatus.INVALID)
+                        if (newDateValidityStatus != HelperFunctions.DateValidityStatus.Invalid)
                         {
-                            if (newDateValidityStatus == HelperFunctions.DateValidityStatus.VALID_NULL)
+                            if (newDateValidityStatus == HelperFunctions.DateValidityStatus.Empty)
                             {
                                 // Confirmation is asked only when a non-empty date is being
                                 // cleared. On No the old text is put back and the method returns
@@ -827,30 +827,30 @@ namespace BelviVex.Intervention.Forms.IntervPlans
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle3 = new System.Windows.Forms.DataGridViewCellStyle();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(IntervPlanForm));
-            this.button_IntervPlanDetails = new SpirolaButton();
-            this.buttonCloseForm = new SpirolaButton();
-            this.buttonSavePlan = new SpirolaButton();
-            this.labelParticipantName = new SpirolaLabel_M();
-            this.label_ParticipantNameValue = new SpirolaLabelValue_M();
-            this.labelParticipantId = new SpirolaLabel_M();
-            this.label_DateCompletedValue = new SpirolaLabelValue_M();
-            this.labelDateCompleted = new SpirolaLabel_M();
-            this.label_DateLastModifiedValue = new SpirolaLabelValue_M();
-            this.label_BoxDateCreatedValue = new SpirolaLabelValue_M();
-            this.textBox_Comments = new SpirolaMultiLineTextBox();
-            this.labelComments = new SpirolaLabel_M();
-            this.labelDateLastModified = new SpirolaLabel_M();
-            this.labelDateCreated = new SpirolaLabel_M();
-            this.label_ParticipantIdValue = new SpirolaLabelValue_M();
-            this.groupBoxIntervPlanInfo = new SpirolaGroupBox();
-            this.label_DateToBeCompletedValue = new SpirolaLabelValue_M();
-            this.labelDateToBeCompleted = new SpirolaLabel_M();
-            this.groupBoxDataGridView = new SpirolaGroupBox();
+            this.button_IntervPlanDetails = new NorvovikButton();
+            this.buttonCloseForm = new NorvovikButton();
+            this.buttonSavePlan = new NorvovikButton();
+            this.labelParticipantName = new NorvovikLabel_M();
+            this.label_ParticipantNameValue = new NorvovikLabelValue_M();
+            this.labelParticipantId = new NorvovikLabel_M();
+            this.label_DateCompletedValue = new NorvovikLabelValue_M();
+            this.labelDateCompleted = new NorvovikLabel_M();
+            this.label_DateLastModifiedValue = new NorvovikLabelValue_M();
+            this.label_BoxDateCreatedValue = new NorvovikLabelValue_M();
+            this.textBox_Comments = new NorvovikMultiLineTextBox();
+            this.labelComments = new NorvovikLabel_M();
+            this.labelDateLastModified = new NorvovikLabel_M();
+            this.labelDateCreated = new NorvovikLabel_M();
+            this.label_ParticipantIdValue = new NorvovikLabelValue_M();
+            this.groupBoxIntervPlanInfo = new NorvovikGroupBox();
+            this.label_DateToBeCompletedValue = new NorvovikLabelValue_M();
+            this.labelDateToBeCompleted = new NorvovikLabel_M();
+            this.groupBoxDataGridView = new NorvovikGroupBox();
             this.dataGridView_Categories = new IntervPlanFormGridView();
-            this.button_ShowPlansList = new SpirolaButton();
-            this.button_PrintIntervPlan = new SpirolaButton();
-            this.button_StartNewPlan = new SpirolaButton();
-            this.button_PrintPreviewIntervPlan = new SpirolaButton();
+            this.button_ShowPlansList = new NorvovikButton();
+            this.button_PrintIntervPlan = new NorvovikButton();
+            this.button_StartNewPlan = new NorvovikButton();
+            this.button_PrintPreviewIntervPlan = new NorvovikButton();
             this.groupBoxIntervPlanInfo.SuspendLayout();
             this.groupBoxDataGridView.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView_Categories)).BeginInit();

@@ -7,14 +7,14 @@ namespace BelviVex.Intervention.Forms.IntervPlans
 {
     public class SafetyLifestylePlanSelectionForm : FormBase
     {
-        private SpirolaGroupBox groupBox_Main;
-        private SpirolaButton button_Ok;
-        private SpirolaRadioButton radioButton_AllPlanQuestions;
-        private SpirolaRadioButton radioButton_LifestylePlan;
-        private SpirolaRadioButton radioButton_SafetyPlan;
-        private SpirolaLabel_M label_AllPlanQuestions;
-        private SpirolaLabel_M label_LifestylePlan;
-        private SpirolaLabel_M label_SafetyPlan;
+        private NorvovikGroupBox groupBox_Main;
+        private NorvovikButton button_Ok;
+        private NorvovikRadioButton radioButton_AllPlanQuestions;
+        private NorvovikRadioButton radioButton_LifestylePlan;
+        private NorvovikRadioButton radioButton_SafetyPlan;
+        private NorvovikLabel_M label_AllPlanQuestions;
+        private NorvovikLabel_M label_LifestylePlan;
+        private NorvovikLabel_M label_SafetyPlan;
 
         /// <summary>
         ///     Required designer variable.
@@ -41,14 +41,14 @@ namespace BelviVex.Intervention.Forms.IntervPlans
 
         private void InitializeComponent()
         {
-            this.groupBox_Main = new Base_Lib.UserControls.SpirolaGroupBox();
-            this.button_Ok = new Base_Lib.UserControls.SpirolaButton();
-            this.radioButton_SafetyPlan = new Base_Lib.UserControls.SpirolaRadioButton();
-            this.radioButton_LifestylePlan = new Base_Lib.UserControls.SpirolaRadioButton();
-            this.radioButton_AllPlanQuestions = new Base_Lib.UserControls.SpirolaRadioButton();
-            this.label_SafetyPlan = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.label_LifestylePlan = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.label_AllPlanQuestions = new Base_Lib.UserControls.SpirolaLabel_M();
+            this.groupBox_Main = new Base_Lib.UserControls.NorvovikGroupBox();
+            this.button_Ok = new Base_Lib.UserControls.NorvovikButton();
+            this.radioButton_SafetyPlan = new Base_Lib.UserControls.NorvovikRadioButton();
+            this.radioButton_LifestylePlan = new Base_Lib.UserControls.NorvovikRadioButton();
+            this.radioButton_AllPlanQuestions = new Base_Lib.UserControls.NorvovikRadioButton();
+            this.label_SafetyPlan = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.label_LifestylePlan = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.label_AllPlanQuestions = new Base_Lib.UserControls.NorvovikLabel_M();
             this.groupBox_Main.SuspendLayout();
             this.SuspendLayout();
             // 

@@ -5,10 +5,6 @@ using System.Windows.Forms;
 using Base_Lib.UserControls;
 using Base_Lib;
 using BelviVex.Participant.BOL;
-using BelviVex.Intervention.Settings.PlansQuestionnariesControlSettings;
-using BaseDataProvider;
-using BelviVex._WorkingFiles.Intervention.Dal.Readers.Algoritmic;
-using PluginInterface;
 using System.ComponentModel;
 
 namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
@@ -198,23 +194,23 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
             }
             public DateTime PlansQuestDateCreatedFrom {
                 get { return _plansQuestDateCreatedFrom; }
-                set { _plansQuestDateCreatedFrom = value.RoundDate(HelperFunctions.DateRoundingOptions.Floor); }
+                set { _plansQuestDateCreatedFrom = HelperFunctions.RoundDate(value, HelperFunctions.DateRoundingOptions.RoundToStartOfTheDay); }
             }
             public DateTime PlansQuestDateCreatedTo {
                 get { return _plansQuestDateCreatedTo; }
-                set { _plansQuestDateCreatedTo = value.RoundDate(HelperFunctions.DateRoundingOptions.Ceil); }
+                set { _plansQuestDateCreatedTo = HelperFunctions.RoundDate(value, HelperFunctions.DateRoundingOptions.RoundToEndOfTheDay); }
             }
             public DateTime UncompletedPlansQuestToBeCompletedByDate {
                 get { return _uncompletedPlansQuestToBeCompletedByDate; }
-                set { _uncompletedPlansQuestToBeCompletedByDate = HelperFunctions.RoundDate(value, Base_Lib.HelperFunctions.DateRoundingOptions.Ceil); }
+                set { _uncompletedPlansQuestToBeCompletedByDate = HelperFunctions.RoundDate(value, Base_Lib.HelperFunctions.DateRoundingOptions.RoundToEndOfTheDay); }
             }
             public DateTime PlansQuestCompletedDateFrom {
                 get { return _plansQuestCompletedDateFrom; }
-                set { _plansQuestCompletedDateFrom = value.RoundDate(HelperFunctions.DateRoundingOptions.Floor); }
+                set { _plansQuestCompletedDateFrom = HelperFunctions.RoundDate(value, HelperFunctions.DateRoundingOptions.RoundToStartOfTheDay); }
             }
             public DateTime PlansQuestCompletedDateTo {
                 get { return _plansQuestCompletedDateTo; }
-                set { _plansQuestCompletedDateTo = value.RoundDate(HelperFunctions.DateRoundingOptions.Ceil); }
+                set { _plansQuestCompletedDateTo = HelperFunctions.RoundDate(value, HelperFunctions.DateRoundingOptions.RoundToEndOfTheDay); }
             }
             public long? QuestionnaireSurveyId {
                 get { return _questionnaireSurveyId; }
@@ -252,7 +248,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
 
             // The designer text "[Replaced_Text]:" becomes the upper-cased plural followed by a
             // colon.
-            label_FilterByPlanCriteria.Text = label_FilterByPlanCriteria.Text.Replace(replacedText, _intervPlansQuestTextPlural.FormatText(HelperFunctions.TextFormat.UpperCase));
+            label_FilterByPlanCriteria.Text = label_FilterByPlanCriteria.Text.Replace(replacedText, HelperFunctions.FormatText(_intervPlansQuestTextPlural, HelperFunctions.TextFormat.UpperCase));
             // The panels must exist before the filter combo gets its first selection, because
             // setting SelectedIndex below raises
             // comboBox_FilterByPlanCriteria_SelectedIndexChanged, which indexes
@@ -292,9 +288,9 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                     comboBox_Participant.Items.Add("All");
                 } else {
                     ParticipantInfoBasic participant = _participantsList[iCurItem];
-                    // A null CurrFilteredParticipantId never equals an Id_Norvovik, so the default
+                    // A null CurrFilteredParticipantId never equals an Id_Spirola, so the default
                     // row 0 stays selected.
-                    if(_intervPlansQuestControlOptions.CurrFilteredParticipantId == participant.Id_Norvovik)
+                    if(_intervPlansQuestControlOptions.CurrFilteredParticipantId == participant.Id_Spirola)
                         iSelectedParticipant = iParticipantId;
                     comboBox_Participant.Items.Add(participant.GenerateParticipantName(true));
                     iCurItem++;
@@ -442,9 +438,9 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                 // for example "Not completed questionnaires to be completed by:". "All" has no
                 // placeholder and is returned unchanged.
                 if(index == 0) {
-                    replacedTextReplace = replacedTextReplace.FormatText(HelperFunctions.TextFormat.FirstCharacterInUpperCase);
+                    replacedTextReplace = HelperFunctions.FormatText(replacedTextReplace, HelperFunctions.TextFormat.OnlyFirstLetterUppercase);
                 } else {
-                    replacedTextReplace = replacedTextReplace.FormatText(HelperFunctions.TextFormat.LowerCase);
+                    replacedTextReplace = HelperFunctions.FormatText(replacedTextReplace, HelperFunctions.TextFormat.LowerCase);
                 }
                 return toStr.Replace(replacedText, replacedTextReplace);
             }
@@ -460,7 +456,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                 }
             } else {
                 // Row 0 is "All" on this path, so row k maps to _participantsList[k - 1].
-                _intervPlansQuestControlOptions.CurrFilteredParticipantId = _participantsList[comboBox_Participant.SelectedIndex - 1].Id_Norvovik;
+                _intervPlansQuestControlOptions.CurrFilteredParticipantId = _participantsList[comboBox_Participant.SelectedIndex - 1].Id_Spirola;
             }
         }
 

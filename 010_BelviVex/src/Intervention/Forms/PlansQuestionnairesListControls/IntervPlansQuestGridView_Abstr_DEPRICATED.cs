@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Base_Lib;
-using Base_Lib.Resources;
 using Base_Lib.Styles;
-using BelviVex.Intervention.BO;
 using BelviVex.Intervention.BOL.IntervPlans;
 using BelviVex.Intervention.BOL.Questionnaires;
-using BelviVex.Intervention.BOL.SessionOccurence;
-using BelviVex.Intervention.BOL.AbstrClasses;
 using BelviVex.Intervention.BOL;
 using BelviVex.Intervention.Forms.IntervPlans;
 using BelviVex.Intervention.Forms.Questionnaires;
@@ -24,7 +20,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
     /// Abstract grid that lists a participant's plans or questionnaires; subclasses supply the
     /// column list, the print manager and how Details opens a plan.
     /// </summary>
-    public abstract class IntervPlansQuestGridView_Abstr_DEPRICATED : SpirolaDataGridView_DEPRICATED
+    public abstract class IntervPlansQuestGridView_Abstr_DEPRICATED : NorvovikDataGridView_DEPRICATED
     {
         #region Delegates
 
@@ -410,7 +406,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                     {
                         lnkColumn = new DataGridViewLinkColumn();
                         tblGridColumn = lnkColumn;
-                        lnkColumn.Text = btnClause.EnumToString();
+                        lnkColumn.Text = HelperFunctions.EnumToString(btnClause);
                         // Every row shows the same link text instead of a bound value.
                         lnkColumn.UseColumnTextForLinkValue = true;
                     }
@@ -418,7 +414,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                     {
                         DataGridViewButtonColumn btnColumn = new DataGridViewButtonColumn();
                         tblGridColumn = btnColumn;
-                        btnColumn.Text = btnClause.EnumToString();
+                        btnColumn.Text = HelperFunctions.EnumToString(btnClause);
                         btnColumn.UseColumnTextForButtonValue = true;
                     }
                     else if (btnClause == DisplayedGridViewButtons.IsIncludedInSession ||
@@ -476,7 +472,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
         /// </summary>
         public virtual string GetColumnHeaderText(IntervPlanQuestGridViewColumn planQuestGridViewColumn)
         {
-            string ret = planQuestGridViewColumn.EnumToString();
+            string ret = HelperFunctions.EnumToString(planQuestGridViewColumn);
 
             // handle replacement text
             if (planQuestGridViewColumn == IntervPlanQuestGridViewColumn.PlanQuestStatus ||
@@ -498,7 +494,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
 
         protected virtual string GetColumnHeaderText(DisplayedGridViewButtons displayedGridViewButton)
         {
-            return displayedGridViewButton.EnumToString();
+            return HelperFunctions.EnumToString(displayedGridViewButton);
         }
 
         /// <summary>
@@ -534,16 +530,16 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                     {
                         if (OpenIntervPlanFormOnDetailsClicked)
                         {
-                            IntervPlanForm frm = IntervPlanForm.OpenLoadIntervPlanForm(intervPlan.ParticipantInfo, intervPlan, _intervPlanQuestFormsOptions);
+                            IntervPlanForm frm = IntervPlanForm.OpenLoadIntervPlanForm(intervPlan.ParticipantInfo, intervPlan, (IntervPlanFormsOptions)_intervPlanQuestFormsOptions);
                         }
                         else
                         {
-                            IntervPlanDetailsForm frmDtls = IntervPlanDetailsForm.OpenIntervPlanDetailsForm(-1, intervPlan, _intervPlanQuestFormsOptions);
+                            IntervPlanDetailsForm frmDtls = IntervPlanDetailsForm.OpenIntervPlanDetailsForm(-1, intervPlan, (IntervPlanFormsOptions)_intervPlanQuestFormsOptions);
                         }
                     }
                     else
                     {
-                        QuestionnaireDetailsForm frm = QuestionnaireDetailsForm.OpenQuestionnaireDetailsFormForExistingQuest(intervQuest, _intervPlanQuestFormsOptions);
+                        QuestionnaireDetailsForm frm = QuestionnaireDetailsForm.OpenQuestionnaireDetailsFormForExistingQuest(intervQuest, (QuestFormsOptions)_intervPlanQuestFormsOptions);
                     }
 
                     // Raised after the details form call returns, since properties could have been

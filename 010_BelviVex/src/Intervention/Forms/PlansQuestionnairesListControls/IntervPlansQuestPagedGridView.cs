@@ -15,7 +15,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
     /// Paged grid listing either intervention plans or questionnaires, never both; which one is
     /// fixed by InitPlansQuestPagedGridView. Columns appear in the order given by DisplayedColumns.
     /// </summary>
-    public class IntervPlansQuestPagedGridView : SpirolaPagedGridViewWrapper
+    public class IntervPlansQuestPagedGridView : NorvovikPagedGridViewWrapper
     {
         /// <summary>
         /// Each member name doubles as the grid column Name and DataPropertyName, so renaming a
@@ -59,7 +59,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
         /// back reference because column creation and the data source type depend on the owner's
         /// settings.
         /// </summary>
-        protected class IntervPlansQuestGridView : SpirolaAdvancedDataGridView
+        protected class IntervPlansQuestGridView : NorvovikAdvancedDataGridView
         {
             protected IntervPlansQuestPagedGridView _intervPlansQuestPagedGridView;
 
@@ -320,7 +320,7 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
             base.Init(_intervPlansQuestGridView, 
                       showNavigationPanelOnlyIfMultiplePages,
                       numOfRecordsPerPage, 
-                      new PagedGridViewControls[] { PagedGridViewControls.UserSuppliedControls, PagedGridViewControls.TotalNumOfRecordsTextBox, PagedGridViewControls.SelectedPageListBox },
+                      new PagedGridViewControls[] { PagedGridViewControls.TotalNumOfRecordsText, PagedGridViewControls.PagesCombobox },
                       additionalUserSuppliedControls, 
                       numOfFoundRecords => (numOfFoundRecords>=1 ? 
                                                 String.Format("{0} record{1} found", numOfFoundRecords, numOfFoundRecords > 1 ? "s" : String.Empty) : 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using BelviVex.Intervention;
 using Base_Lib;
 using Base_Lib.UserControls;
-using BelviVex.Base_DataProvider;
 
 
 namespace BelviVex.Intervention.Forms.Questionnaires {
@@ -13,10 +12,10 @@ namespace BelviVex.Intervention.Forms.Questionnaires {
         #region Data
         #region Controls
         private System.ComponentModel.IContainer components = null;
-        private SpirolaDateTimePicker dateTimePicker;
-        private SpirolaLabel_M label_QuestionnaireCompletionDeadline;
-        private SpirolaButton button_Ok;
-        private SpirolaButton button_Cancel;
+        private NorvovikDateTimePicker dateTimePicker;
+        private NorvovikLabel_M label_QuestionnaireCompletionDeadline;
+        private NorvovikButton button_Ok;
+        private NorvovikButton button_Cancel;
         #endregion //controls
         #region Data
         protected bool _dateIsPicked = false;
@@ -33,10 +32,10 @@ namespace BelviVex.Intervention.Forms.Questionnaires {
         }
 
         private void InitializeComponent() {
-            this.dateTimePicker = new Base_Lib.UserControls.SpirolaDateTimePicker();
-            this.label_QuestionnaireCompletionDeadline = new Base_Lib.UserControls.SpirolaLabel_M();
-            this.button_Ok = new Base_Lib.UserControls.SpirolaButton();
-            this.button_Cancel = new Base_Lib.UserControls.SpirolaButton();
+            this.dateTimePicker = new Base_Lib.UserControls.NorvovikDateTimePicker();
+            this.label_QuestionnaireCompletionDeadline = new Base_Lib.UserControls.NorvovikLabel_M();
+            this.button_Ok = new Base_Lib.UserControls.NorvovikButton();
+            this.button_Cancel = new Base_Lib.UserControls.NorvovikButton();
             this.SuspendLayout();
             // 
             // dateTimePicker

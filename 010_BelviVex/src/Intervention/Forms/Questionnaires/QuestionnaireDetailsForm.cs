@@ -12,7 +12,6 @@ using BelviVex.Printing.Intervention;
 using BelviVex.Intervention.BOL;
 using BelviVex.Intervention.BOL.Questionnaires;
 using BelviVex.Participant.BOL;
-using BelviVex.Participant.Forms;
 
 using Base_Lib;
 
@@ -65,7 +64,7 @@ namespace BelviVex.Intervention.Forms.Questionnaires
             {
                 _currQuestionnaire = currQuestionnaire;
                 // Load Questionnaire Data (e.g.: Q_ID, Q_Value) from DB
-                if (IntervPlanQuestDao.LoadIntervPlanQuest(_currQuestionnaire, _questFormsOptions.DBConnectionOptions, _questFormsOptions.DatabaseType, Session.SessionRequestsType.QuestionnaireRequests) == false)
+                if (IntervPlanQuestDao.LoadIntervPlanQuest(_currQuestionnaire, _questFormsOptions.DBConnectionOptions, _questFormsOptions.DatabaseType, BOL.Session.SessionRequestsType.QuestionnaireRequests) == false)
                 {
                     // A failed load aborts construction, so no form is returned for a
                     // questionnaire whose data could not be read.

@@ -10,7 +10,7 @@ using BelviVex.Intervention.BOL;
 using BelviVex.Intervention.DAL.Session;
 using BelviVex.Intervention.Forms.PlansQuestionnairesListControls;
 using BelviVex.Intervention.BOL.Session;
-using Base_Lib.HelperFunctions;
+using static Base_Lib.HelperFunctions;
 using BelviVex.Intervention.Forms.IntervPlans;
 using BelviVex.Intervention.Forms.Questionnaires;
 
@@ -137,7 +137,7 @@ namespace BelviVex.Intervention.Forms.Session
                     // not by SessionRequestsType.
                     CustomMessageBox.Show(String.Format("The {0} were successfully added to current {1}!",
                         intervPlansQuestSessionManager.IsIntervPlansSessionManager ? "intervention plans" : "questionnaires"
-                        , SessionRequestsTexts.GetText(intervPlansQuestSessionManager.SessionRequestsType, TextFormat.lower_case, true, false)), "Records added", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        , SessionRequestsTexts.GetText(intervPlansQuestSessionManager.SessionRequestsType, TextFormat.LowerCase, true, false)), "Records added", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
 
                 return newAddPlansQuestBatchForm;
@@ -282,12 +282,12 @@ namespace BelviVex.Intervention.Forms.Session
                 IntervPlanQuestFormsOptions intervPlanQuestFormOptions;
                 if (_intervPlansQuestSessionManager.IsIntervPlansSessionManager)
                 {
-                    intervPlanQuestFormOptions = new IntervPlanFormsOptions(this, NorvovikDBConnection.DatabaseType.LogicalDatabase,
+                    intervPlanQuestFormOptions = new IntervPlanFormsOptions(this, SpirolaDBConnection.DatabaseType.SpirolaAdminDB,
                         _intervPlansQuestSessionManager.PrintManager, true, false, _intervPlansQuestSessionManager.SessionRequestsType);
                 }
                 else
                 {
-                    intervPlanQuestFormOptions = new QuestFormsOptions(this, NorvovikDBConnection.DatabaseType.LogicalDatabase,
+                    intervPlanQuestFormOptions = new QuestFormsOptions(this, SpirolaDBConnection.DatabaseType.SpirolaAdminDB,
                         _intervPlansQuestSessionManager.PrintManager, true, false);
                 }
                 
@@ -381,7 +381,7 @@ namespace BelviVex.Intervention.Forms.Session
         /// Detail forms opened from the grid use the session's connection options through this
         /// owner interface.
         /// </summary>
-        NorvovikDataProviderBase.DB.DBConnectionOptions IntervPlanQuestFormsOptionsOwner.DbConnectionOptions
+        SpirolaDataProviderBase.DB.DBConnectionOptions IntervPlanQuestFormsOptionsOwner.DbConnectionOptions
         {
             get { return _intervPlansQuestSessionManager.SessionDBConnectionOptions; }
         }

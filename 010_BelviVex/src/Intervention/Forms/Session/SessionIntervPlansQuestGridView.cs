@@ -37,7 +37,7 @@ namespace BelviVex.Intervention.Forms.Session
             // Participant links are enabled only when called from the main program; nothing is
             // excluded, so every column from PopulateGridViewColumns is shown.
             InitIntervPlansQuestGridView(intervPlanQuestGridViewDataSource, intervPlanQuestFormsOptions, 
-                (intervPlanQuestFormsOptions.IsCalledFromSprola ? ViewModifyParticipantOptions.OpenSearchAboutToSwitchSession : ViewModifyParticipantOptions.None),
+                (intervPlanQuestFormsOptions.IsCalledFromSprola ? ViewModifyParticipantOptions.ViewParticipantDetails : ViewModifyParticipantOptions.None),
                 isIntervPlansGridView, null);
         }
 
