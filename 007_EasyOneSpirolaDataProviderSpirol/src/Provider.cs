@@ -252,7 +252,8 @@ namespace EasyOneSpirolaDataProvider.SpirolaDataProvider
 
 						// Skip records of PrePost table that precede the record in test description table;
 						// In general this situation is impossible, but just in case...
-						if ((pp_serialNumber >= serialNumber) && (pp_recordNumber >= recordNumber))
+						if ((pp_serialNumber > serialNumber) ||
+						    ((pp_serialNumber == serialNumber) && (pp_recordNumber >= recordNumber)))
 						{
 							// If (record number in PrePost table = record number in test description table) and 
 							// (serial numbers are the same)
@@ -268,7 +269,7 @@ namespace EasyOneSpirolaDataProvider.SpirolaDataProvider
 							prePostRecordReached = true;
 							break;
 							
-						} // end if ((pp_serialNumber >= serialNumber) && (pp_recordNumber >= recordNumber))
+						} // end if the PrePost row is not behind the test
 
 					} while (this._dbDataReader_PrePost.Read());
 
@@ -332,8 +333,7 @@ namespace EasyOneSpirolaDataProvider.SpirolaDataProvider
 							//Get FEV1 value
 							if (!this._dbDataReader_Trial.IsDBNull(this._fev1TrialColumnIndex))
 							{
-								// Get negative of FEV1
-								currentValue = -double.Parse(this._dbDataReader_Trial[this._fev1TrialColumnIndex].ToString());
+								currentValue = double.Parse(this._dbDataReader_Trial[this._fev1TrialColumnIndex].ToString());
 								// If current value is greater than maximum
 								if (currentValue > maxFEV1)
 								{
@@ -352,8 +352,7 @@ namespace EasyOneSpirolaDataProvider.SpirolaDataProvider
 							// Get FVC value
 							if (!this._dbDataReader_Trial.IsDBNull(this._fvcTrialColumnIndex))
 							{
-								// Get negative of FVC
-								currentValue = -double.Parse(this._dbDataReader_Trial[this._fvcTrialColumnIndex].ToString());
+								currentValue = double.Parse(this._dbDataReader_Trial[this._fvcTrialColumnIndex].ToString());
 								// If current value is greater than maximum
 								if (currentValue > maxFVC)
 								{
