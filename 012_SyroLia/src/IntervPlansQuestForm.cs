@@ -15,12 +15,8 @@ using Base_Lib.UserControls;
 using BelviVex.DB;
 using BelviVex.Settings;
 using BelviVex.Intervention.Forms;
-using BelviVex.Intervention.Forms.PlansQuestionnaires;
-using BelviVex.Intervention.Forms.PlansQuestionnairesControls;
 using BelviVex.Intervention.Forms.Session;
-using BelviVex.Intervention.PlansQuestionnaire;
 using BelviVex.Intervention.BOL.Session;
-using BelviVex.Intervention.RTF.Intervention;
 
 using SyroLia.DAL;
 using SyroLia.BOL;
@@ -90,13 +86,13 @@ namespace SyroLia
         {
             this.InitializeComponent();
 
-            BelviVex.NorvovikCanExecuteValidator.CheckIfApplicationCanRun();
+            BelviVex.SpirolaCanExecuteValidator.CheckIfApplicationCanRun();
             // The settings must be loaded before the default-folder check below, which reads both
             // settings objects.
             Settings_NORVOVIK.InitAndLoadNorvovikSettings();
             Base_Lib.Settings.Settings.SetAndLoadCurrSettings(new Settings(), true);
 
-            Base_Lib.DB.NorvovikDBConnection.InitDatabaseValidator(new BelviVex.DB.NorvovikDBValidator());
+            Base_Lib.DB.SpirolaDBConnection.InitDatabaseValidator(new BelviVex.DB.SpirolaDBValidator());
 
             // A relative or missing argument path is normalised here, so the prefix tests against
             // folder paths in CheckIfFileShouldBeSavedToDefaultFolder compare absolute paths. A
@@ -163,9 +159,9 @@ namespace SyroLia
             // data source.
             filePath = Path.GetFullPath(filePath);
 
-            string folderForRequests = Settings_NORVOVIK.CurrSettings.GetNorvovikFolderForSendReceivedRequests(Settings_NORVOVIK.NorvovikAdminDBPath, true);
+            string folderForRequests = Settings_NORVOVIK.CurrSettings.GetSpirolaFolderForSendReceivedRequests(Settings_NORVOVIK.NorvovikAdminDBPath, true);
 
-            string requestsDefaultFolderFromAdminDB = Settings_NORVOVIK.CurrSettings.GetNorvovikFolderForSendReceivedRequests(Settings_NORVOVIK.NorvovikAdminDBPath, false);
+            string requestsDefaultFolderFromAdminDB = Settings_NORVOVIK.CurrSettings.GetSpirolaFolderForSendReceivedRequests(Settings_NORVOVIK.NorvovikAdminDBPath, false);
 
             string specialFolderForRequestsFromAdminDB = null;
 
@@ -207,18 +203,18 @@ namespace SyroLia
                 failedToSaveFile = false;
 
                 SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons btn = SaveAssessmentRequestsToDefaultFolderMessageBox.ShowSaveRequestsToDefaultFolderMessageBox(
-                    isOnApplicationStarted ? SaveAssessmentRequestsToDefaultFolderMessageBox.Mode.OnApplicationStarted :
-                    SaveAssessmentRequestsToDefaultFolderMessageBox.Mode.OnSaveFile,
+                    isOnApplicationStarted ? SaveAssessmentRequestsToDefaultFolderMessageBox.Mode.ApplicationStarts :
+                    SaveAssessmentRequestsToDefaultFolderMessageBox.Mode.ApplicationCloses,
                     specialFolderForRequestsFromAdminDB != null && string.Compare(Settings.CurrSettings.RequestsDatabaseFolderPath, specialFolderForRequestsFromAdminDB, true) != 0,
                     filePath.IndexOf(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache)) == 0,
                     Path.GetFileName(filePath));
 
-                if (btn == SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons.SaveToDorvoviaFolderForRequests ||
-                    btn == SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons.SaveToDorvoviaRequestsDefaultFolder)
+                if (btn == SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons.SaveToSpriolaFolderForRequests ||
+                    btn == SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons.SaveToSpriolaRequestsDefaultFolder)
                 {
                     // User wants to save the files to default folder
 
-                    string pathToSaveFileTo = (btn == SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons.SaveToDorvoviaFolderForRequests ? specialFolderForRequestsFromAdminDB :
+                    string pathToSaveFileTo = (btn == SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons.SaveToSpriolaFolderForRequests ? specialFolderForRequestsFromAdminDB :
                         Settings.CurrSettings.RequestsDatabaseFolderPath);
                     // SaveCurrentFile also returns false when the user cancels the save dialog, so
                     // that also leads back to the question.
@@ -351,7 +347,7 @@ namespace SyroLia
             {
                 // The caller must set _plansQuestSessionManager and _sessionPlansQuestControl
                 // before reporting Loaded, because both are used here.
-                this.groupBox_LoadedIntervPlansQuest.Text = SessionRequestsTexts.GetText(_plansQuestSessionManager.SessionRequestsType, Base_Lib.HelperFunctions.TextFormat.Title_English, true, false);
+                this.groupBox_LoadedIntervPlansQuest.Text = SessionRequestsTexts.GetText(_plansQuestSessionManager.SessionRequestsType, Base_Lib.HelperFunctions.TextFormat.TitleCase, true, false);
 
                 panel_IntervPlansQuestList.Controls.Remove(_label_RequestsLoadedStatus);
                 _sessionPlansQuestControl.Dock = DockStyle.Fill;
@@ -396,7 +392,7 @@ namespace SyroLia
 
                 DialogResult dialogResult;
                 OpenFileDialog openFileDialog = HelperFunctions.ShowOpenFileDialog("Select SyroLia Request", initialDirectory,
-                    defaultFileName, HelperFunctions.FileDialogFilter.MdbOnly, false, out dialogResult);
+                    defaultFileName, HelperFunctions.FileDialogFilter.SPIROLARequestFiles, false, out dialogResult);
 
                 if (dialogResult != DialogResult.OK)
                 {
@@ -411,10 +407,10 @@ namespace SyroLia
             if (filePathToLoad == string.Empty) return;
 
             // Process the file and if there is a request in it, init the session manager with that request
-            NorvovikDataProviderBase.DB.DBConnectionOptions sessionDBConnectionOptions = NorvovikDataProviderBase.DB.DBConnectionOptions.CreateMSAccessDBConnOptions(filePathToLoad);
+            SpirolaDataProviderBase.DB.DBConnectionOptions sessionDBConnectionOptions = SpirolaDataProviderBase.DB.DBConnectionOptions.CreateMSAccessDBConnOptions(filePathToLoad);
 
             AbstrIntervPlanQuestSessionManager sessionManager;
-            List<IntervPlanQuestSessionInfo> sessionInfos = SyroLia_DAL.LoadNorvovikRequestsSessionInfos(sessionDBConnectionOptions, out sessionManager);
+            List<IntervPlanQuestSessionInfo> sessionInfos = SyroLia_DAL.LoadSpirolaRequestsSessionInfos(sessionDBConnectionOptions, out sessionManager);
 
             // Only the first request in the file is used. If the file has no request, this returns
             // without a message and any loaded request stays loaded.
@@ -852,7 +848,7 @@ namespace SyroLia
                 string newFilePath = null;
                 DialogResult dialogResult;
                 SaveFileDialog saveFileDialog = HelperFunctions.ShowSaveFileDialog("Save As", initialFolderForFileSaveDialog,
-                    currentFilePath, HelperFunctions.FileDialogFilter.MdbOnly, true, out dialogResult);
+                    currentFilePath, HelperFunctions.FileDialogFilter.SPIROLARequestFiles, true, out dialogResult);
 
                 if (dialogResult != DialogResult.OK)
                 {
@@ -886,7 +882,7 @@ namespace SyroLia
                 // the new path, and the check on close sees it.
                 if (this._plansQuestSessionManager != null)
                 {
-                    this._plansQuestSessionManager.SessionDBConnectionOptions = NorvovikDataProviderBase.DB.DBConnectionOptions.CreateMSAccessDBConnOptions(this._plansQuestSessionManager.SessionDBConnectionOptions.UserName,
+                    this._plansQuestSessionManager.SessionDBConnectionOptions = SpirolaDataProviderBase.DB.DBConnectionOptions.CreateMSAccessDBConnOptions(this._plansQuestSessionManager.SessionDBConnectionOptions.UserName,
                         this._plansQuestSessionManager.SessionDBConnectionOptions.Password, newFilePath, this._plansQuestSessionManager.SessionDBConnectionOptions.MSAccessDBPassword);
 
                     Settings.CurrSettings.MostRecentlyLoadedRequestsFilePath = this._plansQuestSessionManager.SessionDBConnectionOptions.DataSource;

@@ -1,17 +1,7 @@
 using System;
-using Base_Lib.SystemEnvironment;
 using Base_Lib.Settings;
 using Base_Lib;
-using Base_Lib.FilesFolders;
 using System.Windows.Forms;
-using NorvovikSignalorIInputDataProviders;
-using Base_Lib.Communication_Init_StartUp_Windows;
-using BelviVexrary;
-using Base_Lib.SerialPort;
-using Base_Lib.SharedFolders;
-using Base_Lib.Helpers;
-using Base_Lib.Communication;
-using NorvovikDataProvider;
 using Base_Lib.UserControls;
 
 namespace SyroLia {

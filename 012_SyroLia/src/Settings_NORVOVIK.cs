@@ -1,11 +1,6 @@
 using System;
 using Base_Lib.Settings;
 using System.Xml;
-using Base_Lib.SerialPort;
-using Base_Lib.FilesFolders;
-using Base_Lib.Communication_Init_StartUp_Windows;
-using BelviVexrary;
-using BelviVexrary.InputData;
 using Base_Lib;
 
 namespace SyroLia {

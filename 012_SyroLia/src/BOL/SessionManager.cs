@@ -2,7 +2,6 @@ using Base_Lib.ExceptionHandling;
 
 using BelviVex.Intervention.BOL.Session;
 
-using CommonLib=BelviVex.Common;
 using SpirolaDataProviderBase.DB;
 using BelviVex.Printing;
 using SyroLia.Printing;

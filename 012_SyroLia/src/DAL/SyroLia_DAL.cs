@@ -13,7 +13,6 @@ using BelviVex.Intervention.DAL.Session;
 using BelviVex.Intervention.BOL.Session;
 
 using SpirolaDataProviderBase.DB;
-using SpirolaDataProviderBase.Worksite.DB;
 
 
 namespace SyroLia.DAL {
@@ -60,7 +59,7 @@ namespace SyroLia.DAL {
 
       // Only MS Access request files are accepted; null options skip this check.
       if(sessionDBConnOptions!=null && sessionDBConnOptions.ConnectionType!=DBConnectionOptions.Connection_Type.MSAccess) {
-        ExceptionProcessor.ThrowSpirolsException(string.Format("Only '{0}' connection type is supported for Syrolia request databases", DBConnectionOptions.Connection_Type.MSAccess));
+        ExceptionProcessor.ThrowTalmerixException(string.Format("Only '{0}' connection type is supported for Syrolia request databases", DBConnectionOptions.Connection_Type.MSAccess));
         return null;
       }
       resultSessionInfos = new List<IntervPlanQuestSessionInfo>();
@@ -94,14 +93,14 @@ namespace SyroLia.DAL {
             } else {
               dbConOpts = sessionDBConnOptions;
             }
-            conn = SpirolaDBConnection.OpenSpirolaDBConnection(dbConOpts, Base_Lib.DB.SpirolaDBConnection.DatabaseType.Results, true, false);
+            conn = SpirolaDBConnection.OpenSpirolaDBConnection(dbConOpts, Base_Lib.DB.SpirolaDBConnection.DatabaseType.OtherAdminDB, true, false);
 
             //Check the db
             SpirolaDBConnection.DB_Info dbInfo = conn.DatabaseInfo;
 
             // Other database types are skipped without an error and count as not found.
-            if (dbInfo.DbType == SpirolaDBConnection.DatabaseType.WorkstiteAssessment_PT ||
-                dbInfo.DbType == SpirolaDBConnection.DatabaseType.WorkstiteAssessment_OT) {
+            if (dbInfo.DbType == SpirolaDBConnection.DatabaseType.IntervPlansDB ||
+                dbInfo.DbType == SpirolaDBConnection.DatabaseType.QuistionnairesDB) {
 
               conn.ExpectedDatabaseType = dbInfo.DbType;
 
@@ -122,7 +121,7 @@ namespace SyroLia.DAL {
             if(errIgn==null) {
               errIgn=err;
             }
-            ExceptionProcessor.ProcessDBOperationError(conn, DatabaseOperationType.Read, err, false);
+            ExceptionProcessor.ProcessDBOperationError(conn, DatabaseOperationType.QueryingDB, err, false);
           } finally {
             // Runs for every file, including when opening failed and conn is still null.
             SpirolaDBConnection.CloseConnection(conn);
@@ -140,7 +139,7 @@ namespace SyroLia.DAL {
           } else {
             // A chosen file whose first error was this exception returns null with no message, not
             // an empty list.
-            if(errIgn!=null && errIgn is SpirolaException_NoErrorMessage) {
+            if(errIgn!=null && errIgn is NorvovikException_NoErrorMessage) {
               return null;
             }
             sb.Append("The file '");

@@ -1,7 +1,6 @@
 using Base_Lib.Printing;
 using BelviVex.Printing;
 
-using CommonLib = BelviVex.Common;
 
 
 namespace SyroLia.Printing {
