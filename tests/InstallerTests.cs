@@ -47,8 +47,12 @@ namespace SyroLia.Tests
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
-                for (int i = Application.OpenForms.Count - 1; i >= 0; i--, warnings++)
+                for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+                {
+                    if (Application.OpenForms[i].Text == "Warning")
+                        warnings++;
                     Application.OpenForms[i].Close();
+                }
             };
             timer.Start();
             try

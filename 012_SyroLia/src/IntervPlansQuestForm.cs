@@ -196,6 +196,9 @@ namespace SyroLia
 
             #region Show query what to do and save the file if needed
 
+            // Mono has no such folder and returns "", which must not count as a prefix of every path.
+            string internetCacheFolder = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache);
+
             // The user is asked until a save succeeds, Cancel is chosen or another button leaves
             // the file where it is. Closing the box counts as no answer and asks again.
             while (true)
@@ -206,7 +209,7 @@ namespace SyroLia
                     isOnApplicationStarted ? SaveAssessmentRequestsToDefaultFolderMessageBox.Mode.ApplicationStarts :
                     SaveAssessmentRequestsToDefaultFolderMessageBox.Mode.ApplicationCloses,
                     specialFolderForRequestsFromAdminDB != null && string.Compare(Settings.CurrSettings.RequestsDatabaseFolderPath, specialFolderForRequestsFromAdminDB, true) != 0,
-                    filePath.IndexOf(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache)) == 0,
+                    internetCacheFolder != string.Empty && filePath.IndexOf(internetCacheFolder) == 0,
                     Path.GetFileName(filePath));
 
                 if (btn == SaveAssessmentRequestsToDefaultFolderMessageBox.Buttons.SaveToSpriolaFolderForRequests ||
@@ -906,7 +909,13 @@ namespace SyroLia
         private void menuItem_UserManual_Click(object sender, EventArgs e)
         {
             // The user manual is opened through the shell from the application's startup folder.
-            System.Diagnostics.Process.Start(Application.StartupPath + @"\User Manual.pdf");
+            string userManualPath = Path.Combine(Application.StartupPath, "User Manual.pdf");
+            // Mono (6.6 and later) opens no document through the shell, it only starts executables
+            // (mono/mono#17204); there the desktop's opener, xdg-open, is asked.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "\"" + userManualPath + "\"");
+            else
+                System.Diagnostics.Process.Start(userManualPath);
 
         }
 

@@ -199,6 +199,9 @@ namespace Base_Lib.UserControls
                     {
                         if (_isModal)
                         {
+                            // Mono's ShowDialog disables every form in Application.OpenForms; the
+                            // first OnLoad already put this one there.
+                            Enabled = true;
                             OnFormCanBePositioned();
                         }
                         return;

@@ -115,6 +115,16 @@ namespace BelviVex.Printing
         {
             NorvovikPrintPageEventArgs spirolaPrintPageEventArgs = null;
 
+            // Mono's printer graphics (libgdiplus, CUPS) report an empty visible clip, and in their
+            // default unit they place text in points but shapes in hundredths of an inch. In points
+            // scaled to hundredths of an inch both land where the page bounds say (text prints at
+            // 72% of its size there).
+            if (e.Graphics.VisibleClipBounds.IsEmpty)
+            {
+                e.Graphics.PageUnit = GraphicsUnit.Point;
+                e.Graphics.ScaleTransform(0.72f, 0.72f);
+            }
+
             var printDocument_IntervQuestionnaire = this as BelviVex.Printing.Intervention.PrintDocument_IntervQuestionnaire;
             bool printingToInterventionPlanQuestTemplate;
 
@@ -195,8 +205,12 @@ namespace BelviVex.Printing
             // These factors convert page units to the units of the visible clip. Every
             // ToGraphicsPixelInt call after this line depends on them, so they must be set before
             // any layout is done.
-            _transformToPixel_Factor_X = e.Graphics.VisibleClipBounds.Width / e.PrintPageEventArgs.PageBounds.Width;
-            _transformToPixel_Factor_Y = e.Graphics.VisibleClipBounds.Height / e.PrintPageEventArgs.PageBounds.Height;
+            // Mono's printer graphics (libgdiplus, CUPS) report an empty visible clip; there the
+            // page bounds, in the same units, are the visible area.
+            RectangleF visibleClipBounds = e.Graphics.VisibleClipBounds;
+            if (visibleClipBounds.IsEmpty) visibleClipBounds = e.PrintPageEventArgs.PageBounds;
+            _transformToPixel_Factor_X = visibleClipBounds.Width / e.PrintPageEventArgs.PageBounds.Width;
+            _transformToPixel_Factor_Y = visibleClipBounds.Height / e.PrintPageEventArgs.PageBounds.Height;
 
             e.Graphics.Clear(Color.White);
             // This is taken before _currPageInd changes, so it describes the page being printed

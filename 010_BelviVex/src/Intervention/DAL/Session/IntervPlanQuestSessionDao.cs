@@ -342,10 +342,10 @@ namespace BelviVex.Intervention.DAL.Session
                     }
                 }
                 queryBuilder.Append(", ");
-                queryBuilder.Append(PlansQuestTablesInfo.PlansQuestInSessionTable.TableName);
+                queryBuilder.Append("PlansQuestInSession");
                 queryBuilder.Append(".IsIncluded ");
                 queryBuilder.Append(", ");
-                queryBuilder.Append(PlansQuestTablesInfo.PlansQuestInSessionTable.TableName);
+                queryBuilder.Append("PlansQuestInSession");
                 queryBuilder.Append(".IsCompleted");
                 queryBuilder.Append(" FROM ");
 

@@ -406,6 +406,9 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                     {
                         lnkColumn = new DataGridViewLinkColumn();
                         tblGridColumn = lnkColumn;
+                        // Mono's link column passes Text and UseColumnTextForLinkValue on to its
+                        // grid's rows at once, so it has to be in the grid before they are set.
+                        base.Columns.Add(lnkColumn);
                         lnkColumn.Text = HelperFunctions.EnumToString(btnClause);
                         // Every row shows the same link text instead of a bound value.
                         lnkColumn.UseColumnTextForLinkValue = true;
@@ -461,9 +464,22 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                             tblGridColumn.Width = width;
                         }
                     }
-                    base.Columns.Add(tblGridColumn);
+                    if (tblGridColumn.DataGridView == null)
+                        base.Columns.Add(tblGridColumn);
                 }
             }
+        }
+
+        /// <summary>
+        /// Mono leaves UseColumnTextForLinkValue out when it makes a row's cells from the column's cell
+        /// template, so the cells of such link columns are given the column's text here.
+        /// </summary>
+        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
+        {
+            base.OnCellFormatting(e);
+            DataGridViewLinkColumn lnkColumn = e.ColumnIndex >= 0 ? base.Columns[e.ColumnIndex] as DataGridViewLinkColumn : null;
+            if (lnkColumn != null && lnkColumn.UseColumnTextForLinkValue)
+                e.Value = lnkColumn.Text;
         }
 
         /// <summary>
