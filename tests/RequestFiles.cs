@@ -105,7 +105,7 @@ namespace SyroLia.Tests
                 Insert(c, "DatabaseInfo", "Id, DB_TYPE_ID, DB_VERSION_ID, DB_SUBVERSION", 1, (decimal)(long)type,
                     (decimal)validator.GetSpirolaDBVersionId(), validator.GetLastSubversionForCurVersionOfDB(type));
 
-                // Data types: a custom list with its items (the predefined ones, e.g. 4 text and 8 whole number, are in code).
+                // Data types: a custom list with its items (the predefined ones, e.g. 4 text and 11 numeric list 0-100, are in code).
                 Insert(c, "DataTypes", "Id, OrderInList, IsPredefinedType, DataType, ControlType, DisplayName, UsesCustomListItems",
                     FrequencyTypeId, 20, false, (byte)5 /*UNNUMBERED_LIST_TYPE*/, (byte)1 /*LIST_CNTRL*/, "Frequency", true);
                 Insert(c, "ListItems", "Id, ListItemTypeId, OrderInList, ListItemDisplayName", Daily, FrequencyTypeId, 0, "Daily");
@@ -143,7 +143,7 @@ namespace SyroLia.Tests
                 Insert(c, categorySchema, categoryColumns, TextCategory, "Notes:", "Notes", 1, 2,
                     otherParent, otherParent, 4L, null, SchemaId);
                 Insert(c, categorySchema, categoryColumns, NumberCategory, "Minutes of exercise per day:", "ExerciseMinutes", 2, 2,
-                    otherParent, otherParent, 8L, null, SchemaId);
+                    otherParent, otherParent, 11L, null, SchemaId);
 
                 // Three plans/questionnaires with their comments and category values.
                 string id = plans ? "Id" : "QuestId";
@@ -173,7 +173,7 @@ namespace SyroLia.Tests
                     Insert(c, category, "Id, " + planQuestIdColumn + ", CategorySchemaId, ListItemId", ++categoryId, planQuestId, TextCategory, null);
                     Insert(c, p + "CatValue_Text", "CategoryId, TextValue", categoryId, "Note " + planQuestId);
                     Insert(c, category, "Id, " + planQuestIdColumn + ", CategorySchemaId, ListItemId", ++categoryId, planQuestId, NumberCategory, null);
-                    Insert(c, p + "CatValue_Text", "CategoryId, TextValue", categoryId, "30");
+                    Insert(c, p + "CatValue_Numeric", "CategoryId, NumericValue", categoryId, 30.0);
                 }
 
                 // The one session and its members.

@@ -218,6 +218,11 @@ namespace SyroLia.Tests
                             shownValues.Add(list.Text);
                             list.SelectedIndex = list.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("Monthly");
                         }
+                        foreach (ComboBox number in Find<ComboBox>(form).Where(c => c.Visible && c.Items.Cast<object>().Any(i => i.ToString() == "100")))
+                        {
+                            shownValues.Add(number.Text);
+                            number.SelectedIndex = number.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("45");
+                        }
                         foreach (TextBox text in Find<TextBox>(form).Where(t => t.Visible && t.Text == "Note " + RequestFiles.PlanQuest1))
                         {
                             shownValues.Add(text.Text);
@@ -244,12 +249,13 @@ namespace SyroLia.Tests
                 ClickCell(form, 1, 0);  // the first one: completed
             }, path);
 
-            Assert.Equal(new[] { "Daily", "Note " + RequestFiles.PlanQuest1 }, shownValues);
+            Assert.Equal(new[] { "Daily", "30", "Note " + RequestFiles.PlanQuest1 }, shownValues);
             string p = plans ? "IntervPlan" : "Quest", category = plans ? "IntervPlanCategory2" : "QuestCategory";
             Assert.Equal("Comment changed", Query(path, "SELECT Comments FROM " + p + "_Comments WHERE PlanQuestId=" + RequestFiles.PlanQuest1).Rows[0][0]);
             Assert.Equal(RequestFiles.Monthly, Convert.ToInt64(Query(path, "SELECT ListItemId FROM " + category + " WHERE CategorySchemaId="
                 + RequestFiles.ListCategory + " AND " + (plans ? "InterventionPlanId" : "QuestId") + "=" + RequestFiles.PlanQuest1).Rows[0][0]));
             Assert.Equal(1, Query(path, "SELECT * FROM " + p + "CatValue_Text WHERE TextValue='Note changed'").Rows.Count);
+            Assert.Equal(1, Query(path, "SELECT * FROM " + p + "CatValue_Numeric WHERE NumericValue=45").Rows.Count);
 
             // Loaded again: the first request is completed, the third one included.
             RunMain(form =>
@@ -476,9 +482,10 @@ namespace SyroLia.Tests
             Assert.Contains("Please locate the file 'plans.spreq'", Assert.Single(_messages));
             // The startup folder of the running program, here the test host's.
             string manual = Path.Combine(Application.StartupPath, "User Manual.pdf");
-            for (int i = 0; i < 40 && ShellLog.Split('\n').Length < 4; i++) Thread.Sleep(100);
-            Assert.Equal(new[] { "explorer.exe: /root, " + _requests, "explorer.exe: /select, " + path, "xdg-open: " + manual, "" },
-                ShellLog.Split('\n'));
+            for (int i = 0; i < 100 && ShellLog.Split('\n').Length < 4; i++) Thread.Sleep(100);
+            // The three shell processes run at the same time, so their lines may come in any order.
+            Assert.Equal(new[] { "", "explorer.exe: /root, " + _requests, "explorer.exe: /select, " + path, "xdg-open: " + manual },
+                ShellLog.Split('\n').OrderBy(line => line, StringComparer.Ordinal));
         }
 
         #endregion
