@@ -36,13 +36,24 @@ namespace SyroLia.Tests
         private static readonly Lazy<string> _settingsFolder = new Lazy<string>(delegate
         {
             string dataHome = Path.Combine(Path.GetTempPath(), "syrolia-tests-" + Guid.NewGuid().ToString("N"));
+            string settingsFile = CreateSettings(dataHome);
+            AppDomain.CurrentDomain.ProcessExit += delegate { Directory.Delete(dataHome, true); };
+            return Path.GetDirectoryName(settingsFile);
+        });
+
+        /// <summary>
+        /// In dataHome (the XDG_DATA_HOME of a start): a Requests folder, and SyroLia's settings file, returned,
+        /// that names it the default requests folder.
+        /// </summary>
+        public static string CreateSettings(string dataHome)
+        {
             Directory.CreateDirectory(Path.Combine(dataHome, "Requests"));
             Directory.CreateDirectory(Path.Combine(dataHome, "SyroLia"));
-            File.WriteAllText(Path.Combine(dataHome, "SyroLia", "app.config"), "<?xml version=\"1.0\"?><configuration><appSettings>"
+            string settingsFile = Path.Combine(dataHome, "SyroLia", "app.config");
+            File.WriteAllText(settingsFile, "<?xml version=\"1.0\"?><configuration><appSettings>"
                 + "<add key=\"REQUESTS_DATABASE_FOLDER_PATH\" value=\"" + Path.Combine(dataHome, "Requests") + "\" /></appSettings></configuration>");
-            AppDomain.CurrentDomain.ProcessExit += delegate { Directory.Delete(dataHome, true); };
-            return Path.Combine(dataHome, "SyroLia");
-        });
+            return settingsFile;
+        }
 
         /// <summary>
         /// A settings folder for SyroLia in a temporary folder, whose settings name RequestsFolder as the default

@@ -38,13 +38,9 @@ namespace SyroLia.Tests
         {
             _requests = Path.Combine(_folder, "Requests");
             _elsewhere = Path.Combine(_folder, "Mail");
-            Directory.CreateDirectory(_requests);
             Directory.CreateDirectory(_elsewhere);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
-            _settingsFile = Path.Combine(_folder, "SyroLia", "app.config");
-            Directory.CreateDirectory(Path.GetDirectoryName(_settingsFile));
-            File.WriteAllText(_settingsFile, "<?xml version=\"1.0\"?><configuration><appSettings>"
-                + "<add key=\"REQUESTS_DATABASE_FOLDER_PATH\" value=\"" + _requests + "\" /></appSettings></configuration>");
+            _settingsFile = RequestFiles.CreateSettings(_folder);
             // Shell stand-ins as stubs/bin has them, logging into a file.
             string bin = Path.Combine(_folder, "bin");
             _shellLog = Path.Combine(_folder, "shell.log");
@@ -169,14 +165,14 @@ namespace SyroLia.Tests
         }
 
         /// <summary>The texts of a form and its controls; a message box's message is drawn, not a control.</summary>
-        private static string AllTexts(Control control)
+        internal static string AllTexts(Control control)
         {
             string message = control is Base_Lib.UserControls.CustomMessageBox ? typeof(Base_Lib.UserControls.CustomMessageBox)
                 .GetField("_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control) + " " : string.Empty;
             return message + control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(AllTexts));
         }
 
-        private static IEnumerable<T> Find<T>(Control control) where T : Control
+        internal static IEnumerable<T> Find<T>(Control control) where T : Control
         {
             return control.Controls.OfType<T>().Concat(control.Controls.Cast<Control>().SelectMany(Find<T>));
         }

@@ -52,7 +52,7 @@ namespace SyroLia.Tests
                 {
                     if (!(form is IntervPlansQuestForm))
                     {
-                        _messages.Add(AllTexts(form));
+                        _messages.Add(SyroLiaJobsTests.AllTexts(form));
                         // A box that closing does not answer comes back; end rather than hang.
                         if (_messages.Count > 20)
                             Environment.FailFast("Message boxes keep coming: " + _messages.Last());
@@ -79,20 +79,6 @@ namespace SyroLia.Tests
                 ExceptionDispatchInfo.Capture(lookFailure).Throw();
         }
 
-        /// <summary>A form's texts; a CustomMessageBox paints its message, kept in its field _text.</summary>
-        private static string AllTexts(Control control)
-        {
-            if (control is Base_Lib.UserControls.CustomMessageBox)
-                return control.Text + " " + typeof(Base_Lib.UserControls.CustomMessageBox).GetField("_text",
-                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(control);
-            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(AllTexts));
-        }
-
-        private static IEnumerable<T> Find<T>(Control control) where T : Control
-        {
-            return control.Controls.OfType<T>().Concat(control.Controls.Cast<Control>().SelectMany(Find<T>));
-        }
-
         private static bool MenuItemEnabled(Form form, string name)
         {
             Func<ToolStripItem, IEnumerable<ToolStripItem>> withSubitems = null;
@@ -104,7 +90,7 @@ namespace SyroLia.Tests
         /// <summary>Participant ID, name, the three dates and the link of each row, as the grid shows them.</summary>
         private static List<string> Rows(Form form)
         {
-            DataGridView grid = Find<DataGridView>(form).Single();
+            DataGridView grid = SyroLiaJobsTests.Find<DataGridView>(form).Single();
             return grid.Rows.Cast<DataGridViewRow>().Select(row => string.Join(" | ", Enumerable.Range(2, 6)
                 .Select(i => row.Cells[i].FormattedValue as string))).ToList();
         }
@@ -122,7 +108,7 @@ namespace SyroLia.Tests
             RunMain(form =>
             {
                 Assert.Null(form.PlansQuestSessionManager);
-                Assert.Contains(Find<Label>(form), label => label.Text.StartsWith("No requests loaded."));
+                Assert.Contains(SyroLiaJobsTests.Find<Label>(form), label => label.Text.StartsWith("No requests loaded."));
                 Assert.False(MenuItemEnabled(form, "menuItem_SaveCurrentFileToDefaultLocationAs"));
                 Assert.False(MenuItemEnabled(form, "menuItem_SaveCurrentFileAs"));
                 Assert.False(MenuItemEnabled(form, "menuItem_PrintRequests"));
@@ -131,7 +117,7 @@ namespace SyroLia.Tests
                 Assert.True(MenuItemEnabled(form, "menuItem_LoadRequestsFromDefaultFolder"));
                 Assert.True(MenuItemEnabled(form, "menuItem_OpenDefaultFolder"));
                 Assert.True(MenuItemEnabled(form, "menuItem_Exit"));
-                Assert.False(Find<Button>(form).Single(b => b.Name == "button_LocateSentRequestsFile").Enabled);
+                Assert.False(SyroLiaJobsTests.Find<Button>(form).Single(b => b.Name == "button_LocateSentRequestsFile").Enabled);
             });
 
             Assert.Empty(_messages);
@@ -195,7 +181,7 @@ namespace SyroLia.Tests
             RunMain(form =>
             {
                 Assert.Null(form.PlansQuestSessionManager);
-                Assert.Contains(Find<Label>(form), label => label.Text.StartsWith("No requests loaded."));
+                Assert.Contains(SyroLiaJobsTests.Find<Label>(form), label => label.Text.StartsWith("No requests loaded."));
             }, path);
 
             Assert.Contains("The file '" + path + "' has invalid format!", Assert.Single(_messages));

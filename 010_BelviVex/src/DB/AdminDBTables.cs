@@ -102,7 +102,6 @@ namespace BelviVex.DB
             Type intType = NorvovikDataTypes.IntType;
             Type byteType = NorvovikDataTypes.ByteType;
             Type doubleType = NorvovikDataTypes.DoubleType;
-            Type floatType = NorvovikDataTypes.FloatType;
             Type dateType = NorvovikDataTypes.DateType;
             Type boolType = NorvovikDataTypes.BooleanType;
             Type stringType = NorvovikDataTypes.StringType;
