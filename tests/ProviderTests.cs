@@ -207,5 +207,25 @@ namespace SyroLia.Tests
                 SpirolaDBConnection.CloseConnection(connection);
             }
         }
-    }
+    
+        [Fact]
+        public void Load_OfDatabaseWithoutARequiredTable_ReportsTheTable_AndEndsWithCode3()
+        {
+            VendorDatabases.Keystone(_path);
+            SpirolaDBConnection connection = VendorDatabases.Open(_path);
+            try { Base_Lib.DB.HelperDBFunctions.ExecSQLUpdateStatement(connection, "DROP TABLE fvl"); }
+            finally { SpirolaDBConnection.CloseConnection(connection); }
+            TextWriter error = Console.Error;
+            StringWriter written = new StringWriter();
+            Console.SetError(written);
+            try
+            {
+                System.Data.DataColumnCollection columns;
+                System.Collections.Generic.List<object[]> rows;
+                Assert.Equal(3, ProviderHost.Program.LoadTestResults(new KeystoneSpirolaDataProvider.SpirolaDataProvider.Provider(), _path, null, null, null, out columns, out rows));
+            }
+            finally { Console.SetError(error); }
+            Assert.Contains("The database lacks the table fvl.", written.ToString());
+        }
+}
 }

@@ -82,8 +82,14 @@ namespace ProviderHost
                 DataSet requiredTables, requiredQueriesAndViews;
                 List<string> requiredStoredProcedureNames;
                 provider.GetRequiredDatabaseObjects(out requiredTables, out requiredQueriesAndViews, out requiredStoredProcedureNames);
+                DatabaseTableInfosList dbTables = Base_Lib.DB.HelperDBFunctions.GetListOfTablesInDb(spirolaDBConnection, true, false);
                 foreach (DataTable requiredTable in requiredTables.Tables)
                 {
+                    if (!dbTables.ContainsTable(requiredTable.TableName))
+                    {
+                        Console.Error.WriteLine("The database lacks the table {0}.", requiredTable.TableName);
+                        return 3;
+                    }
                     DataTable dbTable = Base_Lib.DB.HelperDBFunctions.GetDataTable(spirolaDBConnection, CommandType.Text,
                         string.Format("SELECT TOP 1 * FROM [{0}]", requiredTable.TableName));
                     foreach (DataColumn requiredColumn in requiredTable.Columns)
