@@ -345,17 +345,22 @@ namespace SyroLia.Tests
         {
             string path = RequestFiles.CreatePlansRequestFile(Path.Combine(_requests, "plans.spreq"));
             int pages = -1;
+            ReportTableInfo table = null;
             _answer = form =>
             {
                 PrintPreviewDialog preview = form as PrintPreviewDialog;
                 if (preview == null) return false;
                 pages = ((SpirolaPrintDocument)preview.Document).NumOfPrintedPages;
+                table = ((List<ReportTableInfo>)typeof(SpirolaPrintDocumentWithTable).GetField("_reportTables", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(preview.Document)).Single();
                 form.BeginInvoke((Action)form.Close);
                 return true;
             };
             RunMain(form => Handle(form, "menuItem_PrintPreviewRequests_Click"), path);
 
             Assert.Equal(1, pages);
+            // Every printed column has a width of its own, within the Letter page (850 hundredths of an inch).
+            Assert.All(table.TitleCellInfos, cell => Assert.InRange(cell.CellWidth, 1, 850 - table.Table_X - cell.Cell_X_FromTableLeft));
         }
 
         [Fact]

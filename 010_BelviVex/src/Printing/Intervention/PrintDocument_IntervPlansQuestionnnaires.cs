@@ -244,8 +244,11 @@ namespace BelviVex.Printing.Intervention
 				}
 				else if (colToPrint == PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.QuestToBeCompleted)
 				{
-					// Comments has no branch, so that column always prints empty.
 					value = planQuest.QuestToBeCompleted_ToStr;
+				}
+				else if (colToPrint == PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.Comments)
+				{
+					value = planQuest.Comments;
 				}
 
 				return value;
@@ -296,6 +299,10 @@ namespace BelviVex.Printing.Intervention
 					else if (printedColumn == PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.QuestToBeCompleted)
 					{
 						width = 150;
+					}
+					else if (printedColumn == PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.Comments)
+					{
+						width = 250;
 					}
 
 					colTitle = _printDocument.GetColTitle(printedColumn);
