@@ -74,15 +74,19 @@ namespace SyroLia.Tests
             typeof(SyroLia.Settings).GetField("_currSettingsCust", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        /// <summary>A plan request file; the session's type may also be a safety or lifestyle assessment.</summary>
-        public static string CreatePlansRequestFile(string path, SessionRequestsType requestsType = SessionRequestsType.IntervPlanAllCategories)
+        /// <summary>
+        /// A plan request file; the session's type may also be a safety or lifestyle assessment, and the file
+        /// may be one sent at an older subversion of the current database version.
+        /// </summary>
+        public static string CreatePlansRequestFile(string path, SessionRequestsType requestsType = SessionRequestsType.IntervPlanAllCategories,
+            int? subversion = null)
         {
-            return Create(path, requestsType);
+            return Create(path, requestsType, subversion);
         }
 
         public static string CreateQuestionnairesRequestFile(string path)
         {
-            return Create(path, SessionRequestsType.QuestionnaireRequests);
+            return Create(path, SessionRequestsType.QuestionnaireRequests, null);
         }
 
         /// <summary>A database of another type, here an admin database as the installer's template.</summary>
@@ -97,7 +101,7 @@ namespace SyroLia.Tests
         /// The file is made under another name and then moved: SpirolaDBConnection keeps the type and version it
         /// read of each database it opened (here still none), and the program has to read them from the file.
         /// </summary>
-        private static string Create(string path, SessionRequestsType requestsType)
+        private static string Create(string path, SessionRequestsType requestsType, int? subversion)
         {
             bool plans = requestsType != SessionRequestsType.QuestionnaireRequests;
             string newPath = path + ".new";
@@ -114,7 +118,7 @@ namespace SyroLia.Tests
                 SpirolaDBValidator validator = new SpirolaDBValidator();
                 validator.Init();
                 Insert(c, "DatabaseInfo", "Id, DB_TYPE_ID, DB_VERSION_ID, DB_SUBVERSION", 1, (decimal)(long)type,
-                    (decimal)validator.GetSpirolaDBVersionId(), validator.GetLastSubversionForCurVersionOfDB(type));
+                    (decimal)validator.GetSpirolaDBVersionId(), subversion ?? validator.GetLastSubversionForCurVersionOfDB(type));
 
                 // Data types: a custom list with its items (the predefined ones, e.g. 4 text and 11 numeric list 0-100, are in code).
                 Insert(c, "DataTypes", "Id, OrderInList, IsPredefinedType, DataType, ControlType, DisplayName, UsesCustomListItems",

@@ -177,7 +177,7 @@ namespace SyroLia.Tests
             return control.Controls.OfType<T>().Concat(control.Controls.Cast<Control>().SelectMany(Find<T>));
         }
 
-        private static DataTable Query(string path, string sql)
+        internal static DataTable Query(string path, string sql)
         {
             SpirolaDBConnection c = SpirolaDBConnection.OpenSpirolaDBConnection(DBConnectionOptions.CreateMSAccessDBConnOptions(path),
                 SpirolaDBConnection.DatabaseType.Unknown);

@@ -161,6 +161,24 @@ namespace SyroLia.Tests
             Assert.Empty(_messages);
         }
 
+        /// <summary>
+        /// A file sent at subversion 5 whose list items are its own (the transfer copies the admin database's
+        /// DataTypes and ListItems): the validator backs it up, upgrades it, adding the predefined items it lacks
+        /// (Yes and No once, though both yes/no types have them), and its plans are listed.
+        /// </summary>
+        [Fact]
+        public void Start_WithPlansRequestOfAnOlderSubversion_UpgradesIt_AndListsItsPlans()
+        {
+            string path = RequestFiles.CreatePlansRequestFile(RequestPath(".spreq"), SessionRequestsType.IntervPlanAllCategories, 5);
+            bool listed = false;
+            RunMain(form => { Assert.Equal(ListedRequests, Rows(form)); listed = true; }, path);
+
+            Assert.True(listed);
+            Assert.Contains("will be upgraded to new format", Assert.Single(_messages));
+            Assert.Equal(Base_Lib.DB.SpirolaDBConnection.DatabaseValidator.GetLastSubversionForCurVersionOfDB(Base_Lib.DB.SpirolaDBConnection.DatabaseType.IntervPlansDB),
+                Convert.ToInt32(SyroLiaJobsTests.Query(path, "SELECT DB_SUBVERSION FROM DatabaseInfo").Rows[0][0]));
+        }
+
         [Fact]
         public void Start_WithQuestionnairesRequest_ListsItsQuestionnaires()
         {

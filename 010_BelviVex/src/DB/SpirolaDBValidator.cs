@@ -1552,8 +1552,10 @@ namespace BelviVex.DB
                 {
                     if (dataTypeToValidate.UsesCustomListItems)
                     {
-                        // The list items of the plan-success status type are not written here.
-                        if (dataTypeToValidate != CustomDataTypes.PLAN_SUCCESSFUL_STATUS_DATATYPE)
+                        // The list items of the plan-success status and yes/no checkbox types are not written here:
+                        // their ids are those of the yes/no list's items, written once with that type (as the schema's save does).
+                        if (dataTypeToValidate != CustomDataTypes.PLAN_SUCCESSFUL_STATUS_DATATYPE
+                            && dataTypeToValidate != CustomDataTypes.YES_NO_CHECKBOX_DATATYPE)
 
                             foreach (CustomDataType.CustomListItem listItemToValidate in dataTypeToValidate.CustomListItems)
                             {
