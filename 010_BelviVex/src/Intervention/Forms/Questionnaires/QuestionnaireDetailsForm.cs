@@ -393,7 +393,6 @@ namespace BelviVex.Intervention.Forms.Questionnaires
             this.textBox_DateCompleted.CurrDateToStr = "";
             this.textBox_DateCompleted.DisplayName = "Date to be Completed";
             this.textBox_DateCompleted.Location = new System.Drawing.Point(784, 70);
-            this.textBox_DateCompleted.Mask = "00/00/2000";
             this.textBox_DateCompleted.Name = "textBox_DateCompleted";
             this.textBox_DateCompleted.Size = new System.Drawing.Size(94, 24);
             this.textBox_DateCompleted.StayOnControlIfWrongDate = false;
@@ -417,7 +416,6 @@ namespace BelviVex.Intervention.Forms.Questionnaires
             this.textBox_DateToBeCompleted.CurrDateToStr = "";
             this.textBox_DateToBeCompleted.DisplayName = "Date to be Completed";
             this.textBox_DateToBeCompleted.Location = new System.Drawing.Point(784, 99);
-            this.textBox_DateToBeCompleted.Mask = "00/00/2000";
             this.textBox_DateToBeCompleted.Name = "textBox_DateToBeCompleted";
             this.textBox_DateToBeCompleted.Size = new System.Drawing.Size(94, 24);
             this.textBox_DateToBeCompleted.StayOnControlIfWrongDate = false;
