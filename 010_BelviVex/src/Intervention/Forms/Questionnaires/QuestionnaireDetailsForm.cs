@@ -209,8 +209,8 @@ namespace BelviVex.Intervention.Forms.Questionnaires
             textBox_Comments.Text = _currQuestionnaire.Comments;
             labelValue_DateCreated.Text = _currQuestionnaire.DateCreated_Short;
             labelValue_DateLastUpdated.Text = _currQuestionnaire.DateLastModified_Short;
-            textBox_DateCompleted.Text = _currQuestionnaire.DateCompleted_Short;
-            textBox_DateToBeCompleted.Text = _currQuestionnaire.DateToBeCompleted_Short;
+            textBox_DateCompleted.CurrDateToStr = _currQuestionnaire.DateCompleted_Short;
+            textBox_DateToBeCompleted.CurrDateToStr = _currQuestionnaire.DateToBeCompleted_Short;
             textBox_Comments.Text = _currQuestionnaire.Comments;
 
             if (_questFormsOptions.AllowModifyingPlanQuest == false)
