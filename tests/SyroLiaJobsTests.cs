@@ -164,6 +164,17 @@ namespace SyroLia.Tests
             typeof(Control).GetMethod("OnLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(textBox, new object[] { EventArgs.Empty });
         }
 
+        /// <summary>Clicks into a date box of the details form, selects its text and types the keys, as a user does.</summary>
+        private static MaskedTextBox TypeDate(Form form, string box, string keys)
+        {
+            MaskedTextBox date = Find<MaskedTextBox>(form).Single(b => b.Name == box);
+            date.Focus();
+            date.SelectAll();
+            foreach (char key in keys)
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(date, new object[] { new KeyPressEventArgs(key) });
+            return date;
+        }
+
         /// <summary>The texts of a form and its controls; a message box's message is drawn, not a control.</summary>
         internal static string AllTexts(Control control)
         {
@@ -260,6 +271,35 @@ namespace SyroLia.Tests
                 Assert.Equal(new[] { true, true, true }, loaded.Select(q => q.IsIncludedInSession));
                 Assert.Equal(new[] { true, false, true }, loaded.Select(q => q.IsCompleted));
             }, path);
+        }
+
+        [Fact]
+        public void Details_DateTypedIntoTheBox_IsInTheFile_ARefusedOneGivesBackTheLoadedDate()
+        {
+            string path = Path.Combine(_requests, "requests.spreq");
+            RequestFiles.CreateQuestionnairesRequestFile(path);
+            List<string> shown = new List<string>();
+            _answer = form =>
+            {
+                if (!(form is BelviVex.Intervention.Forms.Questionnaires.QuestionnaireDetailsForm))
+                    return Click(form, "Yes", "OK");
+                // The digits only: the mask gives the slashes. Each box is left for the next control.
+                MaskedTextBox completed = TypeDate(form, "textBox_DateCompleted", "11152025");
+                MaskedTextBox toBeCompleted = TypeDate(form, "textBox_DateToBeCompleted", "13452025");
+                Find<TextBox>(form).Single(t => t.Text == "First request of Anna").Focus();
+                shown.Add(completed.Text);
+                shown.Add(toBeCompleted.Text);
+                form.BeginInvoke((Action)form.Close);
+                return true;
+            };
+            RunMain(form => ClickCell(form, 7, 0), path);
+
+            Assert.Equal(new[] { "11/15/2025", "06/30/2024" }, shown);
+            DataRow saved = Query(path, "SELECT DateCompleted, DateToBeCompleted FROM Quest WHERE QuestId=" + RequestFiles.PlanQuest1).Rows[0];
+            Assert.Equal(new DateTime(2025, 11, 15), saved[0]);
+            Assert.Equal(RequestFiles.ToBeCompleted, saved[1]);
+            RunMain(form => Assert.Equal(new DateTime(2025, 11, 15), form.PlansQuestSessionManager.IntervPlansQuestGridViewDataSource
+                .Cast<BelviVex.Intervention.BOL.IntervPlanQuest>().First().DateCompleted), path);
         }
 
         #endregion
