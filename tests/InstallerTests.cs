@@ -20,7 +20,7 @@ namespace SyroLia.Tests
             Directory.CreateDirectory(_folder);
             _mainAssembly = Path.Combine(_folder, "BelviVex.dll");
             File.Copy(typeof(BelviVex.DB.AdminDBTables).Assembly.Location, _mainAssembly);
-            InstallerHost.Program.CreateTemplateAdminDB(Path.Combine(_folder, "Template Files", "SPIROLA_Admin.mdb"));
+            RequestFiles.CreateAdminDatabaseFile(Path.Combine(_folder, "Template Files", "SPIROLA_Admin.mdb"));
         }
 
         public void Dispose()

@@ -89,9 +89,15 @@ namespace SyroLia.Tests
             return Create(path, SessionRequestsType.QuestionnaireRequests, null);
         }
 
-        /// <summary>A database of another type, here an admin database as the installer's template.</summary>
+        /// <summary>
+        /// A database of another type, here an admin database as the installer's template. Its schemas are saved
+        /// through the program's settings, which take the started program's folder: where no program has started
+        /// in the test process yet, InstallerHost starts and, given no arguments, only prints its usage.
+        /// </summary>
         public static string CreateAdminDatabaseFile(string path)
         {
+            if (Assembly.GetEntryAssembly() == null)
+                AppDomain.CurrentDomain.ExecuteAssembly(typeof(InstallerHost.Program).Assembly.Location, new string[0]);
             InstallerHost.Program.CreateTemplateAdminDB(path + ".new");
             File.Move(path + ".new", path);
             return path;

@@ -8,6 +8,8 @@ using System.IO;
 using System.Reflection;
 using Base_Lib.DB;
 using BelviVex.DB;
+using BelviVex.Intervention.BOL;
+using BelviVex.Intervention.DAL;
 using SpirolaDataProviderBase.DB;
 using SpirolaInstallerActions;
 
@@ -92,6 +94,9 @@ namespace InstallerHost
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, new byte[0]);
+            // The DAO dates the schema rows through the settings' query handler: the defaults, where no program set them.
+            if (BelviVex.Settings.Settings.CurrSettings == null)
+                Base_Lib.Settings.Settings.SetAndLoadCurrSettings(new BelviVex.Settings.Settings(), false);
             List<AdminDBTables.TablesList> tables;
             DataSet schema = AdminDBTables.FillAdminDBSchema(AdminDBTables.TypeOfAdminDB.SpirolaAdminDB,
                 DatabaseObjectType.Table | DatabaseObjectType.ForeignKey, out tables);
@@ -109,6 +114,22 @@ namespace InstallerHost
                 AddParameter(command, (decimal)validator.GetSpirolaDBVersionId());
                 AddParameter(command, validator.GetLastSubversionForCurVersionOfDB(SpirolaDBConnection.DatabaseType.SpirolaAdminDB));
                 command.ExecuteNonQuery();
+                // The connection's info (kept for later connections to this file) was read before the row was there.
+                connection.DatabaseInfo.DbType = SpirolaDBConnection.DatabaseType.SpirolaAdminDB;
+                connection.DatabaseInfo.Db_Version = validator.GetSpirolaDBVersionId();
+                connection.DatabaseInfo.Db_Subversion = validator.GetLastSubversionForCurVersionOfDB(SpirolaDBConnection.DatabaseType.SpirolaAdminDB);
+
+                // One plan schema (its predefined level-1 categories) and one questionnaire schema, made and saved
+                // by the program's own DAO with the predefined data types, their list items and number ranges,
+                // under the names the validator's upgrade gives them. The data types the DAO keeps from a database
+                // opened before are dropped, as its save drops them, so that they are read from this one.
+                IntervPlanQuestSchema.CachedCustomDataTypes.DataTypes.Clear();
+                IntervPlanQuestSchema plan = IntervPlanQuestDao.CreateIntervPlanSchema(connection.DatabaseInfo.DBConnectionOptions);
+                plan.SchemaName = "Default Intervention Plan Sample";
+                IntervPlanQuestDao.SaveIntervPlanQuestSchema(plan, null, true, connection);
+                IntervPlanQuestSchema quest = IntervPlanQuestDao.CreateQuestionnaireSchema(connection.DatabaseInfo.DBConnectionOptions);
+                quest.SchemaName = "Medical Questionnaire";
+                IntervPlanQuestDao.SaveIntervPlanQuestSchema(quest, null, true, connection);
             }
             finally
             {
