@@ -20,7 +20,18 @@ namespace SpirolaHost
     {
         /// <summary>The commands: each gets the admin database's connection options, the print manager and its arguments.</summary>
         public static readonly Dictionary<string, Func<DBConnectionOptions, PrintManager, string[], int>> Commands =
-            new Dictionary<string, Func<DBConnectionOptions, PrintManager, string[], int>>();
+            new Dictionary<string, Func<DBConnectionOptions, PrintManager, string[], int>>
+            {
+                // The schema designers, as the main application's Design menu opens them.
+                { "plan-designer", (options, printManager, a) => OpenDesigner(true, options, printManager) },
+                { "quest-designer", (options, printManager, a) => OpenDesigner(false, options, printManager) },
+            };
+
+        private static int OpenDesigner(bool isPlan, DBConnectionOptions options, PrintManager printManager)
+        {
+            return BelviVex.Intervention.Forms.IntervPlanQuestSchemaDesignerForm.OpenLoadIntervPlanQuestSchemaDesignerForm(
+                isPlan, options, printManager) == null ? 1 : 0;
+        }
 
         [STAThread]
         public static int Main(string[] args)
