@@ -39,11 +39,16 @@ namespace Base_Lib.UserControls.GridViews
 				useAlternatingRowsStyle, columnHeadersWrapMode, dataGridViewStyles);
 
 			AutoGenerateColumns = false;
+			// Mono's DataGridView gives an added column's cells to every row but the new row, then sizes
+			// the auto-sized columns over all rows, the new row too: it is left out while columns are added.
+			bool allowUserToAddRows = AllowUserToAddRows;
+			AllowUserToAddRows = false;
 			Columns.Clear();
 			for (int colInd = 0; colInd < NumOfColumns; colInd++)
 			{
 				Columns.Add(CreateDataGridViewColumn(colInd));
 			}
+			AllowUserToAddRows = allowUserToAddRows;
 		}
 
 		[Browsable(false)]
