@@ -3,13 +3,19 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
 using Base_Lib.DB;
 using BelviVex.Intervention.BOL;
 using BelviVex.Intervention.BOL.IntervPlans;
 using BelviVex.Intervention.BOL.Session;
 using BelviVex.Intervention.DAL;
+using BelviVex.Intervention.Forms;
 using SpirolaDataProviderBase.DB;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace SyroLia.Tests
 {
@@ -19,10 +25,103 @@ namespace SyroLia.Tests
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "syrolia-spirola-" + Guid.NewGuid().ToString("N"));
 
+        private readonly string _admin;
+        private readonly string _oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        private readonly List<string> _messages = new List<string>();
+
+        public SpirolaHostTests()
+        {
+            _admin = Path.Combine(_folder, "SPIROLA_Admin.mdb");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
+        }
+
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _oldDataHome);
             if (Directory.Exists(_folder))
                 Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// Runs SpirolaHost with the command on the test's admin database (made from the template at the first run).
+        /// Once the designer is up, job gets it, then it is closed as Exit closes it. Other windows are answered by
+        /// answer, else closed; their texts go to _messages.
+        /// </summary>
+        private void RunDesigner(string command, Action<IntervPlanQuestSchemaDesignerForm> job, Func<Form, bool> answer)
+        {
+            Exception failure = null;
+            bool started = false;
+            HashSet<Form> answered = new HashSet<Form>();
+            Timer dialogs = new Timer { Interval = 250 };
+            dialogs.Tick += delegate
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                if (top == null || top.GetType().Name == "AsynchOperProgressForm" || !answered.Add(top))
+                    return;
+                IntervPlanQuestSchemaDesignerForm designer = top as IntervPlanQuestSchemaDesignerForm;
+                if (designer == null)
+                {
+                    _messages.Add(SyroLiaJobsTests.AllTexts(top));
+                    if (!answer(top))
+                        top.BeginInvoke((Action)top.Close);
+                    return;
+                }
+                answered.Remove(top);
+                if (started)
+                    return;
+                started = true;
+                // The job runs from its own timer, so that this one goes on answering its dialogs.
+                Timer once = new Timer { Interval = 50 };
+                once.Tick += delegate
+                {
+                    once.Stop();
+                    try { job(designer); }
+                    catch (Exception exc) { failure = exc; }
+                    SyroLiaJobsTests.Click(designer, "Exit");
+                };
+                once.Start();
+            };
+            dialogs.Start();
+            try
+            {
+                Assert.Equal(0, AppDomain.CurrentDomain.ExecuteAssembly(typeof(SpirolaHost.Program).Assembly.Location, new[] { _admin, command }));
+            }
+            finally
+            {
+                dialogs.Dispose();
+            }
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        /// <summary>The designer's context menu item on the category, as a right click on it and a click on the item.</summary>
+        private static void CategoryMenu(IntervPlanQuestSchemaDesignerForm designer, string title, string item)
+        {
+            CategorySchemaPanel panel = SyroLiaJobsTests.Find<CategorySchemaPanel>(designer).Single(p => p.Visible);
+            IntervPlanQuestCategorySchema level1 = (IntervPlanQuestCategorySchema)typeof(CategorySchemaPanel)
+                .GetField("_topLevelCategorySchemaOnPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+            panel.SelectedCategorySchema = level1.Single(c => c.Title == title);
+            FieldInfo field = typeof(CategorySchemaPanel).GetField(item, BindingFlags.Instance | BindingFlags.NonPublic);
+            try
+            {
+                typeof(CategorySchemaPanel).GetMethod("toolStripMenuItem_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(panel, new object[] { field.GetValue(panel), EventArgs.Empty });
+            }
+            catch (TargetInvocationException exc)
+            {
+                ExceptionDispatchInfo.Capture(exc.InnerException).Throw();
+            }
+        }
+
+        /// <summary>Waits in the designer's loop until the test's answer saw the box with this title.</summary>
+        private void WaitFor(string title)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!_messages.Any(m => m.StartsWith(title) || m.Contains(" " + title + " ")) && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
         }
 
         [Fact]
@@ -50,6 +149,56 @@ namespace SyroLia.Tests
             Assert.All(Enumerable.Range(0, predefined.DataTypes.Count), i =>
                 Assert.Single(types.Select("Id=" + predefined.DataTypes.GetItemAt(i).Id)));
             Assert.Single(SyroLiaJobsTests.Query(admin, "SELECT Id FROM ListItems WHERE Id=" + CustomDataTypes.YES_LIST_ITEM.Id).Rows.Cast<DataRow>());
+        }
+
+        [Fact]
+        public void PlanDesigner_GoesThroughTheCategories_AndASubcategoryAddedAndSaved_ShowsWhenOpenedAgain()
+        {
+            string level1Texts = null;
+            RunDesigner("plan-designer", designer =>
+            {
+                SyroLiaJobsTests.Click(designer, "&Next >>");
+                Application.DoEvents();
+                level1Texts = SyroLiaJobsTests.AllTexts(designer);
+                SyroLiaJobsTests.Click(designer, "<<&Previous");
+                Application.DoEvents();
+                CategoryMenu(designer, "Repeat pulmonary function test soon:", "_toolStripMenuItem_AddSubcategory");
+                SyroLiaJobsTests.Click(designer, "Save");
+                WaitFor("Data saved...");
+            }, form =>
+            {
+                if (!(form is CategorySchemaDesignerForm))
+                    return false;
+                TextBox title = SyroLiaJobsTests.Find<TextBox>(form).Single(t => t.Name == "textBox_CategoyTitle");
+                title.Text = "Smoking cessation advised";
+                SyroLiaJobsTests.Leave(title);
+                return SyroLiaJobsTests.Click(form, "Ok");
+            });
+            Assert.Contains("Safety intervention:", level1Texts);
+            Assert.DoesNotContain("Repeat pulmonary function test:", level1Texts);
+
+            string reopened = null;
+            RunDesigner("plan-designer", designer => reopened = SyroLiaJobsTests.AllTexts(designer), form => false);
+            Assert.Contains("Smoking cessation advised", reopened);
+        }
+
+        [Fact]
+        public void CategoryDesigner_RefusesAnEmptyTitle()
+        {
+            RunDesigner("plan-designer", designer => CategoryMenu(designer, "Repeat pulmonary function test soon:", "_toolStripMenuItem_AddSubcategory"), form =>
+            {
+                // The title is checked when the focus leaves it, as on a click on Ok.
+                if (form is CategorySchemaDesignerForm)
+                {
+                    TextBox title = SyroLiaJobsTests.Find<TextBox>(form).Single(t => t.Name == "textBox_CategoyTitle");
+                    form.BeginInvoke((Action)(() => SyroLiaJobsTests.Leave(title)));
+                    return true;
+                }
+                // The check's box is closed, then the category designer is left with Cancel.
+                form.BeginInvoke((Action)form.Close);
+                return SyroLiaJobsTests.Click(Application.OpenForms.OfType<CategorySchemaDesignerForm>().Single(), "Cancel");
+            });
+            Assert.Contains(_messages, m => m.Contains("The value of the field 'Category Title:' is requred!"));
         }
     }
 }

@@ -119,7 +119,7 @@ namespace SyroLia.Tests
         }
 
         /// <summary>Clicks the first of the buttons that the form shows, once the click handler may open dialogs.</summary>
-        private static bool Click(Form form, params string[] texts)
+        internal static bool Click(Form form, params string[] texts)
         {
             Button button = Find<Button>(form).FirstOrDefault(b => b.Visible && texts.Contains(b.Text));
             if (button == null)
@@ -159,7 +159,7 @@ namespace SyroLia.Tests
         }
 
         /// <summary>The text box loses the focus: the forms take its text then.</summary>
-        private static void Leave(Control textBox)
+        internal static void Leave(Control textBox)
         {
             typeof(Control).GetMethod("OnLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(textBox, new object[] { EventArgs.Empty });
         }
