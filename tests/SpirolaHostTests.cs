@@ -183,6 +183,14 @@ namespace SyroLia.Tests
         }
 
         [Fact]
+        public void QuestDesigner_OpensOnTheTemplatesQuestionnaireWithoutCategories()
+        {
+            string texts = null;
+            RunDesigner("quest-designer", designer => texts = SyroLiaJobsTests.AllTexts(designer), form => false);
+            Assert.Contains("Right click here to add/delete top level categories", texts);
+        }
+
+        [Fact]
         public void CategoryDesigner_RefusesAnEmptyTitle()
         {
             RunDesigner("plan-designer", designer => CategoryMenu(designer, "Repeat pulmonary function test soon:", "_toolStripMenuItem_AddSubcategory"), form =>

@@ -96,9 +96,9 @@ namespace BelviVex.Intervention.Forms
       _isUsedToDesignPlanQuestSchema = isUsedToDesignPlanQuestSchema;
 
       _displayOneLevel1CategoryAtATime = displayOneLevel1CategoryAtATime;
+      _filteredLevel1CategoryInd = filteredLevel1CategoryInd;
       if (_displayOneLevel1CategoryAtATime)
       {
-        _filteredLevel1CategoryInd = filteredLevel1CategoryInd;
         if (_filteredLevel1CategoryInd < 0)
           currLevel1CategoryInd = 0;
         else
@@ -259,8 +259,7 @@ namespace BelviVex.Intervention.Forms
       if (DesignMode) return;
 
       // A negative filter index resets the controls of the whole root category. Otherwise only
-      // that level-1 category is reset. The index is read even when one-at-a-time display is off,
-      // so it then holds its previous value, or 0 on first use.
+      // that level-1 category is reset.
       if (_filteredLevel1CategoryInd >= 0)
         _currIntervPlanQuestSchema.RootCategorySchema[_filteredLevel1CategoryInd].ResetCategoryControls(false, true);
       else
