@@ -16,7 +16,7 @@ namespace SpirolaHost
     /// given file does not exist yet.
     /// Usage: SpirolaHost &lt;admin database&gt; &lt;command&gt; [arguments]
     /// </summary>
-    public static class Program
+    public static partial class Program
     {
         /// <summary>The commands: each gets the admin database's connection options, the print manager and its arguments.</summary>
         public static readonly Dictionary<string, Func<DBConnectionOptions, PrintManager, string[], int>> Commands =

@@ -59,6 +59,7 @@ namespace BelviVex.DB
             QuestCatValue_SubcatId,
             QuestionnaireSessions,
             QuestionnairesInSession,
+            QuestionnaireSurveys,
             IntervPlansQuestListTemp,
             IntervPlansQuestCategListTemp,
             IntervPlansQuestCategSchema1ListTemp,
@@ -154,6 +155,10 @@ namespace BelviVex.DB
                 t = AddTable(dataSet, tableNames, TablesList.Intervention, "InterventionId", decimalType);
                 AddColumn(t, "ParticipantId", decimalType);
                 AddColumn(t, "Comments", stringType, MEMO);
+
+                // The questionnaire surveys of a worksite, which WorksitesDAO checks before deleting one.
+                t = AddTable(dataSet, tableNames, TablesList.QuestionnaireSurveys, "QuestionnaireSurveyId", decimalType);
+                AddColumn(t, "WorksiteId", decimalType);
             }
 
             // The plan and questionnaire tables differ only in names: i == 0 plans, i == 1
