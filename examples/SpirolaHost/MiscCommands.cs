@@ -50,7 +50,8 @@ namespace SpirolaHost
                 filterOptions.CurrFilteredParticipantId = long.Parse(a[1]);
                 filterOptions.IsSingleParticipantMode = true;
             }
-            FilterControl control = new FilterControl { Dock = DockStyle.Fill };
+            // As wide as the main application's list window makes it, so the date range fits beside the choice.
+            FilterControl control = new FilterControl { Width = 760 };
             control.FilterButtonClickedEvent += (sender, e) =>
             {
                 FilterControl.FilterControlOptions o = e.FilterControlOptions;
@@ -60,7 +61,7 @@ namespace SpirolaHost
                     o.PlansQuestCompletedDateFrom, o.PlansQuestCompletedDateTo, o.IsSingleParticipantMode);
             };
             control.InitIntervPlansQuesionnairesControl(new AdminDBParticipants(options), filterOptions);
-            Form form = new Form { Text = "SpirolaHost: filter", ClientSize = new Size(control.Width, control.Height) };
+            Form form = new Form { Text = "SpirolaHost: filter", ClientSize = new Size(900, 140) };
             form.Controls.Add(control);
             Application.Run(form);
             return 0;
