@@ -95,9 +95,11 @@ namespace SpirolaHost
             {
                 WorksitesDAO.OperationType operation = a[0] == "add" ? WorksitesDAO.OperationType.InsertWorksite
                     : a[0] == "change" ? WorksitesDAO.OperationType.ModifyWorksite : WorksitesDAO.OperationType.DeleteWorksite;
+                // A deleted worksite is the loaded one, as picked from the list; the others are as typed.
                 Worksite worksite = operation == WorksitesDAO.OperationType.InsertWorksite ? new Worksite(-1, a[1], a.ElementAtOrDefault(2))
-                    : new Worksite(long.Parse(a[1]), a.ElementAtOrDefault(2), a.ElementAtOrDefault(3));
-                if (!WorksitesDAO.InsertModifyDeleteWorksite(options, worksite, operation))
+                    : operation == WorksitesDAO.OperationType.ModifyWorksite ? new Worksite(long.Parse(a[1]), a[2], a.ElementAtOrDefault(3))
+                    : WorksitesDAO.LoadWorksites(options) ? Worksite.Worksites.TryGetValue(long.Parse(a[1])) : null;
+                if (worksite == null || !WorksitesDAO.InsertModifyDeleteWorksite(options, worksite, operation))
                     return 1;
             }
             if (!WorksitesDAO.LoadWorksites(options))
