@@ -29,6 +29,7 @@ namespace SpirolaHost
         {
             Commands.Add("filter", Filter);
             Commands.Add("worksites", Worksites);
+            Commands.Add("blank-template", BlankTemplate);
             Commands.Add("charts", Charts);
             Commands.Add("confirm-overwrite", (options, printManager, a) =>
             {
@@ -114,6 +115,27 @@ namespace SpirolaHost
                 combobox.InitFromWorksitesDataSource(new WorksitesDataSource(false));
                 Application.Run(form);
             }
+            return 0;
+        }
+
+        /// <summary>
+        /// blank-template plan|questionnaire preview|print|pdf FILE: the blank template of the admin database's schema,
+        /// previewed or printed from a window of the host, or saved as a PDF file.
+        /// </summary>
+        private static int BlankTemplate(DBConnectionOptions options, PrintManager printManager, string[] a)
+        {
+            GeneralPrintHelper.DocumentType type = a[0] == "questionnaire" ? GeneralPrintHelper.DocumentType.Questionnaire : GeneralPrintHelper.DocumentType.Plan;
+            if (a[1] == "pdf")
+                return GeneralPrintHelper.PrintPlanQuestTemplateToDevice(printManager, type, PrintManager.PrintToDeviceOperationType.PrintToPDFFile,
+                    System.IO.Path.GetFullPath(a[2]), null, null, options, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, null, null) == null ? 1 : 0;
+            Form form = new Form { Text = "SpirolaHost: blank " + a[0] };
+            form.Shown += delegate
+            {
+                GeneralPrintHelper.PrintOrPrintPreviewPlanQuestTemplate(printManager, type, a[1] == "print" ? GeneralPrintHelper.PrintOperType.PrintToPrinter
+                    : GeneralPrintHelper.PrintOperType.PrintToPreview, null, options, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, null, form);
+                form.Close();
+            };
+            Application.Run(form);
             return 0;
         }
 

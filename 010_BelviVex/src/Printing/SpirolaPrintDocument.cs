@@ -153,30 +153,33 @@ namespace BelviVex.Printing
                 if (e.Cancel == true) return;
 
                 float drawSize_width, drawSize_height;
+                // Mono's empty clip (above): the bitmap fills the page bounds instead.
+                RectangleF visibleClipBounds = e.Graphics.VisibleClipBounds;
+                if (visibleClipBounds.IsEmpty) visibleClipBounds = e.PageBounds;
 
                 // The ratio is width over height of the bitmap built by the print manager. For
                 // example, a 2550 x 3300 bitmap gives about 0.773.
                 float printedImageRatio = spirolaPrintPageEventArgs.PageBitmap.Width / (float)spirolaPrintPageEventArgs.PageBitmap.Height;
-                float displayedImageRatio = e.Graphics.VisibleClipBounds.Width / e.Graphics.VisibleClipBounds.Height;
+                float displayedImageRatio = visibleClipBounds.Width / visibleClipBounds.Height;
 
                 // If the printable area is relatively narrower than the bitmap, the width is
                 // filled and the height is scaled down; otherwise the height is filled and the
                 // width is scaled. This keeps the aspect ratio with no distortion.
                 if (displayedImageRatio < printedImageRatio)
                 {
-                    drawSize_width = e.Graphics.VisibleClipBounds.Width;
+                    drawSize_width = visibleClipBounds.Width;
                     drawSize_height = drawSize_width / printedImageRatio;
                 }
                 else
                 {
-                    drawSize_height = e.Graphics.VisibleClipBounds.Height;
+                    drawSize_height = visibleClipBounds.Height;
                     drawSize_width = drawSize_height * printedImageRatio;
                 }
 
                 // The image is placed against the left edge and pushed to the bottom of the
                 // visible area, so any spare vertical space ends up above it.
                 e.Graphics.DrawImage(spirolaPrintPageEventArgs.PageBitmap,
-                    e.Graphics.VisibleClipBounds.X, e.Graphics.VisibleClipBounds.Y + (e.Graphics.VisibleClipBounds.Height - drawSize_height), drawSize_width, drawSize_height);
+                    visibleClipBounds.X, visibleClipBounds.Y + (visibleClipBounds.Height - drawSize_height), drawSize_width, drawSize_height);
             }
         }
         public virtual void OnPrintPageCustom(NorvovikPrintPageEventArgs e)

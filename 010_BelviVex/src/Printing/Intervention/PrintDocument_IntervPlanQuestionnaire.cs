@@ -460,10 +460,11 @@ namespace BelviVex.Printing.Intervention
 				// The last category placed on this page becomes the continuation marker.
 				// Categories whose LinearIndInTree is at or below it are skipped on later pages.
 				_lastCategorySchemaOfPrevPage = _categorySchemasOnCurrPage[_numOfCategorySchemasOnCurrPage - 1];
-
-				// Find if there are more pages to be printed.
-				FindIfHasMorePages();
 			}
+
+			// Find if there are more pages to be printed; a schema with no categories (a new
+			// questionnaire) has none, where the default above would print blank pages without end.
+			FindIfHasMorePages();
 		}
 
 		/// <summary>
