@@ -35,9 +35,8 @@ namespace SyroLia.Tests
             Directory.CreateDirectory(_folder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
             _adminDB = Path.Combine(_folder, "SPIROLA_Admin.mdb");
-            // As SpirolaHost makes it: a copy of the template (the process keeps each opened file's database info).
-            _template = Path.Combine(_folder, "Template Files", "SPIROLA_Admin.mdb");
-            InstallerHost.Program.CreateTemplateAdminDB(_template);
+            // As SpirolaHost makes it: a copy of the template.
+            _template = RequestFiles.CreateAdminDatabaseFile(Path.Combine(_folder, "Template Files", "SPIROLA_Admin.mdb"));
             File.Copy(_template, _adminDB);
             Console.SetOut(_output);
         }
@@ -58,7 +57,7 @@ namespace SyroLia.Tests
             timer.Tick += delegate
             {
                 Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-                if (top == null || top.GetType().Name == "PrintingDialog" || !answered.Add(top))
+                if (top == null || top.GetType().Name == "PrintingDialog" || top.GetType().Name == "AsynchOperProgressForm" || !answered.Add(top))
                     return;
                 try
                 {
@@ -178,16 +177,44 @@ namespace SyroLia.Tests
             }, new[] { "charts", "preview" }.Concat(curves).ToArray()));
             Assert.Equal(1, pages);
 
+            Assert.Equal(1, PdfSharp.Pdf.IO.PdfReader.Open(Print("charts", "print", curves[0], curves[1]), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+        }
+
+        [Fact]
+        public void BlankTemplates_OfTheAdminDatabasesSchemas_ArePreviewedPrintedAndSavedAsPdf()
+        {
+            int pages = 0;
+            // The template's questionnaire schema has no categories yet: its cover page, then an empty one.
+            Assert.Equal(0, RunHost(form =>
+            {
+                PrintPreviewDialog preview = form as PrintPreviewDialog;
+                if (preview == null) return true;
+                pages = ((SpirolaPrintDocument)preview.Document).NumOfPrintedPages;
+                return false;
+            }, "blank-template", "questionnaire", "preview"));
+            Assert.Equal(2, pages);
+
+            // The questionnaire prints as page bitmaps: a page without one is blank.
+            byte[] printed = File.ReadAllBytes(Print("blank-template", "questionnaire", "print"));
+            Assert.Contains("/Image", System.Text.Encoding.ASCII.GetString(printed));
+            string planPdf = Path.Combine(_folder, "plan.pdf");
+            Assert.Equal(0, RunHost(f => false, "blank-template", "plan", "pdf", planPdf));
+            Assert.Equal(3, PdfSharp.Pdf.IO.PdfReader.Open(planPdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+        }
+
+        /// <summary>Runs a print command, answers the print dialog with OK, and returns the PDF the printer stand-in wrote.</summary>
+        private string Print(params string[] args)
+        {
             string pdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             DateTime start = DateTime.Now.AddSeconds(-1);
-            Assert.Equal(0, RunHost(form => form.Text != "Print" || Click(form, "OK"), new[] { "charts", "print" }.Concat(curves).ToArray()));
+            Assert.Equal(0, RunHost(form => form.Text != "Print" || Click(form, "OK"), args));
             string pdf = null;
             for (int i = 0; i < 120 && pdf == null; i++, Thread.Sleep(250))
                 pdf = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder, "*.pdf").Where(f => File.GetLastWriteTime(f) >= start)
                     .OrderBy(File.GetLastWriteTime).LastOrDefault() : null;
             Assert.NotNull(pdf);
             Thread.Sleep(1000);
-            Assert.Equal(1, PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+            return pdf;
         }
 
         [Fact]
