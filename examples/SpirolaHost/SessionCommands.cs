@@ -4,6 +4,16 @@ using System.Data.Common;
 using System.Globalization;
 using Base_Lib;
 using Base_Lib.DB;
+using BelviVex.Intervention.BOL;
+using BelviVex.Intervention.BOL.IntervPlans;
+using BelviVex.Intervention.BOL.Questionnaires;
+using BelviVex.Intervention.BOL.Session;
+using BelviVex.Intervention.DAL;
+using BelviVex.Intervention.DAL.Session;
+using BelviVex.Intervention.Forms;
+using BelviVex.Intervention.Forms.IntervPlans;
+using BelviVex.Intervention.Forms.Questionnaires;
+using BelviVex.Intervention.Forms.Session;
 using BelviVex.Participant.BOL;
 using BelviVex.Participant.DAL;
 using BelviVex.Printing;
@@ -26,6 +36,10 @@ namespace SpirolaHost
         private static bool AddSessionCommands()
         {
             Commands.Add("participants", Participants);
+            Commands.Add("plan", (options, printManager, a) => NewPlanQuest(true, options, printManager, a));
+            Commands.Add("quest", (options, printManager, a) => NewPlanQuest(false, options, printManager, a));
+            Commands.Add("send", Send);
+            Commands.Add("receive", Receive);
             return true;
         }
 
@@ -66,6 +80,172 @@ namespace SpirolaHost
             foreach (ParticipantInfoBasic p in found)
                 Console.WriteLine("{0}\t{1}\t{2}\t{3:yyyy-MM-dd}", p.Id_Spirola, p.Id_Company, p.GenerateParticipantName(), p.DateOfBirth);
             return 0;
+        }
+
+        /// <summary>The participant of the admin database with the company id, as ParticipantInfoDao finds it.</summary>
+        private static ParticipantInfoBasic FindParticipant(DBConnectionOptions options, string companyId)
+        {
+            List<ParticipantInfoBasic> found = new List<ParticipantInfoBasic>();
+            ParticipantInfoDao.FindParticipantInfosInAdminDB(options, SpirolaDBConnection.DatabaseType.SpirolaAdminDB,
+                null, companyId, null, null, null, null, true, true, false, null, found, null);
+            if (found.Count == 0)
+                Console.WriteLine("No participant '{0}' in the admin database.", companyId);
+            return found.Count == 0 ? null : found[0];
+        }
+
+        /// <summary>
+        /// plan|quest &lt;participant company id&gt;: a new plan (IntervPlanForm, its categories through
+        /// IntervPlanDetailsForm) or questionnaire (QuestionnaireDetailsForm) for the participant; once closed,
+        /// the saved one is opened again from the admin database. Print and preview are the forms' own buttons.
+        /// </summary>
+        public static int NewPlanQuest(bool isPlan, DBConnectionOptions options, PrintManager printManager, string[] a)
+        {
+            ParticipantInfoBasic participant = a.Length > 0 ? FindParticipant(options, a[0]) : null;
+            if (participant == null)
+                return 1;
+            AdminDBOwner owner = new AdminDBOwner(options);
+            IntervPlanQuest saved;
+            if (isPlan)
+            {
+                IntervPlanFormsOptions formsOptions = new IntervPlanFormsOptions(owner, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, printManager, true, true);
+                IntervPlan plan = null;
+                IntervPlanForm.OpenCreateIntervPlanForm(participant, ref plan, formsOptions, null);
+                if (plan == null || !PrintSaved(options, true, plan.Id))
+                    return 1;
+                saved = new IntervPlan(plan.Id, participant);
+                IntervPlanForm.OpenLoadIntervPlanForm(participant, (IntervPlan)saved, formsOptions);
+            }
+            else
+            {
+                QuestFormsOptions formsOptions = new QuestFormsOptions(owner, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, printManager, true, true);
+                IntervQuestionnaire quest = null;
+                QuestionnaireDetailsForm.OpenQuestionnaireDetailsFormForNewQuest(participant, ref quest, formsOptions);
+                if (quest == null || !PrintSaved(options, false, quest.Id))
+                    return 1;
+                saved = new IntervQuestionnaire(quest.Id, participant);
+                QuestionnaireDetailsForm.OpenQuestionnaireDetailsFormForExistingQuest((IntervQuestionnaire)saved, formsOptions);
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Prints the plan or questionnaire as the library loads it from the admin database: its dates,
+        /// comments and the categories that have a value. False when it was not saved.
+        /// </summary>
+        private static bool PrintSaved(DBConnectionOptions options, bool isPlan, long id)
+        {
+            IntervPlanQuestSessionManager manager = new IntervPlanQuestSessionManager(isPlan ? SessionRequestsType.IntervPlanAllCategories
+                : SessionRequestsType.QuestionnaireRequests, options, null);
+            IntervPlanQuestSessionDao.LoadSessionIntervPlansQuest(manager, true, IntervPlanQuestSessionDao.IntervPlansQuestToLoad.AllPlansQuest);
+            foreach (IntervPlanQuest planQuest in manager.IntervPlansQuestGridViewDataSource)
+            {
+                if (planQuest.Id != id)
+                    continue;
+                PrintPlanQuest(options, planQuest);
+                return true;
+            }
+            Console.WriteLine("{0} {1} is not in the admin database.", isPlan ? "Plan" : "Questionnaire", id);
+            return false;
+        }
+
+        private static void PrintPlanQuest(DBConnectionOptions options, IntervPlanQuest planQuest)
+        {
+            Console.WriteLine("{0} {1}\t{2}\tcreated {3:yyyy-MM-dd}\tto be completed {4:yyyy-MM-dd}\tcompleted {5:yyyy-MM-dd}\tcomments: {6}",
+                planQuest is IntervPlan ? "Plan" : "Questionnaire", planQuest.Id, planQuest.ParticipantInfo.GenerateParticipantName(true),
+                planQuest.DateCreated, planQuest.DateToBeCompleted, planQuest.DateCompleted, planQuest.Comments);
+            IntervPlanQuestDao.LoadIntervPlanQuest(planQuest, options, SpirolaDBConnection.DatabaseType.SpirolaAdminDB,
+                planQuest is IntervPlan ? SessionRequestsType.IntervPlanAllCategories : SessionRequestsType.QuestionnaireRequests);
+            planQuest.IntervPlanQuestSchema.ProcessCategorySchemas_All((IntervPlanQuestCategorySchema category, ref bool stop, object[] p) =>
+            {
+                IntervPlanQuestCategory value = category.IntervPlanQuestCategoryValue;
+                object shown = value == null ? null : value.ListItemValue != null && !value.ListItemValue.IsUnkwnown ? value.ListItemValue
+                    : value.NumericValue ?? (object)(string.IsNullOrEmpty(value.TextValue) ? null : value.TextValue);
+                if (shown != null)
+                    Console.WriteLine("  {0}: {1}", category.Title, shown);
+            }, true, null);
+            planQuest.ReleaseSchema();
+        }
+
+        /// <summary>
+        /// send plans|questionnaires &lt;created from yyyy-mm-dd&gt; &lt;created to yyyy-mm-dd&gt; &lt;request file&gt;: a new
+        /// session of that requests type with the two creation dates, stored in the admin database's sessions;
+        /// the plans or questionnaires created between the dates are added with AddIntervPlansQuestToSessionForm,
+        /// and the session is written into the request file for the worksite.
+        /// </summary>
+        public static int Send(DBConnectionOptions options, PrintManager printManager, string[] a)
+        {
+            IntervPlanQuestSessionManager manager = new IntervPlanQuestSessionManager(a[0] == "questionnaires"
+                ? SessionRequestsType.QuestionnaireRequests : SessionRequestsType.IntervPlanAllCategories, options, printManager);
+            IntervPlanQuestSessionInfo session = new IntervPlanQuestSessionInfo(manager);
+            session.Description = "Requests of " + a[1] + " to " + a[2];
+            session.IntervPlanQuestDateRangeStart = DateTime.ParseExact(a[1], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            session.IntervPlanQuestDateRangeEnd = DateTime.ParseExact(a[2], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            manager.SessionInfo = session;
+            // The new session row, then the session as the DAO reads it back (it exists in the database now).
+            if (!IntervPlanQuestSessionDao.SaveIntervPlansQuestSessionInfoState(manager) || !manager.LoadSession(session.SessionId))
+                return 1;
+
+            AddIntervPlansQuestToSessionForm form = AddIntervPlansQuestToSessionForm.OpenAddIntervPlansQuestToSessionForm(manager);
+            if (form == null || form.AddPlansOperationResult != AddIntervPlansQuestToSessionForm.OperationResult.PlansQuestWereAdded)
+                return 1;
+            if (!IntervPlanQuestSessionDao.LoadSessionIntervPlansQuest(manager, true, IntervPlanQuestSessionDao.IntervPlansQuestToLoad.PlansQuestInCurrSession)
+                || !IntervPlanQuestSessionDao.TransferSessionIntervPlansQuestFromMainDBForSending(manager, System.IO.Path.GetFullPath(a[3])))
+                return 1;
+            Console.WriteLine("Session {0} ({1} requests) written to {2}", session.SessionId, manager.IntervPlansQuestGridViewDataSource.Count, a[3]);
+            return 0;
+        }
+
+        /// <summary>
+        /// receive plans|questionnaires &lt;session id&gt; &lt;request file&gt;: the request file back from the worksite
+        /// is brought into the admin database; prints the session's plans or questionnaires as they are there now.
+        /// </summary>
+        public static int Receive(DBConnectionOptions options, PrintManager printManager, string[] a)
+        {
+            IntervPlanQuestSessionManager manager = new IntervPlanQuestSessionManager(a[0] == "questionnaires"
+                ? SessionRequestsType.QuestionnaireRequests : SessionRequestsType.IntervPlanAllCategories, options, printManager);
+            int transferred;
+            if (!manager.LoadSession(long.Parse(a[1]))
+                || !IntervPlanQuestSessionDao.LoadSessionIntervPlansQuest(manager, true, IntervPlanQuestSessionDao.IntervPlansQuestToLoad.PlansQuestInCurrSession)
+                || !IntervPlanQuestSessionDao.TransferAllIntervPlansQuestToMainAdminDB(manager, manager.IntervPlansQuestGridViewDataSource, System.IO.Path.GetFullPath(a[2]), out transferred))
+                return 1;
+            Console.WriteLine("{0} brought back into the admin database; session status: {1}", transferred, manager.SessionInfo.Status);
+            foreach (IntervPlanQuest planQuest in manager.IntervPlansQuestGridViewDataSource)
+                PrintPlanQuest(options, planQuest);
+            return 0;
+        }
+
+        /// <summary>The admin database as the forms' owner.</summary>
+        private class AdminDBOwner : IntervPlanQuestFormsOptionsOwner
+        {
+            public AdminDBOwner(DBConnectionOptions options) { DbConnectionOptions = options; }
+            public DBConnectionOptions DbConnectionOptions { get; private set; }
+        }
+    }
+
+    /// <summary>
+    /// The main application's session manager: its sessions are in the admin database. Only the members the
+    /// library calls.
+    /// </summary>
+    public class IntervPlanQuestSessionManager : AbstrIntervPlanQuestSessionManager
+    {
+        private readonly PrintManager _printManager;
+
+        public IntervPlanQuestSessionManager(SessionRequestsType sessionRequestsType, DBConnectionOptions adminDB, PrintManager printManager)
+            : base(sessionRequestsType, adminDB)
+        {
+            _printManager = printManager;
+        }
+
+        public override bool IsPartOfSpirola { get { return true; } }
+
+        public override PrintManager PrintManager { get { return _printManager; } }
+
+        /// <summary>The session with the id, as IntervPlanQuestSessionDao reads it from the admin database.</summary>
+        public bool LoadSession(long sessionId)
+        {
+            IntervPlansQuestSessionsGridViewDataSource sessions = IntervPlanQuestSessionDao.LoadSessionsInfos(true, this, sessionId);
+            _sessionInfo = sessions != null && sessions.Count == 1 ? sessions[0] : null;
+            return _sessionInfo != null;
         }
     }
 }

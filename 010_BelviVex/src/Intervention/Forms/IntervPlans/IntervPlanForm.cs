@@ -244,6 +244,8 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                     {
                         DataGridViewLinkColumn colAsLinkButton = new DataGridViewLinkColumn();
                         col = colAsLinkButton;
+                        // Mono's link column passes its Text on to its grid's rows at once, so it joins the grid first.
+                        dataGridView_Categories.Columns.Add(col);
                         colAsLinkButton.Text = ((ColumnNames)colName).ToString();
                         colAsLinkButton.UseColumnTextForLinkValue = true; // Use the same text ("Details") for all cells                    
                     }
@@ -269,7 +271,8 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                     {
                         col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
                     }
-                    dataGridView_Categories.Columns.Add(col);
+                    if (col.DataGridView == null)
+                        dataGridView_Categories.Columns.Add(col);
                     colNameNr++;
                 }
 
