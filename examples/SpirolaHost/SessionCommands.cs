@@ -17,6 +17,7 @@ using BelviVex.Intervention.Forms.Session;
 using BelviVex.Participant.BOL;
 using BelviVex.Participant.DAL;
 using BelviVex.Printing;
+using BelviVex.Worksite;
 using SpirolaDataProviderBase.DB;
 
 namespace SpirolaHost
@@ -159,16 +160,16 @@ namespace SpirolaHost
             {
                 IntervPlanQuestCategory value = category.IntervPlanQuestCategoryValue;
                 object shown = value == null ? null : value.ListItemValue != null && !value.ListItemValue.IsUnkwnown ? value.ListItemValue
-                    : value.NumericValue ?? (object)(string.IsNullOrEmpty(value.TextValue) ? null : value.TextValue);
-                if (shown != null)
+                    : value.NumericValue ?? (object)value.TextValue;
+                if (!string.IsNullOrEmpty(Convert.ToString(shown)))
                     Console.WriteLine("  {0}: {1}", category.Title, shown);
             }, true, null);
             planQuest.ReleaseSchema();
         }
 
         /// <summary>
-        /// send plans|questionnaires &lt;created from yyyy-mm-dd&gt; &lt;created to yyyy-mm-dd&gt; &lt;request file&gt;: a new
-        /// session of that requests type with the two creation dates, stored in the admin database's sessions;
+        /// send plans|questionnaires &lt;created from yyyy-mm-dd&gt; &lt;created to yyyy-mm-dd&gt; &lt;worksite&gt; &lt;request file&gt;:
+        /// a new session of that requests type with the two creation dates, for the worksite, stored in the admin database's sessions;
         /// the plans or questionnaires created between the dates are added with AddIntervPlansQuestToSessionForm,
         /// and the session is written into the request file for the worksite.
         /// </summary>
@@ -180,6 +181,14 @@ namespace SpirolaHost
             session.Description = "Requests of " + a[1] + " to " + a[2];
             session.IntervPlanQuestDateRangeStart = DateTime.ParseExact(a[1], "yyyy-MM-dd", CultureInfo.InvariantCulture);
             session.IntervPlanQuestDateRangeEnd = DateTime.ParseExact(a[2], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            // The worksite the requests go to, added to the admin database's worksites when it is new.
+            if (!WorksitesDAO.LoadWorksites(options))
+                return 1;
+            List<Worksite> worksites = Worksite.Worksites.FindWorksitesByName(a[3]);
+            Worksite worksite = worksites != null && worksites.Count > 0 ? worksites[0] : new Worksite(-1, a[3], null);
+            if ((worksites == null || worksites.Count == 0) && !WorksitesDAO.InsertModifyDeleteWorksite(options, worksite, WorksitesDAO.OperationType.InsertWorksite))
+                return 1;
+            session.WorksiteId = worksite.WorksiteId;
             manager.SessionInfo = session;
             // The new session row, then the session as the DAO reads it back (it exists in the database now).
             if (!IntervPlanQuestSessionDao.SaveIntervPlansQuestSessionInfoState(manager) || !manager.LoadSession(session.SessionId))
@@ -188,10 +197,14 @@ namespace SpirolaHost
             AddIntervPlansQuestToSessionForm form = AddIntervPlansQuestToSessionForm.OpenAddIntervPlansQuestToSessionForm(manager);
             if (form == null || form.AddPlansOperationResult != AddIntervPlansQuestToSessionForm.OperationResult.PlansQuestWereAdded)
                 return 1;
+            // The library fills a database file that is there: the main application lays down an empty one (a new
+            // database to the MS Access stand-in).
+            if (!System.IO.File.Exists(a[4]))
+                System.IO.File.WriteAllBytes(a[4], new byte[0]);
             if (!IntervPlanQuestSessionDao.LoadSessionIntervPlansQuest(manager, true, IntervPlanQuestSessionDao.IntervPlansQuestToLoad.PlansQuestInCurrSession)
-                || !IntervPlanQuestSessionDao.TransferSessionIntervPlansQuestFromMainDBForSending(manager, System.IO.Path.GetFullPath(a[3])))
+                || !IntervPlanQuestSessionDao.TransferSessionIntervPlansQuestFromMainDBForSending(manager, System.IO.Path.GetFullPath(a[4])))
                 return 1;
-            Console.WriteLine("Session {0} ({1} requests) written to {2}", session.SessionId, manager.IntervPlansQuestGridViewDataSource.Count, a[3]);
+            Console.WriteLine("Session {0} ({1} requests) written to {2}", session.SessionId, manager.IntervPlansQuestGridViewDataSource.Count, a[4]);
             return 0;
         }
 
@@ -209,6 +222,7 @@ namespace SpirolaHost
                 || !IntervPlanQuestSessionDao.TransferAllIntervPlansQuestToMainAdminDB(manager, manager.IntervPlansQuestGridViewDataSource, System.IO.Path.GetFullPath(a[2]), out transferred))
                 return 1;
             Console.WriteLine("{0} brought back into the admin database; session status: {1}", transferred, manager.SessionInfo.Status);
+            IntervPlanQuestSessionDao.LoadSessionIntervPlansQuest(manager, true, IntervPlanQuestSessionDao.IntervPlansQuestToLoad.PlansQuestInCurrSession);
             foreach (IntervPlanQuest planQuest in manager.IntervPlansQuestGridViewDataSource)
                 PrintPlanQuest(options, planQuest);
             return 0;

@@ -483,13 +483,13 @@ namespace BelviVex.Intervention.DAL.Session
                             dateRangeStart = new DateTime(dateRangeStart.Year, dateRangeStart.Month, dateRangeStart.Day, 0, 0, 0);
                             dateRangeEnd = new DateTime(dateRangeEnd.Year, dateRangeEnd.Month, dateRangeEnd.Day, 23, 59, 59);
                             whereClause.Append(" (");
-                            whereClause.Append(PlansQuestTablesInfo.PlanQuestTable.TableName);
+                            whereClause.Append("PlanQuestTable");
                             whereClause.Append(".");
                             whereClause.Append(PlansQuestTablesInfo.PlanQuestTable.DateCreated_ColName);
                             whereClause.Append(">=");
                             whereClause.Append(Settings.Settings.CurrSettings.AdminDBQueryHandler.ConvertDateTimeValueToDBValue(dateRangeStart, true));
                             whereClause.Append(" AND ");
-                            whereClause.Append(PlansQuestTablesInfo.PlanQuestTable.TableName);
+                            whereClause.Append("PlanQuestTable");
                             whereClause.Append(".");
                             whereClause.Append(PlansQuestTablesInfo.PlanQuestTable.DateCreated_ColName);
                             whereClause.Append("<");
@@ -502,7 +502,7 @@ namespace BelviVex.Intervention.DAL.Session
                             if (whereClause.Length != 0)
                                 whereClause.Append(" AND ");
                             whereClause.Append(" (");
-                            whereClause.Append(PlansQuestTablesInfo.PlanQuestTable.TableName);
+                            whereClause.Append("PlanQuestTable");
                             whereClause.Append(".");
                             whereClause.Append(PlansQuestTablesInfo.PlanQuestTable.PlanQuestId_ColName);
                             whereClause.Append(" NOT IN (SELECT ");
@@ -1100,7 +1100,9 @@ namespace BelviVex.Intervention.DAL.Session
             {
                 // The Windows user SID tags this export's temp table rows, so concurrent exports
                 // by other users do not mix.
-                string currUserSIDToDBValue = HelperDBFunctions.ToDBValue(WindowsIdentity.GetCurrent().User.Value, DBDataType.Text);
+                // Mono's WindowsIdentity has no User (SID): there the user's name tags the rows.
+                string currUserSIDToDBValue = HelperDBFunctions.ToDBValue(Type.GetType("Mono.Runtime") == null
+                    ? WindowsIdentity.GetCurrent().User.Value : WindowsIdentity.GetCurrent().Name, DBDataType.Text);
                 
                 // Writing into the open admin file would drop its tables, so that path is refused.
                 if (intervPlansQuestSessionManager.SessionDBConnectionOptions.ConnectionType == DBConnectionOptions.Connection_Type.MSAccess

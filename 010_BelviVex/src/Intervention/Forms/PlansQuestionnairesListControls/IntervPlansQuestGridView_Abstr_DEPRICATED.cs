@@ -343,6 +343,9 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
                     {
                         lnkColumn = new DataGridViewLinkColumn();
                         tblGridColumn = lnkColumn;
+                        // Mono's link column passes TrackVisitedState on to its grid's rows at once,
+                        // so it has to be in the grid before it is set.
+                        base.Columns.Add(lnkColumn);
                         // Links keep one colour, because the same participant can be clicked
                         // again.
                         lnkColumn.TrackVisitedState = false;
