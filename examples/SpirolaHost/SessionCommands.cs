@@ -96,8 +96,8 @@ namespace SpirolaHost
 
         /// <summary>
         /// plan|quest &lt;participant company id&gt;: a new plan (IntervPlanForm, its categories through
-        /// IntervPlanDetailsForm) or questionnaire (QuestionnaireDetailsForm) for the participant; once closed,
-        /// the saved one is opened again from the admin database. Print and preview are the forms' own buttons.
+        /// IntervPlanDetailsForm) or questionnaire (QuestionnaireDetailsForm, then its to-be-completed date with
+        /// DatePickerForQuestToBeCompletedDateForm) for the participant; once saved, it is opened again from the admin database. Print and preview are the forms' own buttons.
         /// </summary>
         public static int NewPlanQuest(bool isPlan, DBConnectionOptions options, PrintManager printManager, string[] a)
         {
@@ -119,11 +119,24 @@ namespace SpirolaHost
             else
             {
                 QuestFormsOptions formsOptions = new QuestFormsOptions(owner, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, printManager, true, true);
-                IntervQuestionnaire quest = null;
+                // A questionnaire not in the database yet (a negative id): the form creates it.
+                IntervQuestionnaire quest = new IntervQuestionnaire(-1, participant);
                 QuestionnaireDetailsForm.OpenQuestionnaireDetailsFormForNewQuest(participant, ref quest, formsOptions);
-                if (quest == null || !PrintSaved(options, false, quest.Id))
+                if (quest == null || !quest.RecordExistsInDB)
                     return 1;
+                // The date by which it is to be completed, picked as the main application asks for it, and saved.
+                DatePickerForQuestToBeCompletedDateForm picker = DatePickerForQuestToBeCompletedDateForm.OpenDatePickerForQuestToBeCompletedDateForm(
+                    quest.DateToBeCompleted ?? DateTime.Today.AddDays(30));
                 saved = new IntervQuestionnaire(quest.Id, participant);
+                if (picker.DateIsPicked)
+                {
+                    IntervPlanQuestDao.LoadIntervPlanQuest(saved, options, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, SessionRequestsType.QuestionnaireRequests);
+                    saved.DateToBeCompleted = picker.PickedDate;
+                    IntervPlanQuestDao.SaveIntervPlanQuest(saved, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, null, null, false);
+                    saved.ReleaseSchema();
+                }
+                if (!PrintSaved(options, false, quest.Id))
+                    return 1;
                 QuestionnaireDetailsForm.OpenQuestionnaireDetailsFormForExistingQuest((IntervQuestionnaire)saved, formsOptions);
             }
             return 0;

@@ -1679,7 +1679,8 @@ namespace BelviVex.Intervention.DAL.Session
             _spirolaDBConnection_Curr = spirolaDBConn_MainIntervDB;
 
             // 2: from db to IntervPlanQuest schema
-            IntervPlanQuestDao.LoadIntervPlanQuest(ref _planQuestSchema_Dest, _planQuest_Dest, _spirolaDBConnection_Curr, SpirolaDBConnection.DatabaseType.SpirolaAdminDB, SessionRequestsType.IntervPlanAllCategories);
+            IntervPlanQuestDao.LoadIntervPlanQuest(ref _planQuestSchema_Dest, _planQuest_Dest, _spirolaDBConnection_Curr, SpirolaDBConnection.DatabaseType.SpirolaAdminDB,
+                sessionManager.SessionInfo.IsIntervPlansSessionInfo ? SessionRequestsType.IntervPlanAllCategories : SessionRequestsType.QuestionnaireRequests);
 
             //update IntervPlanQuest schema for destination
             foreach (IntervPlanQuestCategorySchema curSchema in _planQuestSchema_Dest.RootCategorySchema)
