@@ -152,7 +152,7 @@ namespace SyroLia.Tests
         }
 
         /// <summary>A click on a cell of the request list: 0 included, 1 completed, 7 details.</summary>
-        private static void ClickCell(Form form, int column, int row)
+        internal static void ClickCell(Form form, int column, int row)
         {
             typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(Find<DataGridView>(form).Single(), new object[] { new DataGridViewCellEventArgs(column, row) });

@@ -1702,9 +1702,10 @@ namespace BelviVex.Intervention.DAL.Session
             if (sessionManager.SessionInfo.IsIntervPlansSessionInfo)
             {
                 intervPlan = _planQuest_Dest as IntervPlan;
-                if (sessionManager.SessionInfo.SessionRequestsType == SessionRequestsType.SafetyAssessmentRequests)
+                // A session of all categories completes both parts.
+                if (sessionManager.SessionInfo.SessionRequestsType != SessionRequestsType.HealthyLifestyleRequests)
                     intervPlan.DateCompleted_Safety = _dbOperationDate;
-                else
+                if (sessionManager.SessionInfo.SessionRequestsType != SessionRequestsType.SafetyAssessmentRequests)
                     intervPlan.DateCompleted_Lifestyle = _dbOperationDate;
                 // All completion dates are the single _dbOperationDate taken at the start of the
                 // import, so every item in one run gets the same timestamp.
@@ -1723,9 +1724,10 @@ namespace BelviVex.Intervention.DAL.Session
             if (sessionManager.SessionInfo.IsIntervPlansSessionInfo)
             {
                 intervPlan = transferredPlanQuest as IntervPlan;
-                if (sessionManager.SessionInfo.SessionRequestsType == SessionRequestsType.SafetyAssessmentRequests)
+                // A session of all categories completes both parts.
+                if (sessionManager.SessionInfo.SessionRequestsType != SessionRequestsType.HealthyLifestyleRequests)
                     intervPlan.DateCompleted_Safety = _dbOperationDate;
-                else
+                if (sessionManager.SessionInfo.SessionRequestsType != SessionRequestsType.SafetyAssessmentRequests)
                     intervPlan.DateCompleted_Lifestyle = _dbOperationDate;
             }
             transferredPlanQuest.DateCompleted = _dbOperationDate;
