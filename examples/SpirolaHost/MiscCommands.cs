@@ -27,6 +27,7 @@ namespace SpirolaHost
     {
         static Program()
         {
+            AddSessionCommands();
             Commands.Add("filter", Filter);
             Commands.Add("worksites", Worksites);
             Commands.Add("blank-template", BlankTemplate);

@@ -28,20 +28,13 @@ namespace SpirolaHost
     /// </summary>
     public static partial class Program
     {
-        /// <summary>
-        /// Registered from a field initializer (another part has the static constructor); this part's file
-        /// comes after Program.cs, whose initializer makes Commands.
-        /// </summary>
-        private static readonly bool SessionCommandsAdded = AddSessionCommands();
-
-        private static bool AddSessionCommands()
+        private static void AddSessionCommands()
         {
             Commands.Add("participants", Participants);
             Commands.Add("plan", (options, printManager, a) => NewPlanQuest(true, options, printManager, a));
             Commands.Add("quest", (options, printManager, a) => NewPlanQuest(false, options, printManager, a));
             Commands.Add("send", Send);
             Commands.Add("receive", Receive);
-            return true;
         }
 
         /// <summary>
