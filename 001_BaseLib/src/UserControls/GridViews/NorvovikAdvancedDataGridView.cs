@@ -51,6 +51,14 @@ namespace Base_Lib.UserControls.GridViews
 			AllowUserToAddRows = allowUserToAddRows;
 		}
 
+		protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
+		{
+			base.OnDataBindingComplete(e);
+			// Mono sizes auto-sized columns when columns are added and on layout, not over the rows its
+			// binding adds (bound once the grid's form is shown): a layout is asked for once they are bound.
+			PerformLayout();
+		}
+
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public new IBindingList DataSource
