@@ -2089,6 +2089,9 @@ namespace BelviVex.Intervention.Forms
             if (this.SelectedCategorySchema == null) return;
 
             IntervPlanQuestCategorySchema categorySchemaSelected = this.SelectedCategorySchema;
+            // A category copied into another level-1 category of a plan has no controls on this
+            // panel; it shows on that category's panel.
+            if (categorySchemaSelected.CategoryControls.TitleCategoryControlInfo == null) return;
 
             Control controlPivot = categorySchemaSelected.CategoryControls.TitleCategoryControlInfo.CategoryControl;
 
