@@ -1163,6 +1163,9 @@ using Base_Lib.UserControls.GridViews;
                 _temporarilyDisableEvents = false;
                 if (adjustSelRows)
                 {
+                    // Mono leaves the row selected before the move selected as well, even with
+                    // MultiSelect off; with two rows selected the buttons would move nothing.
+                    subcategoriesGridView.ClearSelection();
                     subcategoriesGridView.Rows[selRowInd2].Selected = true;
                     SubcategoriesGridView_RowEnter(selRowInd2);
                     subcategoriesGridView.Invalidate();
