@@ -203,8 +203,16 @@ namespace BelviVex.Intervention.Forms
     {
       get
       {
-        // This is valid only after SelectCategoryPanel has run at least once.
-        return _currCategorySchemaPanel.IdsOfDeletedCategoriesAtLevel;
+        // Each level-1 category's panel records the categories deleted on it, not only the panel
+        // shown now: the ids of all panels are given, level by level.
+        List<List<long>> ids = new List<List<long>>();
+        foreach (CategorySchemaPanel panel in _categorySchemaPanels.Values)
+          for (int level = 0; level < panel.IdsOfDeletedCategoriesAtLevel.Count; level++)
+          {
+            if (level == ids.Count) ids.Add(new List<long>());
+            ids[level].AddRange(panel.IdsOfDeletedCategoriesAtLevel[level]);
+          }
+        return ids;
       }
     }
     protected override void OnHandleDestroyed(EventArgs e)
