@@ -94,13 +94,19 @@ namespace SyroLia.Tests
                 ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
+        /// <summary>The subcategory of the level-1 category that the designer shows.</summary>
+        private static IntervPlanQuestCategorySchema Shown(IntervPlanQuestSchemaDesignerForm designer, string title)
+        {
+            CategorySchemaPanel panel = SyroLiaJobsTests.Find<CategorySchemaPanel>(designer).Single(p => p.Visible);
+            return ((IntervPlanQuestCategorySchema)typeof(CategorySchemaPanel)
+                .GetField("_topLevelCategorySchemaOnPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Single(c => c.Title == title);
+        }
+
         /// <summary>The designer's context menu item on the category, as a right click on it and a click on the item.</summary>
         private static void CategoryMenu(IntervPlanQuestSchemaDesignerForm designer, string title, string item)
         {
             CategorySchemaPanel panel = SyroLiaJobsTests.Find<CategorySchemaPanel>(designer).Single(p => p.Visible);
-            IntervPlanQuestCategorySchema level1 = (IntervPlanQuestCategorySchema)typeof(CategorySchemaPanel)
-                .GetField("_topLevelCategorySchemaOnPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
-            panel.SelectedCategorySchema = level1.Single(c => c.Title == title);
+            panel.SelectedCategorySchema = Shown(designer, title);
             FieldInfo field = typeof(CategorySchemaPanel).GetField(item, BindingFlags.Instance | BindingFlags.NonPublic);
             try
             {
@@ -207,6 +213,157 @@ namespace SyroLia.Tests
                 return SyroLiaJobsTests.Click(Application.OpenForms.OfType<CategorySchemaDesignerForm>().Single(), "Cancel");
             });
             Assert.Contains(_messages, m => m.Contains("The value of the field 'Category Title:' is requred!"));
+        }
+
+        [Fact]
+        public void CustomDataType_MadeThenModifiedWithAListItem_IsSaved()
+        {
+            bool modify = false;
+            int modifyWidth = 0, buttonWidth = 0;
+            Action<IntervPlanQuestSchemaDesignerForm> job = designer =>
+            {
+                SyroLiaJobsTests.Find<Button>(designer).Single(b => b.Text == "Customize Category Values").PerformClick();
+                SyroLiaJobsTests.Click(designer, "Save");
+                WaitFor("Data saved...");
+            };
+            Func<Form, bool> answer = form =>
+            {
+                // Customize Category Values: New Data Type, or Modify on the custom type (the last row); then Close.
+                if (form is ModifyCustomDataTypesForm)
+                {
+                    DataGridView types = SyroLiaJobsTests.Find<DataGridView>(form).Single();
+                    modifyWidth = types.Columns[1].Width;
+                    buttonWidth = types.Rows[0].Cells[1].PreferredSize.Width;
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        if (modify)
+                            SyroLiaJobsTests.ClickCell(form, 1, types.Rows.Count - 1);
+                        else
+                            SyroLiaJobsTests.Find<Button>(form).Single(b => b.Text == "New Data Type").PerformClick();
+                        SyroLiaJobsTests.Click(form, "Close");
+                    }));
+                    return true;
+                }
+                // The type: Modify on its first list item when it is modified, then its name, Ok.
+                if (form is CreateModifyValueDataTypeForm)
+                {
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        if (modify)
+                            SyroLiaJobsTests.ClickCell(form, 1, 0);
+                        TextBox name = SyroLiaJobsTests.Find<TextBox>(form).Single(t => t.Name == "textBox_Description");
+                        name.Text = modify ? "Smoking history" : "Smoking status";
+                        SyroLiaJobsTests.Leave(name);
+                        SyroLiaJobsTests.Click(form, "Ok");
+                    }));
+                    return true;
+                }
+                if (!(form is ModifyCustomListItemForm))
+                    return false;
+                SyroLiaJobsTests.Find<TextBox>(form).Single().Text = "Never smoked";
+                return SyroLiaJobsTests.Click(form, "OK");
+            };
+            RunDesigner("plan-designer", job, answer);
+            Assert.True(modifyWidth >= buttonWidth, "the Modify buttons are " + modifyWidth + " pixels wide");
+            modify = true;
+            _messages.Clear();
+            RunDesigner("plan-designer", job, answer);
+
+            DataRow type = SyroLiaJobsTests.Query(_admin, "SELECT Id, DisplayName FROM DataTypes WHERE IsPredefinedType=0").Rows.Cast<DataRow>().Single();
+            Assert.Equal("Smoking history", type["DisplayName"]);
+            Assert.Equal(new[] { "Never smoked", "Choice 2" }, SyroLiaJobsTests.Query(_admin, "SELECT ListItemDisplayName FROM ListItems WHERE ListItemTypeId="
+                + type["Id"] + " ORDER BY OrderInList").Rows.Cast<DataRow>().Select(r => r[0]));
+        }
+
+        [Fact]
+        public void CategoryCopiedIntoAnotherLevel1Category_ShowsThereWhenOpenedAgain_AndDeletedThere_StaysDeleted()
+        {
+            const string copied = "Repeat pulmonary function test soon:";
+            RunDesigner("plan-designer", designer =>
+            {
+                CategoryMenu(designer, copied, "_toolStripMenuItem_CopyCategory");
+                SyroLiaJobsTests.Click(designer, "Save");
+                WaitFor("Data saved...");
+            }, form =>
+            {
+                // A right click on "Safety intervention:" in the tree, "Add as the last subcategory of this category", Copy Category.
+                CopiedCategorySchemaDestSelectorTreeView tree = SyroLiaJobsTests.Find<CopiedCategorySchemaDestSelectorTreeView>(form).SingleOrDefault();
+                if (tree == null)
+                    return false;
+                typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, new object[] {
+                    new TreeNodeMouseClickEventArgs(tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Safety intervention:"), MouseButtons.Right, 1, 0, 0) });
+                ContextMenuStrip menu = (ContextMenuStrip)typeof(CopiedCategorySchemaDestSelectorTreeView)
+                    .GetField("_contextMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tree);
+                typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(menu.Items[2]) });
+                return SyroLiaJobsTests.Click(form, "Copy Category");
+            });
+
+            // Opened again, the copy is under "Safety intervention:" (Next); deleted there, saved from the first category.
+            string shown = null, reopened = null;
+            _messages.Clear();
+            RunDesigner("plan-designer", designer =>
+            {
+                SyroLiaJobsTests.Click(designer, "&Next >>");
+                Application.DoEvents();
+                shown = SyroLiaJobsTests.AllTexts(designer);
+                CategoryMenu(designer, copied, "_toolStripMenuItem_DeleteCategory");
+                SyroLiaJobsTests.Click(designer, "<<&Previous");
+                Application.DoEvents();
+                SyroLiaJobsTests.Click(designer, "Save");
+                WaitFor("Data saved...");
+            }, form => SyroLiaJobsTests.Click(form, "Yes"));
+            RunDesigner("plan-designer", designer =>
+            {
+                SyroLiaJobsTests.Click(designer, "&Next >>");
+                Application.DoEvents();
+                reopened = SyroLiaJobsTests.AllTexts(designer);
+            }, form => false);
+            Assert.Contains("Safety intervention:", shown);
+            Assert.Contains(copied, shown);
+            Assert.Contains("Safety intervention:", reopened);
+            Assert.DoesNotContain(copied, reopened);
+        }
+
+        [Fact]
+        public void CategoryDesigner_MovesASubcategoryDownTwice_TheSavedOrderShowsWhenOpenedAgain()
+        {
+            const string parent = "Repeat pulmonary function test soon:";
+            Queue<string> added = new Queue<string>(new[] { "Hearing protection:", "Eye protection:", "Fit check:" });
+            RunDesigner("plan-designer", designer =>
+            {
+                foreach (string item in new[] { "Add", "Add", "Add", "Modify" })
+                    CategoryMenu(designer, parent, "_toolStripMenuItem_" + item + (item == "Add" ? "Subcategory" : "Category"));
+                SyroLiaJobsTests.Click(designer, "Save");
+                WaitFor("Data saved...");
+            }, form =>
+            {
+                if (!(form is CategorySchemaDesignerForm))
+                    return false;
+                TextBox title = SyroLiaJobsTests.Find<TextBox>(form).Single(t => t.Name == "textBox_CategoyTitle");
+                if (title.Text.Length == 0)
+                {
+                    title.Text = added.Dequeue();
+                    SyroLiaJobsTests.Leave(title);
+                    return SyroLiaJobsTests.Click(form, "Ok");
+                }
+                // Modify Category: on the Subcategories tab the first added one (after the predefined one) goes down twice.
+                form.BeginInvoke((Action)(() =>
+                {
+                    TabControl tabs = SyroLiaJobsTests.Find<TabControl>(form).Single(t => t.Name == "tabControl_CategoryProperties");
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Subcategories");
+                    Application.DoEvents();
+                    SyroLiaJobsTests.Find<SubcategoriesGridView>(form).Single().SelectRow(1);
+                    Button down = SyroLiaJobsTests.Find<Button>(form).Single(b => b.Name == "buttonMoveSubcategoryDown");
+                    down.PerformClick();
+                    down.PerformClick();
+                    SyroLiaJobsTests.Click(form, "Ok");
+                }));
+                return true;
+            });
+            IntervPlanQuestCategorySchema reopened = null;
+            RunDesigner("plan-designer", designer => reopened = Shown(designer, parent), form => false);
+            Assert.Equal(new[] { "Pulmonary function test done:", "Eye protection:", "Fit check:", "Hearing protection:" }, reopened.Select(c => c.Title));
         }
     }
 }
