@@ -28,7 +28,6 @@ namespace SyroLia.Tests
         private readonly string _adminDB, _template;
         private readonly string _oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         private readonly StringWriter _output = new StringWriter();
-        private readonly TextWriter _oldOut = Console.Out;
 
         public SpirolaHostMiscTests()
         {
@@ -38,12 +37,10 @@ namespace SyroLia.Tests
             // As SpirolaHost makes it: a copy of the template.
             _template = RequestFiles.CreateAdminDatabaseFile(Path.Combine(_folder, "Template Files", "SPIROLA_Admin.mdb"));
             File.Copy(_template, _adminDB);
-            Console.SetOut(_output);
         }
 
         public void Dispose()
         {
-            Console.SetOut(_oldOut);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", _oldDataHome);
             Directory.Delete(_folder, true);
         }
@@ -51,33 +48,15 @@ namespace SyroLia.Tests
         /// <summary>Runs SpirolaHost on the admin database; answer gets each window once, else it is closed.</summary>
         private int RunHost(Func<Form, bool> answer, params string[] args)
         {
-            HashSet<Form> answered = new HashSet<Form>();
-            Exception failure = null;
-            Timer timer = new Timer { Interval = 250 };
-            timer.Tick += delegate
-            {
-                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-                if (top == null || top.GetType().Name == "PrintingDialog" || top.GetType().Name == "AsynchOperProgressForm" || !answered.Add(top))
-                    return;
-                try
-                {
-                    if (answer(top))
-                        return;
-                }
-                catch (Exception exc) { failure = exc; }
-                top.BeginInvoke((Action)top.Close);
-            };
-            timer.Start();
+            string output = string.Empty;
             try
             {
-                return AppDomain.CurrentDomain.ExecuteAssembly(typeof(SpirolaHost.Program).Assembly.Location,
+                return SpirolaHostSessionTests.Run(typeof(SpirolaHost.Program).Assembly, answer, new List<string>(), out output,
                     new[] { _adminDB }.Concat(args).ToArray());
             }
             finally
             {
-                timer.Dispose();
-                if (failure != null)
-                    throw failure;
+                _output.Write(output);
             }
         }
 

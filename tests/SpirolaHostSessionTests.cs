@@ -56,15 +56,22 @@ namespace SyroLia.Tests
         /// </summary>
         private int Run(Assembly program, Func<Form, bool> answer, params string[] args)
         {
+            return Run(program, answer, _messages, out _output, args);
+        }
+
+        /// <summary>As above, for any test class: the dialogs' texts go into messages, the program's output into output.</summary>
+        internal static int Run(Assembly program, Func<Form, bool> answer, List<string> messages, out string output, params string[] args)
+        {
             Exception failure = null;
             HashSet<Form> answered = new HashSet<Form>();
             Timer dialogs = new Timer { Interval = 250 };
             dialogs.Tick += delegate
             {
                 Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-                if (top == null || top.GetType().Name == "PrintingDialog" || !answered.Add(top))
+                // Progress windows (printing, saving a PDF) close themselves when done.
+                if (top == null || top.GetType().Name == "PrintingDialog" || top.GetType().Name == "AsynchOperProgressForm" || !answered.Add(top))
                     return;
-                _messages.Add(AllTexts(top));
+                messages.Add(AllTexts(top));
                 top.BeginInvoke((Action)delegate
                 {
                     try { if (!answer(top)) top.Close(); }
@@ -72,8 +79,8 @@ namespace SyroLia.Tests
                 });
             };
             TextWriter console = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
+            StringWriter written = new StringWriter();
+            Console.SetOut(written);
             dialogs.Start();
             try
             {
@@ -83,7 +90,7 @@ namespace SyroLia.Tests
             {
                 dialogs.Dispose();
                 Console.SetOut(console);
-                _output = output.ToString();
+                output = written.ToString();
                 if (failure != null)
                     throw failure;
             }
