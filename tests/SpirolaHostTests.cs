@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using Base_Lib.DB;
 using BelviVex.Intervention.BOL;
 using BelviVex.Intervention.BOL.IntervPlans;
+using BelviVex.Intervention.BOL.Questionnaires;
 using BelviVex.Intervention.BOL.Session;
 using BelviVex.Intervention.DAL;
 using BelviVex.Intervention.Forms;
@@ -94,12 +95,13 @@ namespace SyroLia.Tests
                 ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
-        /// <summary>The subcategory of the level-1 category that the designer shows.</summary>
+        /// <summary>The subcategory of the level-1 category that the designer shows (or the shown category itself).</summary>
         private static IntervPlanQuestCategorySchema Shown(IntervPlanQuestSchemaDesignerForm designer, string title)
         {
             CategorySchemaPanel panel = SyroLiaJobsTests.Find<CategorySchemaPanel>(designer).Single(p => p.Visible);
-            return ((IntervPlanQuestCategorySchema)typeof(CategorySchemaPanel)
-                .GetField("_topLevelCategorySchemaOnPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Single(c => c.Title == title);
+            IntervPlanQuestCategorySchema top = (IntervPlanQuestCategorySchema)typeof(CategorySchemaPanel)
+                .GetField("_topLevelCategorySchemaOnPanel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+            return top.Title == title ? top : top.Single(c => c.Title == title);
         }
 
         /// <summary>The designer's context menu item on the category, as a right click on it and a click on the item.</summary>
@@ -194,6 +196,66 @@ namespace SyroLia.Tests
             string texts = null;
             RunDesigner("quest-designer", designer => texts = SyroLiaJobsTests.AllTexts(designer), form => false);
             Assert.Contains("Right click here to add/delete top level categories", texts);
+        }
+
+        [Fact]
+        public void QuestDesigner_ACheckboxTableWithARowAdded_AndACoverPageInstructionLineAdded_ShowWhenOpenedAgain()
+        {
+            const string line = "Bring your hearing aid.";
+            RunDesigner("quest-designer", designer =>
+            {
+                CategoryMenu(designer, "Right click here to add/delete top level categories, or to change their ordering.", "_toolStripMenuItem_AddCheckboxesTable");
+                // Cover Page Settings: a right click on the first instruction lines, Properties.
+                TabControl tabs = SyroLiaJobsTests.Find<TabControl>(designer).Single();
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Cover Page Settings");
+                QuestionnaireCoverPagePanel cover = SyroLiaJobsTests.Find<QuestionnaireCoverPagePanel>(designer).Single();
+                cover.Refresh();
+                Base_Lib.Drawing.NorvovikRectangle bounds = cover.QuestSchema.CoverPageObjects.CoverPageObjects.Values
+                    .OfType<IntervQuestionnaireSchema.QuestCoverPageObjects.InstructionsLinesCoverPageObject>().First().BoundsCalculatedOnPrinting;
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cover,
+                    new object[] { new MouseEventArgs(MouseButtons.Right, 1, bounds.Center_X, bounds.Center_Y, 0) });
+                cover.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Properties").PerformClick();
+                SyroLiaJobsTests.Click(designer, "Save");
+                WaitFor("Data saved...");
+            }, form =>
+            {
+                // The table's title, a row added on its Subcategories tab (ModifyCheckBoxesTableRowForm), Ok.
+                if (form is CategorySchemaDesignerForm)
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        TextBox title = SyroLiaJobsTests.Find<TextBox>(form).Single(t => t.Name == "textBox_CategoyTitle");
+                        title.Text = "Hearing";
+                        SyroLiaJobsTests.Leave(title);
+                        TabControl tabs = SyroLiaJobsTests.Find<TabControl>(form).Single(t => t.Name == "tabControl_CategoryProperties");
+                        tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Subcategories");
+                        SyroLiaJobsTests.Find<Button>(form).Single(b => b.Name == "button_AddSubcategory").PerformClick();
+                        SyroLiaJobsTests.Click(form, "Ok");
+                    }));
+                // The properties of the instruction lines: Add Instruction Line (AddModifyInstrLineToCoverPageForm), Apply, Close.
+                else if (form is CoverPageObjectPropertiesForm)
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        SyroLiaJobsTests.Find<Button>(form).Single(b => b.Text == "Add Instruction Line").PerformClick();
+                        SyroLiaJobsTests.Click(form, "Apply");
+                        SyroLiaJobsTests.Click(form, "Close");
+                    }));
+                else if (form is ModifyCheckBoxesTableRowForm || form is AddModifyInstrLineToCoverPageForm)
+                    SyroLiaJobsTests.Find<TextBox>(form).First().Text = form is ModifyCheckBoxesTableRowForm ? "Tinnitus" : line;
+                else
+                    return false;
+                return form is CategorySchemaDesignerForm || form is CoverPageObjectPropertiesForm || SyroLiaJobsTests.Click(form, "OK", "Ok");
+            });
+            string texts = null;
+            IEnumerable<string> lines = null;
+            RunDesigner("quest-designer", designer =>
+            {
+                texts = SyroLiaJobsTests.AllTexts(designer);
+                lines = SyroLiaJobsTests.Find<QuestionnaireCoverPagePanel>(designer).Single().QuestSchema.CoverPageObjects.CoverPageObjects.Values
+                    .OfType<IntervQuestionnaireSchema.QuestCoverPageObjects.InstructionsLinesCoverPageObject>().First().ToList();
+            }, form => false);
+            Assert.Contains("Hearing", texts);
+            Assert.Contains("Tinnitus", texts);
+            Assert.Equal(line, lines.Last());
         }
 
         [Fact]
