@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Base_Lib.DB;
 using Base_Lib.UserControls;
@@ -13,7 +12,6 @@ using BelviVex.Worksite;
 using SpirolaDataProviderBase.DB;
 using Xunit;
 using static SyroLia.Tests.SyroLiaJobsTests;
-using Timer = System.Windows.Forms.Timer;
 
 namespace SyroLia.Tests
 {
@@ -184,15 +182,10 @@ namespace SyroLia.Tests
         /// <summary>Runs a print command, answers the print dialog with OK, and returns the PDF the printer stand-in wrote.</summary>
         private string Print(params string[] args)
         {
-            string pdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             DateTime start = DateTime.Now.AddSeconds(-1);
             Assert.Equal(0, RunHost(form => form.Text != "Print" || Click(form, "OK"), args));
-            string pdf = null;
-            for (int i = 0; i < 120 && pdf == null; i++, Thread.Sleep(250))
-                pdf = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder, "*.pdf").Where(f => File.GetLastWriteTime(f) >= start)
-                    .OrderBy(File.GetLastWriteTime).LastOrDefault() : null;
+            string pdf = PrintedPdf(start);
             Assert.NotNull(pdf);
-            Thread.Sleep(1000);
             return pdf;
         }
 

@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Base_Lib.DB;
 using BelviVex.Intervention.BOL;
@@ -145,7 +144,6 @@ namespace SyroLia.Tests
         public void NewPlan_WithItsCategory_IsSavedAndOpenedAgain_ThenPrintedAndPreviewed()
         {
             AddParticipants();
-            string pdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             DateTime start = DateTime.Now.AddSeconds(-1);
             string reopenedComments = null;
             int previewPages = 0;
@@ -187,10 +185,7 @@ namespace SyroLia.Tests
             Assert.Contains("  Repeat pulmonary function test:: Yes", _output);
             Assert.Contains(_messages, m => m.Contains("Select Type of Intervention Plan to Print"));
             Assert.True(previewPages > 0);
-            string pdf = null;
-            for (int i = 0; i < 120 && pdf == null; i++, Thread.Sleep(250))
-                pdf = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= start) : null;
-            Assert.NotNull(pdf);
+            Assert.NotNull(PrintedPdf(start));
         }
 
         [Fact]

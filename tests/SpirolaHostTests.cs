@@ -16,7 +16,6 @@ using BelviVex.Intervention.DAL;
 using BelviVex.Intervention.Forms;
 using SpirolaDataProviderBase.DB;
 using Xunit;
-using Timer = System.Windows.Forms.Timer;
 
 namespace SyroLia.Tests
 {
@@ -50,49 +49,8 @@ namespace SyroLia.Tests
         /// </summary>
         private void RunDesigner(string command, Action<IntervPlanQuestSchemaDesignerForm> job, Func<Form, bool> answer)
         {
-            Exception failure = null;
-            bool started = false;
-            HashSet<Form> answered = new HashSet<Form>();
-            Timer dialogs = new Timer { Interval = 250 };
-            dialogs.Tick += delegate
-            {
-                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-                if (top == null || top.GetType().Name == "AsynchOperProgressForm" || !answered.Add(top))
-                    return;
-                IntervPlanQuestSchemaDesignerForm designer = top as IntervPlanQuestSchemaDesignerForm;
-                if (designer == null)
-                {
-                    _messages.Add(SyroLiaJobsTests.AllTexts(top));
-                    if (!answer(top))
-                        top.BeginInvoke((Action)top.Close);
-                    return;
-                }
-                answered.Remove(top);
-                if (started)
-                    return;
-                started = true;
-                // The job runs from its own timer, so that this one goes on answering its dialogs.
-                Timer once = new Timer { Interval = 50 };
-                once.Tick += delegate
-                {
-                    once.Stop();
-                    try { job(designer); }
-                    catch (Exception exc) { failure = exc; }
-                    SyroLiaJobsTests.Click(designer, "Exit");
-                };
-                once.Start();
-            };
-            dialogs.Start();
-            try
-            {
-                Assert.Equal(0, AppDomain.CurrentDomain.ExecuteAssembly(typeof(SpirolaHost.Program).Assembly.Location, new[] { _admin, command }));
-            }
-            finally
-            {
-                dialogs.Dispose();
-            }
-            if (failure != null)
-                ExceptionDispatchInfo.Capture(failure).Throw();
+            Assert.Equal(0, SyroLiaJobsTests.RunWindow(typeof(SpirolaHost.Program).Assembly, new[] { _admin, command }, job,
+                designer => SyroLiaJobsTests.Click(designer, "Exit"), answer, _messages));
         }
 
         /// <summary>The subcategory of the level-1 category that the designer shows (or the shown category itself).</summary>

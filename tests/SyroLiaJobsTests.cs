@@ -71,6 +71,21 @@ namespace SyroLia.Tests
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
             RequestFiles.ForgetSettingsOfEarlierStarts();
+            RunWindow(typeof(IntervPlansQuestForm).Assembly, args, job, main =>
+            {
+                if (!main.IsDisposed && main.Visible)
+                    main.Close();
+            }, top => _answer(top) || top is SaveAssessmentRequestsToDefaultFolderMessageBox && Click(top, "Open from Current Folder", "Leave File in Current Folder"),
+                _messages);
+        }
+
+        /// <summary>
+        /// Runs the program's Main with the arguments and returns its exit code. Once its window T is up, job gets it,
+        /// then close closes it. Other windows are answered by answer, else closed; their texts go to messages.
+        /// </summary>
+        internal static int RunWindow<T>(Assembly program, string[] args, Action<T> job, Action<T> close, Func<Form, bool> answer,
+            List<string> messages) where T : Form
+        {
             Exception failure = null;
             bool started = false;
             HashSet<Form> answered = new HashSet<Form>();
@@ -81,11 +96,11 @@ namespace SyroLia.Tests
                 // Progress windows (printing, saving a PDF) close themselves when done.
                 if (top == null || top.GetType().Name == "PrintingDialog" || top.GetType().Name == "AsynchOperProgressForm" || !answered.Add(top))
                     return;
-                IntervPlansQuestForm main = top as IntervPlansQuestForm;
-                if (main == null)
+                T window = top as T;
+                if (window == null)
                 {
-                    _messages.Add(AllTexts(top));
-                    if (!_answer(top) && !(top is SaveAssessmentRequestsToDefaultFolderMessageBox && Click(top, "Open from Current Folder", "Leave File in Current Folder")))
+                    messages.Add(AllTexts(top));
+                    if (!answer(top))
                         top.BeginInvoke((Action)top.Close);
                     return;
                 }
@@ -98,17 +113,17 @@ namespace SyroLia.Tests
                 once.Tick += delegate
                 {
                     once.Stop();
-                    try { job(main); }
+                    try { job(window); }
                     catch (Exception exc) { failure = exc; }
-                    if (!main.IsDisposed && main.Visible)
-                        main.Close();
+                    close(window);
                 };
                 once.Start();
             };
             dialogs.Start();
+            int exitCode;
             try
             {
-                AppDomain.CurrentDomain.ExecuteAssembly(typeof(IntervPlansQuestForm).Assembly.Location, args);
+                exitCode = AppDomain.CurrentDomain.ExecuteAssembly(program.Location, args);
             }
             finally
             {
@@ -116,6 +131,23 @@ namespace SyroLia.Tests
             }
             if (failure != null)
                 ExceptionDispatchInfo.Capture(failure).Throw();
+            return exitCode;
+        }
+
+        /// <summary>
+        /// The PDF that the printer stand-in (cups-pdf) wrote for a job sent since start, once the queue has it;
+        /// null if none came within 30 seconds.
+        /// </summary>
+        internal static string PrintedPdf(DateTime start)
+        {
+            string pdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            string pdf = null;
+            for (int i = 0; i < 120 && pdf == null; i++, Thread.Sleep(250))
+                pdf = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder, "*.pdf").Where(f => File.GetLastWriteTime(f) >= start)
+                    .OrderBy(File.GetLastWriteTime).LastOrDefault() : null;
+            if (pdf != null)
+                Thread.Sleep(1000);
+            return pdf;
         }
 
         /// <summary>Clicks the first of the buttons that the form shows, once the click handler may open dialogs.</summary>
@@ -406,19 +438,13 @@ namespace SyroLia.Tests
         [Fact]
         public void Print_WritesThePageToThePdfPrinter()
         {
-            string pdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             DateTime start = DateTime.Now.AddSeconds(-1);
             string path = RequestFiles.CreatePlansRequestFile(Path.Combine(_requests, "plans.spreq"));
             _answer = form => form.Text == "Print" && Click(form, "OK");
             RunMain(form => Handle(form, "menuItem_PrintRequests_Click"), path);
 
-            // cups-pdf writes the job's PDF once the queue has it.
-            string pdf = null;
-            for (int i = 0; i < 120 && pdf == null; i++, Thread.Sleep(250))
-                pdf = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder, "*.pdf").Where(f => File.GetLastWriteTime(f) >= start)
-                    .OrderBy(File.GetLastWriteTime).LastOrDefault() : null;
+            string pdf = PrintedPdf(start);
             Assert.NotNull(pdf);
-            Thread.Sleep(1000);
             Assert.Equal(1, PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
         }
 
