@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Base_Lib.DB;
 using Base_Lib.UserControls;
@@ -177,6 +178,15 @@ namespace SyroLia.Tests
             string planPdf = Path.Combine(_folder, "plan.pdf");
             Assert.Equal(0, RunHost(f => false, "blank-template", "plan", "pdf", planPdf));
             Assert.Equal(3, PdfSharp.Pdf.IO.PdfReader.Open(planPdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+        }
+
+        [Fact]
+        public void BlankPlanTemplate_PrintedPages_HaveTheFirstPagesSize()
+        {
+            // The size of each page's title, the first text drawn: it shrank to 72% on each page after the first.
+            string[] titleSizes = PageContents(Print("blank-template", "plan", "print")).Select(page => Regex.Match(page, @"([\d.]+) Tf").Groups[1].Value).ToArray();
+            Assert.Equal(3, titleSizes.Length);
+            Assert.All(titleSizes, size => Assert.Equal(titleSizes[0], size));
         }
 
         /// <summary>Runs a print command, answers the print dialog with OK, and returns the PDF the printer stand-in wrote.</summary>

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Base_Lib.DB;
@@ -148,6 +149,13 @@ namespace SyroLia.Tests
             if (pdf != null)
                 Thread.Sleep(1000);
             return pdf;
+        }
+
+        /// <summary>The drawing operators of each page of a PDF, as text (the printer stand-in writes text as literal strings).</summary>
+        internal static string[] PageContents(string pdf)
+        {
+            return PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).Pages.Cast<PdfSharp.Pdf.PdfPage>()
+                .Select(page => Encoding.GetEncoding("ISO-8859-1").GetString(page.Contents.CreateSingleContent().Stream.UnfilteredValue)).ToArray();
         }
 
         /// <summary>Clicks the first of the buttons that the form shows, once the click handler may open dialogs.</summary>

@@ -118,10 +118,11 @@ namespace BelviVex.Printing
             // Mono's printer graphics (libgdiplus, CUPS) report an empty visible clip, and in their
             // default unit they place text in points but shapes in hundredths of an inch. In points
             // scaled to hundredths of an inch both land where the page bounds say (text prints at
-            // 72% of its size there).
+            // 72% of its size there). The same graphics serve every page, so the scale is set anew.
             if (e.Graphics.VisibleClipBounds.IsEmpty)
             {
                 e.Graphics.PageUnit = GraphicsUnit.Point;
+                e.Graphics.ResetTransform();
                 e.Graphics.ScaleTransform(0.72f, 0.72f);
             }
 
