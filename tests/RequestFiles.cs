@@ -75,18 +75,19 @@ namespace SyroLia.Tests
         }
 
         /// <summary>
-        /// A plan request file; the session's type may also be a safety or lifestyle assessment, and the file
-        /// may be one sent at an older subversion of the current database version.
+        /// A plan request file; the session's type may also be a safety or lifestyle assessment, the file
+        /// may be one sent at an older subversion of the current database version, and it may hold more
+        /// included plans, each of a participant of its own (EMP-003, ...).
         /// </summary>
         public static string CreatePlansRequestFile(string path, SessionRequestsType requestsType = SessionRequestsType.IntervPlanAllCategories,
-            int? subversion = null)
+            int? subversion = null, int morePlans = 0)
         {
-            return Create(path, requestsType, subversion);
+            return Create(path, requestsType, subversion, morePlans);
         }
 
         public static string CreateQuestionnairesRequestFile(string path)
         {
-            return Create(path, SessionRequestsType.QuestionnaireRequests, null);
+            return Create(path, SessionRequestsType.QuestionnaireRequests, null, 0);
         }
 
         /// <summary>
@@ -107,7 +108,7 @@ namespace SyroLia.Tests
         /// The file is made under another name and then moved: SpirolaDBConnection keeps the type and version it
         /// read of each database it opened (here still none), and the program has to read them from the file.
         /// </summary>
-        private static string Create(string path, SessionRequestsType requestsType, int? subversion)
+        private static string Create(string path, SessionRequestsType requestsType, int? subversion, int morePlans)
         {
             bool plans = requestsType != SessionRequestsType.QuestionnaireRequests;
             string newPath = path + ".new";
@@ -207,6 +208,13 @@ namespace SyroLia.Tests
                 Insert(c, inSession, inSessionColumns, SessionId, PlanQuest1, true, false);
                 Insert(c, inSession, inSessionColumns, SessionId, PlanQuest2, true, true);
                 Insert(c, inSession, inSessionColumns, SessionId, PlanQuest3, false, false);
+                for (int i = 1; i <= morePlans; i++)
+                {
+                    Insert(c, "Participants", "ParticipantId_Spirola, ParticipantId_Company, FirstName, LastName, DateOfBirth",
+                        Participant2 + i, string.Format("EMP-{0:000}", i + 2), "Worker", "No " + (i + 2), new DateTime(1980, 1, 1));
+                    Insert(c, p, planQuestColumns, PlanQuest3 + i, Participant2 + i, SchemaId, Created3, Created3, null, ToBeCompleted, null, ToBeCompleted, null, ToBeCompleted);
+                    Insert(c, inSession, inSessionColumns, SessionId, PlanQuest3 + i, true, false);
+                }
             }
             finally
             {

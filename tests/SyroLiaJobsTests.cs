@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Base_Lib.DB;
@@ -454,6 +455,33 @@ namespace SyroLia.Tests
             string pdf = PrintedPdf(start);
             Assert.NotNull(pdf);
             Assert.Equal(1, PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+        }
+
+        [Fact]
+        public void Print_AListLongerThanAPage_GoesOnOnTheNextPage()
+        {
+            DateTime start = DateTime.Now.AddSeconds(-1);
+            string path = RequestFiles.CreatePlansRequestFile(Path.Combine(_requests, "plans.spreq"), morePlans: 45);
+            int pages = 0;
+            _answer = form =>
+            {
+                if (form.Text != "Print") return false;
+                // A list that starts again on each page has no end: the job is stopped on its sixth page.
+                PrintManager printManager = Application.OpenForms.OfType<IntervPlansQuestForm>().Single().PlansQuestSessionManager.PrintManager;
+                ((SpirolaPrintDocument)typeof(PrintManager).GetField("_currNorvovikDocument", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(printManager)).PrintPage += (sender, e) => e.Cancel = ++pages > 5;
+                return Click(form, "OK");
+            };
+            RunMain(form => Handle(form, "menuItem_PrintRequests_Click"), path);
+
+            // The 47 plans, each once and in order, under the titles on each page.
+            string pdf = PrintedPdf(start);
+            Assert.NotNull(pdf);
+            string[] texts = PageContents(pdf).Select(page => string.Concat(Regex.Matches(page, @"\((.*?)\)").Cast<Match>().Select(m => m.Groups[1].Value))).ToArray();
+            Assert.Equal(2, texts.Length);
+            Assert.All(texts, text => Assert.Contains("Selected PlansParticipant ID", text));
+            Assert.Equal(Enumerable.Range(1, 47).Select(i => string.Format("EMP-{0:000}", i)),
+                texts.SelectMany(text => Regex.Matches(text, @"EMP-\d+").Cast<Match>().Select(m => m.Value)));
         }
 
         [Fact]

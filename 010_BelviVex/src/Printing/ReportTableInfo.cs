@@ -138,8 +138,9 @@ namespace BelviVex.Printing
 			RectangleF rect = new RectangleF();
 			StringFormat strFormat = new StringFormat();
 
+			// Rows go on from firstRowInd; the column-title row, when asked, is drawn before it.
+			lastDrawnRowInd = drawTitlesRow ? firstRowInd - 1 : firstRowInd;
 			// find the last possible existing row index
-			lastDrawnRowInd = -1;
 			int lastPossibleDrawnRowInd = reportTableInfo.NumOfRows - 1;
 
 			bool drawTitleRow = drawTitlesRow;
@@ -161,13 +162,6 @@ namespace BelviVex.Printing
 
 				// Ten extra units of space separate the table title from the rows beneath it.
 				curr_Y += reportTableInfo.ReportTableTitleHeight + 10;
-			}
-			else
-			{
-				// With no title, lastDrawnRowInd starts at firstRowInd. With a title it stays -1
-				// until the loop increments it after the column-title row, so rows start at 0.
-				// That holds only when firstRowInd is 0.
-				lastDrawnRowInd = firstRowInd;
 			}
 
 			while (true)
@@ -291,7 +285,7 @@ namespace BelviVex.Printing
 					drawTitleRow = false;
 				}
 				
-			// After the title row this moves from -1 to row 0.
+			// After the column-title row this moves on to firstRowInd.
 			lastDrawnRowInd++;
 			} //end of while(true)
 
