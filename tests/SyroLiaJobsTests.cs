@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Base_Lib.DB;
 using BelviVex.Intervention.BOL.Questionnaires;
+using BelviVex.Intervention.BOL.Session;
 using BelviVex.Printing;
 using BelviVex.Printing.Intervention;
 using SpirolaDataProviderBase.DB;
@@ -424,7 +425,8 @@ namespace SyroLia.Tests
         [Fact]
         public void PrintPreview_ShowsThePageOfTheIncludedRequests()
         {
-            string path = RequestFiles.CreatePlansRequestFile(Path.Combine(_requests, "plans.spreq"));
+            // A safety assessment's plans, whose list SyroLia printed with a sixth column.
+            string path = RequestFiles.CreatePlansRequestFile(Path.Combine(_requests, "plans.spreq"), SessionRequestsType.SafetyAssessmentRequests);
             int pages = -1;
             ReportTableInfo table = null;
             _answer = form =>

@@ -113,17 +113,14 @@ namespace SyroLia {
             }
 
             // These five columns fill the width of a Letter page at the document's column widths, so the
-            // table can't hold a Comments column as well; the comments are shown in the details.
+            // table can't hold a Comments or a Questionnaire to be Completed column as well; both are shown
+            // in the details.
             List<PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint> printedColumns = new List<PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint> {
                 PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.ParticipantId_Company,
                 PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.ParticipantName,
                 PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.DateCreated,
                 PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.DateToBeCompleted,
                 PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.DateCompleted };
-            // Only safety assessment plans name a questionnaire to be completed.
-            if (_sessionManager.SessionRequestsType == SessionRequestsType.SafetyAssessmentRequests) {
-                printedColumns.Insert(5, PrintDocument_IntervPlansQuestionnnaires.ColumnsToPrint.QuestToBeCompleted);
-            }
 
             PrintManager printManager = _sessionManager.PrintManager;
             PrintDocument_IntervPlansQuestionnnaires printDocument = (PrintDocument_IntervPlansQuestionnnaires)printManager.CreatePrintDocument(PrintManager.PrintedDocumentTypes.IntervPlansQuestionnaires);
