@@ -203,6 +203,14 @@ namespace SpirolaHost
                 _lastVerticalGridlineXCoordinate = (float)Math.Ceiling(all.Max(p => p.X));
                 _firstHorizontalGridlineYCoordinate_CoordinateSystem1 = (float)Math.Floor(all.Min(p => p.Y));
                 _lastHorizontalGridlineYCoordiante_CoordinateSystem1 = (float)Math.Ceiling(all.Max(p => p.Y));
+                // As many fractional digits as the gridline step needs, so no two captions read alike (a step of 0.4 needs one).
+                _XAxisNumberOfFractionalDigits = FractionalDigits(_lastVerticalGridlineXCoordinate - _firstVerticalGridlineXCoordinate, _numberOfVerticalGridlines);
+                _Y1AxisTitleNumberOfFractionalDigits = FractionalDigits(_lastHorizontalGridlineYCoordiante_CoordinateSystem1 - _firstHorizontalGridlineYCoordinate_CoordinateSystem1, _numOfHorGridlines);
+            }
+
+            private static int FractionalDigits(float range, int gridlines)
+            {
+                return Math.Max(0, (int)Math.Ceiling(-Math.Log10(range / (gridlines - 1))));
             }
 
             public override bool ChartShouldBeVisible { get { return true; } }
