@@ -217,6 +217,51 @@ namespace SyroLia.Tests
         }
 
         [Fact]
+        public void CategoryDesigner_TheDataTypesGroupAndItsGrid_StayInsideTheMainTab()
+        {
+            string bounds = null;
+            bool inside = false;
+            RunDesigner("plan-designer", designer => CategoryMenu(designer, "Repeat pulmonary function test soon:", "_toolStripMenuItem_ModifyCategory"), form =>
+            {
+                if (!(form is CategorySchemaDesignerForm))
+                    return false;
+                Control group = SyroLiaJobsTests.Find<Control>(form).Single(c => c.Name == "groupBoxCategoryValueDatatype");
+                Control grid = SyroLiaJobsTests.Find<Control>(form).Single(c => c.Name == "dataGridViewCategoryValueDataType");
+                inside = group.Parent.ClientRectangle.Contains(group.Bounds) && group.ClientRectangle.Contains(grid.Bounds);
+                bounds = "page " + group.Parent.Size + ", group " + group.Bounds + ", grid " + grid.Bounds;
+                return SyroLiaJobsTests.Click(form, "Cancel");
+            });
+            Assert.True(inside, bounds);
+        }
+
+        [Fact]
+        public void CheckboxTableRow_TheDistanceBoxStandsBesideItsLabel()
+        {
+            int labelRight = 0, boxLeft = -1;
+            RunDesigner("quest-designer", designer => CategoryMenu(designer, "Right click here to add/delete top level categories, or to change their ordering.",
+                "_toolStripMenuItem_AddCheckboxesTable"), form =>
+            {
+                // The table's Subcategories tab, Add (ModifyCheckBoxesTableRowForm), then Cancel on both.
+                if (form is CategorySchemaDesignerForm)
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        TabControl tabs = SyroLiaJobsTests.Find<TabControl>(form).Single(t => t.Name == "tabControl_CategoryProperties");
+                        tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == "Subcategories");
+                        SyroLiaJobsTests.Find<Button>(form).Single(b => b.Name == "button_AddSubcategory").PerformClick();
+                        SyroLiaJobsTests.Click(form, "Cancel");
+                    }));
+                else if (form is ModifyCheckBoxesTableRowForm)
+                {
+                    labelRight = SyroLiaJobsTests.Find<Label>(form).Single(l => l.Text == "Distance from category above:").Right;
+                    boxLeft = SyroLiaJobsTests.Find<NumericUpDown>(form).Single().Left;
+                    return SyroLiaJobsTests.Click(form, "Cancel");
+                }
+                return form is CategorySchemaDesignerForm;
+            });
+            Assert.True(boxLeft >= labelRight, "the box at " + boxLeft + ", the label to " + labelRight);
+        }
+
+        [Fact]
         public void CategoryDesigner_RefusesAnEmptyTitle()
         {
             RunDesigner("plan-designer", designer => CategoryMenu(designer, "Repeat pulmonary function test soon:", "_toolStripMenuItem_AddSubcategory"), form =>

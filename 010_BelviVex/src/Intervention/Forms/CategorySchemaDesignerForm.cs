@@ -2059,10 +2059,11 @@ using Base_Lib.UserControls.GridViews;
             this.tabControl_CategoryProperties.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
+            // The font comes before the pages: Mono sizes the pages to the tab control (still 200x100) when it is set.
+            this.tabControl_CategoryProperties.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.tabControl_CategoryProperties.Controls.Add(this.tabPage_Main);
             this.tabControl_CategoryProperties.Controls.Add(this.tabPage_PositionAndFormat);
             this.tabControl_CategoryProperties.Controls.Add(this.tabPage_Subcategories);
-            this.tabControl_CategoryProperties.Font = new System.Drawing.Font("Arial", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.tabControl_CategoryProperties.Location = new System.Drawing.Point(9, 74);
             this.tabControl_CategoryProperties.Name = "tabControl_CategoryProperties";
             this.tabControl_CategoryProperties.SelectedIndex = 0;

@@ -26,6 +26,8 @@ namespace BelviVex.Intervention.Forms
         {
             _rowCategorySchema = rowCategorySchema;
             InitializeComponent();
+            // The label is as wide as its bold text; the box stands 5 pixels right of it.
+            numericUpDown_DistFromCategoryAbove.Left = label_DistFromCategoryAbove.Right + 5;
             Text = isNewRow ? "Add checkbox table row" : "Modify checkbox table row";
             textBox_Title.Text = rowCategorySchema.Title;
             checkBox_StartOnNewPage.Checked = rowCategorySchema.StartCategoryOnNewPage;
