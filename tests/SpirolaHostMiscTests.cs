@@ -214,5 +214,21 @@ namespace SyroLia.Tests
             Assert.Contains("Overwrite it?", texts);
             Assert.Equal("YesToAll", Lines.Single().Trim());
         }
+
+        [Fact]
+        public void ConfirmOverwriting_AnItemExistsTextWiderThanTheForm_ShowsWhole()
+        {
+            const string exists = "The file Plans of the North Plant worksite, second quarter, with all participants and their plans.spreq already exists in the requests folder.";
+            int height = 0, lineHeight = 1;
+            Assert.Equal(0, RunHost(form =>
+            {
+                Label label = Find<Label>(form).Single(l => l.Text == exists);
+                height = label.Height;
+                lineHeight = TextRenderer.MeasureText(label.Text, label.Font).Height;
+                return Click(form, "Yes");
+            }, "confirm-overwrite", exists, "Overwrite it?", "File exists"));
+            // More than one line: wrapped at the width it is given.
+            Assert.True(height > lineHeight * 3 / 2, "the text is " + height + " pixels high");
+        }
     }
 }

@@ -262,6 +262,25 @@ namespace SyroLia.Tests
         }
 
         [Fact]
+        public void PlanDesigner_ALevel1TitleWiderThanItsRoom_ShowsWhole()
+        {
+            int height = 0, lineHeight = 1;
+            RunDesigner("plan-designer", designer =>
+            {
+                for (int i = 0; i < 8; i++)
+                {
+                    SyroLiaJobsTests.Click(designer, "&Next >>");
+                    Application.DoEvents();
+                }
+                Label title = SyroLiaJobsTests.Find<Label>(designer).Single(l => l.Visible && l.Text.StartsWith("Clinic Intervention (referral"));
+                height = title.Height;
+                lineHeight = TextRenderer.MeasureText(title.Text, title.Font).Height;
+            }, form => false);
+            // More than one line: wrapped at the width it is given.
+            Assert.True(height > lineHeight * 3 / 2, "the title is " + height + " pixels high");
+        }
+
+        [Fact]
         public void CategoryDesigner_RefusesAnEmptyTitle()
         {
             RunDesigner("plan-designer", designer => CategoryMenu(designer, "Repeat pulmonary function test soon:", "_toolStripMenuItem_AddSubcategory"), form =>

@@ -754,6 +754,22 @@ namespace Base_Lib
             positionedForm.Location = FindFormPosition(positionedForm, openingForm, predefinedLocation);
         } // PositionForm
         #endregion        
+
+        #region Public method - SizeLabelToWrappedText
+        /// <summary>
+        /// For an auto-sized label given a maximum width, once its text and font are set. Mono sizes such a label to its
+        /// unwrapped lines, cut at MaximumSize; there it gets the size of the wrapped text.
+        /// </summary>
+        public static void SizeLabelToWrappedText(Label label)
+        {
+            label.AutoSize = true;
+            if (label.Width >= label.MaximumSize.Width)
+            {
+                label.AutoSize = false;
+                label.Size = TextRenderer.MeasureText(label.Text, label.Font, label.MaximumSize, TextFormatFlags.WordBreak);
+            }
+        } // SizeLabelToWrappedText
+        #endregion
         #endregion
 
         #region Time Span Calculation

@@ -136,12 +136,7 @@ namespace SyroLia {
             this.MinimumSize = new Size(this.Width, 0) ; this.MaximumSize = new Size(this.Width, 3000);
             label_MessageBoxText.AutoSize = true; label_MessageBoxText.MaximumSize = new Size(this.Width - label_MessageBoxText.Left - 50, 3000);
             label_MessageBoxText.Text = messageText.ToString();
-            // Mono sizes an auto-sized label to its unwrapped lines, cut at MaximumSize; there it gets
-            // the size of the wrapped text.
-            if (label_MessageBoxText.Width >= label_MessageBoxText.MaximumSize.Width) {
-                label_MessageBoxText.AutoSize = false;
-                label_MessageBoxText.Size = TextRenderer.MeasureText(label_MessageBoxText.Text, label_MessageBoxText.Font, label_MessageBoxText.MaximumSize, TextFormatFlags.WordBreak);
-            }
+            Base_Lib.HelperFunctions.SizeLabelToWrappedText(label_MessageBoxText);
             // Client height is the label bottom, a 10 px gap and the button panel. The size is
             // then locked so the user can't resize the dialog.
             this.SetClientSizeCore(this.ClientSize.Width, label_MessageBoxText.Bottom + 10 + panel_Buttons.Height);

@@ -70,6 +70,8 @@ namespace Base_Lib.UserControls
 			// width minus a 10 px margin and grows downward.
 			label_ItemExistsMessage.MaximumSize = new Size( ClientSize.Width - label_ItemExistsMessage.Left - 10, 0 );
 			label_OverwriteItemConfirmMessage.MaximumSize = new Size( ClientSize.Width - label_OverwriteItemConfirmMessage.Left - 10, 0 );
+			HelperFunctions.SizeLabelToWrappedText( label_ItemExistsMessage );
+			HelperFunctions.SizeLabelToWrappedText( label_OverwriteItemConfirmMessage );
 
 			// Keep the original spacing below the wrapped labels:
 			label_OverwriteItemConfirmMessage.Top = label_ItemExistsMessage.Bottom + dsHidden;

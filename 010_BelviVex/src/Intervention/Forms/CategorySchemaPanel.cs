@@ -712,6 +712,7 @@ namespace BelviVex.Intervention.Forms
                         // more lines instead of growing wider. The 10 pixels leave a small margin
                         // inside the computed width.
                         titleLabel.MaximumSize = new Size(controlWidth - 10, 0);
+                        Base_Lib.HelperFunctions.SizeLabelToWrappedText(titleLabel);
                     }
 
                     if (controlsRight < titleLabel.Right) controlsRight = titleLabel.Right;
