@@ -52,8 +52,9 @@ namespace SpirolaHost
                 filterOptions.CurrFilteredParticipantId = long.Parse(a[1]);
                 filterOptions.IsSingleParticipantMode = true;
             }
-            // As wide as the main application's list window makes it, so the date range fits beside the choice.
-            FilterControl control = new FilterControl { Width = 760 };
+            // As wide as the window, so the date range fits beside the choice once Mono has scaled the control's
+            // own controls to its larger default font.
+            FilterControl control = new FilterControl { Width = 900 };
             control.FilterButtonClickedEvent += (sender, e) =>
             {
                 FilterControl.FilterControlOptions o = e.FilterControlOptions;

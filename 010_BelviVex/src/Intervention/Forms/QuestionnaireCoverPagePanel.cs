@@ -145,6 +145,9 @@ namespace BelviVex.Intervention.Forms
 
 			//--------------------------------------------------------------------
 			// Draw the page with text
+			// The page is laid out on the graphics' visible clip, which is to be the whole panel: Mono clips the
+			// panel's first paint, and one after a dialog over it closes, to the part being redrawn.
+			e.Graphics.SetClip(ClientRectangle);
 			_printManeger.PrintQuestCoverPage(_printDocument_Quest, e.Graphics);
 
 			//--------------------------------------------------------------------
