@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -186,6 +187,64 @@ namespace SyroLia.Tests
             Assert.Contains(_messages, m => m.Contains("Select Type of Intervention Plan to Print"));
             Assert.True(previewPages > 0);
             Assert.NotNull(PrintedPdf(start));
+        }
+
+        /// <summary>A mouse click at the middle of the grid's cell, through the grid's window messages.</summary>
+        private static void MouseClick(DataGridView grid, int column, int row)
+        {
+            Rectangle cell = grid.GetCellDisplayRectangle(column, row, false);
+            foreach (int message in new[] { 0x201, 0x202 })  // WM_LBUTTONDOWN, WM_LBUTTONUP
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { Message.Create(grid.Handle,
+                    message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)((cell.Y + cell.Height / 2) << 16 | cell.X + cell.Width / 2)) });
+        }
+
+        /// <summary>Clicks into the cell of the plan grid's first row, types the date and clicks the row below.</summary>
+        private static string TypeDate(DataGridView grid, int column, string date)
+        {
+            MouseClick(grid, column, 0);
+            grid.EditingControl.Text = date;
+            MouseClick(grid, 0, 1);
+            return (string)grid[column, 0].FormattedValue;
+        }
+
+        [Fact]
+        public void NewPlan_DatesTypedIntoItsGrid_AreSaved_ARefusedDateIsNot()
+        {
+            AddParticipants();
+            string reopened = null, refused = null;
+            Assert.Equal(0, Host(form =>
+            {
+                IntervPlanForm plan = form as IntervPlanForm;
+                if (plan != null && reopened == null)
+                {
+                    reopened = string.Empty;
+                    Press(plan, "Plan Details");    // its category set Yes there
+                    DataGridView grid = Find<DataGridView>(plan).Single();
+                    TypeDate(grid, 2, "01/13/2030");
+                    TypeDate(grid, 3, "01/20/2030");
+                    Press(plan, "Save");
+                    Press(plan, "Exit");
+                }
+                else if (plan != null)
+                {
+                    DataGridView grid = Find<DataGridView>(plan).Single();
+                    reopened = grid[2, 0].FormattedValue + " " + grid[3, 0].FormattedValue;
+                    refused = TypeDate(grid, 2, "13/45/2026");
+                    Press(plan, "Exit");
+                }
+                else if (form is IntervPlanDetailsForm)
+                {
+                    Choose(form, "Yes");    // Repeat pulmonary function test
+                    Press(form, "Exit");
+                }
+                else
+                    return AnswerBoxes(form);
+                return true;
+            }, "plan", "EMP-001"));
+
+            Assert.Contains("to be completed 2030-01-13\tcompleted 2030-01-20", _output);
+            Assert.Equal("01/13/2030 01/20/2030", reopened);
+            Assert.Equal("01/13/2030", refused);
         }
 
         [Fact]

@@ -57,7 +57,10 @@ namespace Base_Lib.UserControls.GridViews {
 			_maskedDateTimeGridViewTextBox = null;
 
 			//Set the value of the editing control to the current cell value.
-			base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+			// Mono's text box cell puts its own text box in place of the grid's editing control (of EditType):
+			// there it is left out (Mono's DataGridViewCell only checks that the grid has an editing control).
+			if (Type.GetType("Mono.Runtime") == null)
+				base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
 			INorvovikDateTimeGridViewEditingControl dateTimeGridViewEditingControl = null;
 			if (IsDatePickerCell) {

@@ -88,7 +88,13 @@ namespace Base_Lib.UserControls.GridViews {
 			return EditingControlFormattedValue;
 		}
 
+		/// <summary>
+		/// Mono's grid does not focus its editing control (it passes its keys on), so the box's date check on
+		/// losing focus would never run: it takes the focus when its grid has it, as the .NET grid gives it.
+		/// </summary>
 		void IDataGridViewEditingControl.PrepareEditingControlForEdit(bool selectAll) {
+			if (_dataGridView.Focused)
+				Focus();
 		}
 
 		bool IDataGridViewEditingControl.RepositionEditingControlOnValueChange {
