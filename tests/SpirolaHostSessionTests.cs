@@ -248,6 +248,44 @@ namespace SyroLia.Tests
         }
 
         [Fact]
+        public void NewPlan_EachCategorysDetailsLink_IsShown_AndOpensItsPlanDetails()
+        {
+            AddParticipants();
+            string details = null;
+            bool linksShown = false, titleFills = false;
+            Assert.Equal(0, Host(form =>
+            {
+                IntervPlanForm plan = form as IntervPlanForm;
+                if (plan != null && details == null)
+                {
+                    DataGridView grid = Find<DataGridView>(plan).Single();
+                    linksShown = grid.Rows.Cast<DataGridViewRow>().All(r => (string)r.Cells[4].FormattedValue == "Details")
+                        && grid.GetColumnDisplayRectangle(4, false).Width >= TextRenderer.MeasureText("Details", grid.Font).Width;
+                    titleFills = grid.Columns[0].AutoSizeMode == DataGridViewAutoSizeColumnMode.Fill
+                        && grid.GetColumnDisplayRectangle(4, false).Right >= grid.ClientSize.Width - 3;
+                    ClickCell(plan, 4, 6);
+                    Press(plan, "Save");
+                }
+                else if (form is IntervPlanDetailsForm)
+                {
+                    details = AllTexts(form);
+                    Choose(form, "Yes");    // a plan is saved with a category checked
+                    Press(form, "Exit");
+                    return true;
+                }
+                else if (plan == null)
+                    return AnswerBoxes(form);
+                Press(plan, "Exit");
+                return true;
+            }, "plan", "EMP-001"));
+
+            Assert.True(linksShown);
+            Assert.True(titleFills);
+            Assert.Contains("Lifestyle interventions:", details);
+            Assert.DoesNotContain("Repeat pulmonary function test:", details);
+        }
+
+        [Fact]
         public void NewQuestionnaire_WithItsToBeCompletedDate_IsSavedAndOpenedAgain()
         {
             AddParticipants();
