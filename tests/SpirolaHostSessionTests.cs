@@ -5,6 +5,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using Base_Lib.DB;
 using BelviVex.Intervention.BOL;
@@ -283,6 +285,54 @@ namespace SyroLia.Tests
             Assert.True(titleFills);
             Assert.Contains("Lifestyle interventions:", details);
             Assert.DoesNotContain("Repeat pulmonary function test:", details);
+        }
+
+        [DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")] private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
+        [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>The X server's focus to the window, as a window manager or xdotool gives it (back to the pointer's window after it).</summary>
+        private static void GiveXFocus(Form form)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            XSetInputFocus(display, form.Handle, 1, IntPtr.Zero);
+            XCloseDisplay(display);
+            for (int i = 0; i < 40 && Form.ActiveForm != form; i++, Thread.Sleep(50))
+                Application.DoEvents();
+        }
+
+        [Fact]
+        public void NewPlan_PlanDetailsExitAfterAChange_AsksAndCloses_WhileThePlanWindowHasTheXFocus()
+        {
+            AddParticipants();
+            bool? closedByExit = null;
+            Assert.Equal(0, Host(form =>
+            {
+                IntervPlanForm plan = form as IntervPlanForm;
+                if (plan != null && closedByExit == null)
+                {
+                    GiveXFocus(plan);
+                    Press(plan, "Plan Details");
+                    Press(plan, "Save");
+                }
+                else if (form is IntervPlanDetailsForm)
+                {
+                    Choose(form, "Yes");    // Repeat pulmonary function test
+                    Press(form, "Exit");
+                    closedByExit = !form.Visible;
+                    if (form.Visible)   // left open by the click: ended, so that the run goes on
+                        form.DialogResult = DialogResult.Cancel;
+                    return true;
+                }
+                else if (plan == null)
+                    return AnswerBoxes(form);
+                Press(plan, "Exit");
+                return true;
+            }, "plan", "EMP-001"));
+
+            Assert.True(closedByExit);
+            Assert.Contains(_messages, m => m.Contains("You did not reach the last screen"));
+            Assert.Contains("  Repeat pulmonary function test:: Yes", _output);
         }
 
         [Fact]

@@ -380,7 +380,9 @@ namespace BelviVex.Intervention.Forms.IntervPlans
 
         private void buttonClose_Click(object sender, EventArgs e)
         {
-            this.Close();
+            // The dialog result closes the dialog as Close() does on Windows; Mono ignores Close() while another
+            // modal form is its active form (the plan window that opened this one, when it has the X focus).
+            this.DialogResult = DialogResult.Cancel;
         }
 
         protected override void OnClosing(CancelEventArgs e)
