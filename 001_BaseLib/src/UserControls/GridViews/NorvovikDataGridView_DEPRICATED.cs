@@ -14,6 +14,18 @@ namespace Base_Lib.UserControls.GridViews
 		{
 		}
 
+		/// <summary>
+		/// Mono leaves UseColumnTextForLinkValue out when it makes a row's cells from the column's cell
+		/// template, so the cells of such link columns are given the column's text here.
+		/// </summary>
+		protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
+		{
+			base.OnCellFormatting(e);
+			DataGridViewLinkColumn lnkColumn = e.ColumnIndex >= 0 ? Columns[e.ColumnIndex] as DataGridViewLinkColumn : null;
+			if (lnkColumn != null && lnkColumn.UseColumnTextForLinkValue)
+				e.Value = lnkColumn.Text;
+		}
+
 		public void InitializeDataGridView(bool editOnEnter, bool rowHeadersVisible, bool useAlternatingRowsStyle,
 			DataGridViewTriState columnHeadersWrapMode, DataGridViewStyles dataGridViewStyles)
 		{

@@ -33,15 +33,11 @@ namespace BelviVex.Intervention.Forms.IntervPlans
 
         /// <summary>
         /// Every column except column 1 turns gray when the row's category is not "yes"; column 1
-        /// keeps its normal colour. Mono's link cells leave UseColumnTextForLinkValue out (they showed
-        /// no text and sized the Details column to a strip): they are given the column's text here.
+        /// keeps its normal colour.
         /// </summary>
         protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
         {
             base.OnCellFormatting(e);     
-            DataGridViewLinkColumn lnkColumn = e.ColumnIndex >= 0 ? Columns[e.ColumnIndex] as DataGridViewLinkColumn : null;
-            if (lnkColumn != null && lnkColumn.UseColumnTextForLinkValue)
-                e.Value = lnkColumn.Text;
 
             // Header cells report negative indexes and must not index the data source.
             if(e.RowIndex >= 0 && e.ColumnIndex >= 0)

@@ -474,18 +474,6 @@ namespace BelviVex.Intervention.Forms.PlansQuestionnairesListControls
         }
 
         /// <summary>
-        /// Mono leaves UseColumnTextForLinkValue out when it makes a row's cells from the column's cell
-        /// template, so the cells of such link columns are given the column's text here.
-        /// </summary>
-        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
-        {
-            base.OnCellFormatting(e);
-            DataGridViewLinkColumn lnkColumn = e.ColumnIndex >= 0 ? base.Columns[e.ColumnIndex] as DataGridViewLinkColumn : null;
-            if (lnkColumn != null && lnkColumn.UseColumnTextForLinkValue)
-                e.Value = lnkColumn.Text;
-        }
-
-        /// <summary>
         /// Only the Status and ID headers contain the placeholder; other descriptions are returned
         /// as they stand.
         /// </summary>
