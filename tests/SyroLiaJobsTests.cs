@@ -170,6 +170,20 @@ namespace SyroLia.Tests
             return true;
         }
 
+        /// <summary>
+        /// A mouse click on the button through Mono's message queue, as the X server's click comes; an exception that
+        /// leaves its handler goes to Application.ThreadException (BeginInvoke keeps it).
+        /// </summary>
+        internal static void ClickThroughMessageQueue(Button button)
+        {
+            Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            MethodInfo post = xplatUI.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public,
+                null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            foreach (int message in new[] { 0x0201, 0x0202 })  // the left button down, then up, at the button's corner
+                post.Invoke(null, new object[] { button.Handle, Enum.ToObject(msg, message), (IntPtr)1, (IntPtr)0x00010001 });
+        }
+
         /// <summary>Types the file name into the save dialog and saves.</summary>
         private static bool SaveFileAs(Form form, string path)
         {
@@ -342,6 +356,67 @@ namespace SyroLia.Tests
             Assert.Equal(RequestFiles.ToBeCompleted, saved[1]);
             RunMain(form => Assert.Equal(new DateTime(2025, 11, 15), form.PlansQuestSessionManager.IntervPlansQuestGridViewDataSource
                 .Cast<BelviVex.Intervention.BOL.IntervPlanQuest>().First().DateCompleted), path);
+        }
+
+        [Fact]
+        public void Details_PlanWithNoCategoryAtYes_IsNotSaved_TheMessageShows_AndTheProgramGoesOn()
+        {
+            string path = Path.Combine(_requests, "requests.spreq");
+            RequestFiles.CreatePlansRequestFile(path);
+            byte[] before = File.ReadAllBytes(path);
+            bool refused = false, mainOpen = false;
+            Form details = null;
+            _answer = form =>
+            {
+                if (form is BelviVex.Intervention.Forms.IntervPlans.IntervPlanDetailsForm)
+                {
+                    details = form;
+                    // Each level 1 category at Yes set to No, on every page as Next shows them, then Exit.
+                    for (int page = 0; page < 20; page++)
+                    {
+                        foreach (ComboBox yesNo in Find<ComboBox>(form).Where(c => c.Visible && c.Text == "Yes" && c.Items.Cast<object>().Any(i => i.ToString() == "No")))
+                            yesNo.SelectedIndex = yesNo.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("No");
+                        Button next = Find<Button>(form).First(b => b.Text == "&Next");
+                        if (!next.Visible || !next.Enabled) break;
+                        next.PerformClick();
+                    }
+                    ClickThroughMessageQueue(Find<Button>(form).First(b => b.Text == "Exit"));
+                    return true;
+                }
+                string texts = AllTexts(form);
+                if (texts.Contains("Plan cannot be saved, unless at least one safety or lifestyle category is checked!"))
+                {
+                    // Plan Details stays open: Exit again, a moment after this box. Should it not close within ten
+                    // seconds, the test ends rather than hang.
+                    refused = true;
+                    int ticks = 0;
+                    Timer exitAgain = new Timer { Interval = 500 };
+                    exitAgain.Tick += delegate
+                    {
+                        if (++ticks == 1 && !details.IsDisposed)
+                            ClickThroughMessageQueue(Find<Button>(details).First(b => b.Text == "Exit"));
+                        else if (ticks == 20)
+                        {
+                            exitAgain.Dispose();
+                            if (Application.OpenForms.Cast<Form>().Contains(details))
+                                Environment.FailFast("Plan Details did not close on Exit after the refused save");
+                        }
+                    };
+                    exitAgain.Start();
+                }
+                // "Do you want to save the plan?" Yes; once refused, No.
+                return texts.Contains("Do you want to save") ? Click(form, refused ? "No" : "Yes") : Click(form, "OK");
+            };
+            RunMain(form =>
+            {
+                ClickCell(form, 7, 0);
+                mainOpen = !form.IsDisposed && form.Visible;
+            }, path);
+
+            Assert.True(refused);
+            Assert.Equal(2, _messages.Count(m => m.Contains("Do you want to save the plan?")));
+            Assert.True(mainOpen);
+            Assert.Equal(before, File.ReadAllBytes(path));
         }
 
         #endregion

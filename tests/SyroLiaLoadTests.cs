@@ -206,35 +206,19 @@ namespace SyroLia.Tests
         }
 
         [Fact]
-        public void Start_WithTextFile_EndsWithTheDatabaseEnginesError()
+        public void Start_WithTextFile_ShowsTheDatabaseEnginesErrorInTheLibrarysBox_AndGoesOnWithNoRequests()
         {
             string path = RequestPath(".spreq");
             File.WriteAllText(path, "not a database");
-            bool windowShown = false;
-            StringWriter output = new StringWriter();
-            TextWriter oldOut = Console.Out, oldError = Console.Error;
-            Console.SetOut(output);
-            Console.SetError(output);
-            try
-            {
-                RunMain(form => windowShown = true, path);
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldError);
-            }
 
-            // The code's catch blocks take only IgnoredExceptionForTesting, so the engine's error leaves the
-            // window's Load unhandled: Mono writes it out, and the program ends with no box of its own. Its window,
-            // which the end of the program's process would take away, is disposed here.
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                form.Dispose();
-            Assert.Empty(Application.OpenForms);
-            Assert.False(windowShown);
-            Assert.Empty(_messages);
-            Assert.Contains("OleDbException", output.ToString());
-            Assert.Contains("Unrecognized database format '" + path + "'", output.ToString());
+            // The engine's error leaves the window's Load; the program's start hands it to the library's error box.
+            RunMain(form =>
+            {
+                Assert.Null(form.PlansQuestSessionManager);
+                Assert.Contains(SyroLiaJobsTests.Find<Label>(form), label => label.Text.StartsWith("No requests loaded."));
+            }, path);
+
+            Assert.Contains("Unrecognized database format '" + path + "'", Assert.Single(_messages));
         }
     }
 }

@@ -43,6 +43,9 @@ namespace SpirolaHost
             }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // Removed first, since Mono keeps every handler added and Main can run more than once in a process.
+            Application.ThreadException -= Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessThreadException;
+            Application.ThreadException += Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessThreadException;
 
             BelviVex.SpirolaCanExecuteValidator.CheckIfApplicationCanRun();
             Base_Lib.Settings.Settings.SetAndLoadCurrSettings(new BelviVex.Settings.Settings(), true);

@@ -164,6 +164,15 @@ namespace Base_Lib.ExceptionHandling
 		}
 
 		//-------------------------------------------------------
+		// Application.ThreadException's handler: an exception that leaves an event handler
+		//-------------------------------------------------------
+
+		public static void ProcessThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+		{
+			ProcessException(e.Exception, false);
+		}
+
+		//-------------------------------------------------------
 		// norvovikDBConnection - can be null
 		//-------------------------------------------------------
 

@@ -380,6 +380,12 @@ namespace BelviVex.Intervention.Forms.IntervPlans
 
         private void buttonClose_Click(object sender, EventArgs e)
         {
+            // Mono takes a form whose closing questions ended in an exception (a plan that cannot be saved) for one
+            // that is closing already, and raises its closing events no more; Windows asks them again.
+            System.Reflection.FieldInfo closeRaised = typeof(Form).GetField("close_raised",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            if (closeRaised != null)
+                closeRaised.SetValue(this, false);
             // The dialog result closes the dialog as Close() does on Windows; Mono ignores Close() while another
             // modal form is its active form (the plan window that opened this one, when it has the X focus).
             this.DialogResult = DialogResult.Cancel;
