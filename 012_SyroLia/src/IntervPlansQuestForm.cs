@@ -790,9 +790,7 @@ namespace SyroLia
             // This must run before any window is created, so it stays ahead of the form's
             // constructor.
             Application.SetCompatibleTextRenderingDefault(false);
-            // Removed first, since Mono keeps every handler added and Main can run more than once in a process.
-            Application.ThreadException -= ExceptionProcessor.ProcessThreadException;
-            Application.ThreadException += ExceptionProcessor.ProcessThreadException;
+            ExceptionProcessor.ProcessExceptionsLeavingEventHandlers();
 
             Application.Run(new IntervPlansQuestForm(firstArg));
         }

@@ -43,9 +43,7 @@ namespace SpirolaHost
             }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            // Removed first, since Mono keeps every handler added and Main can run more than once in a process.
-            Application.ThreadException -= Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessThreadException;
-            Application.ThreadException += Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessThreadException;
+            Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessExceptionsLeavingEventHandlers();
 
             BelviVex.SpirolaCanExecuteValidator.CheckIfApplicationCanRun();
             Base_Lib.Settings.Settings.SetAndLoadCurrSettings(new BelviVex.Settings.Settings(), true);

@@ -164,10 +164,17 @@ namespace Base_Lib.ExceptionHandling
 		}
 
 		//-------------------------------------------------------
-		// Application.ThreadException's handler: an exception that leaves an event handler
+		// For a program's start: an exception that leaves an event handler goes to ProcessException. The handler
+		// is removed first, since Mono keeps every handler added and Main can run more than once in a process.
 		//-------------------------------------------------------
 
-		public static void ProcessThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
+		public static void ProcessExceptionsLeavingEventHandlers()
+		{
+			System.Windows.Forms.Application.ThreadException -= ProcessThreadException;
+			System.Windows.Forms.Application.ThreadException += ProcessThreadException;
+		}
+
+		private static void ProcessThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
 		{
 			ProcessException(e.Exception, false);
 		}
