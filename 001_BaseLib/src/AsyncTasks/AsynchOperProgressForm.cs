@@ -141,7 +141,7 @@ namespace Base_Lib.AsyncTasks
                         }
                     }
                 }
-                catch (IgnoredExceptionForTesting ex)
+                catch (Exception ex)
                 {
                     ExceptionProcessor.ProcessException(ex, false);
                 }
