@@ -709,6 +709,9 @@ namespace Base_Lib.Charts
 
     protected void DrawCurveLegends(SpirolaGraphics graphics)
     {
+      if (_chartCurves == null)
+        return;
+
       for (int i = 0; i < _chartCurves.Length; i++)
       {
         Curve curve = _chartCurves[i];
@@ -1043,6 +1046,9 @@ namespace Base_Lib.Charts
     public override ChartObject SelectObjectOnChart(float X, float Y, MouseEventArgs e)
     {
       ChartObject selectableObject = null;
+
+      if (_chartCurves == null)
+        return null;
 
       // A click in the legend strip only hits legends; small charts ignore legend clicks.
       if ((X >= _chartLegendArea_Bounds.BoundingRectangle.X) && (X <= _chartLegendArea_Bounds.BoundingRectangle.Right) &&
