@@ -1527,10 +1527,11 @@ namespace Base_Lib.Charts
         for (i = _curvePoints.Count - 1; i >= 0; i--)
         {
           prevCurvePoint = (_curvePoints)[i];
-          // This tests the current status of the earlier point. A within-bounds bit cleared by an
-          // earlier ConfigureCurve makes that point invisible to the search.
-          if ((prevCurvePoint.CurrCurvePointStatus & CurvePointStatus.PartOfCurvePathPoint) ==
-            CurvePointStatus.PartOfCurvePathPoint)
+          // This tests the current status of the earlier point. The within-bounds bit, which
+          // ConfigureCurve recomputes, is ignored here.
+          if ((prevCurvePoint.CurrCurvePointStatus & CurvePointStatus.PartOfCurvePathPoint &
+            CurvePointStatus.PointIsWithinCoordSysBounds_RESET_MASK) ==
+            (CurvePointStatus.PartOfCurvePathPoint & CurvePointStatus.PointIsWithinCoordSysBounds_RESET_MASK))
           {
             prevPointIsPathPoints = true;
             break;
