@@ -626,7 +626,7 @@ namespace Base_Lib.DB.ConnectionForms
         {
             InitializeComponent();
 
-            _allowChangingDataSource = true;
+            _allowChangingDataSource = allowChangingDataSource;
             _expectedDatabaseType = expectedDatabaseType;
             _dbConnectionOptions_Initial = dbConnectionOptions;
 
