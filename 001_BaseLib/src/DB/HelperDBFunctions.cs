@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.Data.OleDb;
 using System.Data.Odbc;
 using System.Text;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using Base_Lib.Settings;
@@ -514,7 +515,7 @@ namespace Base_Lib.DB
 
 			if (columnDataType == NorvovikDataTypes.StringType)
 			{
-				if (maxLen <= 250)
+				if (maxLen > 0 && maxLen <= 250)
 				{
 					statementBldr.Append(" CHAR(");
 					statementBldr.Append(maxLen);
@@ -744,6 +745,7 @@ namespace Base_Lib.DB
 
 
 			DeleteForeignKeys(norvovikDBConnection, null, tableName, null, columnName);
+			DeleteForeignKeys(norvovikDBConnection, tableName, null, columnName, null);
 
 			DeleteIndexes(norvovikDBConnection, tableName, columnName);
 
@@ -1674,7 +1676,7 @@ namespace Base_Lib.DB
 				if (numOfStatements > 1)
 					transaction.Commit();
 			}
-			catch(IgnoredExceptionForTesting exc)
+			catch(Exception exc)
 			{
 				if (transaction != null)
 					transaction.Rollback();
@@ -1684,6 +1686,11 @@ namespace Base_Lib.DB
 					exc, true);
 
 				return false;
+			}
+			finally
+			{
+				if (transaction != null)
+					transaction.Dispose();
 			}
 
 			return true;
@@ -1733,7 +1740,7 @@ namespace Base_Lib.DB
 				return dbmsQueryHandler.NullValue;
 
 			if (dbDataType == DBDataType.Numeric)
-				return valueAsString;
+				return Convert.ToString(colValue, CultureInfo.InvariantCulture).TrimEnd();
 
 
 			if (dbDataType == DBDataType.Date)
