@@ -579,7 +579,7 @@ namespace Base_Lib.DB
                 }
                 return result;
             }
-            catch (IgnoredExceptionForTesting ie)
+            catch (Exception ie)
             {
                 //For any of those reasons application might crash on start up, so clear the from-pool-retrieved info, to be able to show the login form
                 if (result != null && result.DatabaseInfo != null
