@@ -278,7 +278,7 @@ namespace Base_Lib.ExceptionHandling
 					xmlDoc.Save(fileName);
 					CustomMessageBox.Show("The file was saved!", "File saved...");
 				}
-				catch (IgnoredExceptionForTesting ex)
+				catch (Exception ex)
 				{
 					CustomMessageBox.Show(ex.Message, "Error details...");
 				}
