@@ -61,10 +61,10 @@ namespace Base_Lib.ExceptionHandling
 		{
 			get
 			{
-				// Extra text, a blank line, then the base message, e.g. "Saving test" + two
-				// newlines + base text.
+				// Extra text, a blank line, then the source exception's message, e.g. "Saving test" + two
+				// newlines + source text.
 				return string.Format("{0}{1}{1}{2}",
-					_additionalInfoToAddToMessage, Environment.NewLine,	base.Message);
+					_additionalInfoToAddToMessage, Environment.NewLine,	_srcException.Message);
 			}
 		}
 
