@@ -100,19 +100,9 @@ namespace Base_Lib
         /// <exception cref="ArgumentException">Throws ArgumentException if the image format is not valid.</exception>
         public static Image GetImageFromFile(string filePath)
         {
-            FileStream fileStream;
-            // The stream is closed right after decoding; GDI+ may still need the stream for some
-            // formats, so images that read lazily can fail later.
-            Image image = GetImageFromFile(filePath, out fileStream);
-            try
-            {
-                fileStream.Close();
-            }
-            catch
-            {
-            }
-
-            return image;
+            // The file is read fully into memory and the image keeps that in-memory stream for its
+            // lifetime, so the file itself is not locked.
+            return Image.FromStream(new MemoryStream(File.ReadAllBytes(filePath)));
         }
         #endregion
 
