@@ -190,6 +190,22 @@ namespace Base_Lib
 			return new PoolObject(new StringFormat(), this);
 		}
 
+		//----------------------------------------------------------------
+
+		private readonly StringFormat _defaultFormat = new StringFormat();
+
+		protected override void PreparePoolObj(PoolObject poolObject, bool isNewlyCreatedPoolObj)
+		{
+			StringFormat stringFormat = poolObject.PoolObj;
+
+			// resetting string format attributes
+			stringFormat.Alignment = _defaultFormat.Alignment;
+			stringFormat.LineAlignment = _defaultFormat.LineAlignment;
+			stringFormat.FormatFlags = _defaultFormat.FormatFlags;
+			stringFormat.Trimming = _defaultFormat.Trimming;
+			stringFormat.HotkeyPrefix = _defaultFormat.HotkeyPrefix;
+		}
+
 	} // end of class
 
 } // end of ObjectsPool
