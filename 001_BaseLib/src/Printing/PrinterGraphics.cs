@@ -110,14 +110,13 @@ namespace Base_Lib.Printing
       }
       public override void DrawRectangle(Pen pen, RectangleF rect)
       {
-         // Y is mapped with the X function. This gives the same result only while both mappings
-         // are identical.
-         _printerGraphics.DrawRectangle(pen, ToGraphicsPixel_X(rect.X), ToGraphicsPixel_X(rect.Y),
+         // Y is mapped with the Y function and X with the X function.
+         _printerGraphics.DrawRectangle(pen, ToGraphicsPixel_X(rect.X), ToGraphicsPixel_Y(rect.Y),
             ToGraphicsPixel_X(rect.Width), ToGraphicsPixel_Y(rect.Height));
       }
       public override void DrawRectangle(Pen pen, Rectangle rect)
       {
-         _printerGraphics.DrawRectangle(pen, ToGraphicsPixel_X(rect.X), ToGraphicsPixel_X(rect.Y),
+         _printerGraphics.DrawRectangle(pen, ToGraphicsPixel_X(rect.X), ToGraphicsPixel_Y(rect.Y),
             ToGraphicsPixel_X(rect.Width), ToGraphicsPixel_Y(rect.Height));
       }
       public override void DrawRectangle(Pen pen, float x, float y, float width, float height)
