@@ -104,6 +104,11 @@ namespace SyroLia.Tests
         public void Start_WithoutFile_ShowsNoRequestsLoaded_WithTheFileItemsDisabled_AndExitSavesTheSettings()
         {
             string settingsFile = Path.Combine(RequestFiles.SettingsFolder, "app.config");
+            // A comment among the settings, as a file edited by hand may hold, is passed over.
+            System.Xml.XmlDocument settings = new System.Xml.XmlDocument();
+            settings.Load(settingsFile);
+            settings.SelectSingleNode("configuration/appSettings").PrependChild(settings.CreateComment(" edited by hand "));
+            settings.Save(settingsFile);
             File.SetLastWriteTimeUtc(settingsFile, new DateTime(2000, 1, 1));
             RunMain(form =>
             {

@@ -455,7 +455,7 @@ namespace Base_Lib.Settings
             foreach (XmlNode appSettingNode in appSettingsNode)
             {
                 string value = null;
-                XmlAttribute XmlAttr = appSettingNode.Attributes["key"];
+                XmlAttribute XmlAttr = (appSettingNode.Attributes == null ? null : appSettingNode.Attributes["key"]);
                 if ((XmlAttr == null) || (XmlAttr.Value == null))
                     continue;
                 // Keys are trimmed before dispatch and compared case-sensitively by
