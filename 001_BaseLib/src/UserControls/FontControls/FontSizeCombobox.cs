@@ -56,9 +56,9 @@ namespace Base_Lib.UserControls.FontControls
                 // selection unchanged.
                 if (value >= MinFontSize && value <= MaxFontSize && HelperFunctions.GetFontSizeParts(value, out intPart, out fracPart))
                 {
-                    // The list starts at 8 and has two entries per point, so 11.5 maps to (11 - 8)
-                    // * 2 + 1 = 7.
-                    int index = (intPart - 8) * 2;
+                    // The list starts at MinFontSize and has two entries per point, so with a
+                    // minimum of 8, 11.5 maps to (11 - 8) * 2 + 1 = 7.
+                    int index = (intPart - MinFontSize) * 2;
 
                     if (fracPart > 0)
                     {
