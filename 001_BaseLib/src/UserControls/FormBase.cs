@@ -240,6 +240,10 @@ namespace Base_Lib.UserControls
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);
+            if (e.Cancel)
+            {
+                return;
+            }
 
             _formLoadedState = FormLoadedState.Closing;
             ActionsToPerformOnClosing();            
