@@ -43,7 +43,7 @@ namespace Base_Lib.UserControls.GridViews {
 
 			// A disabled cell is drawn entirely by hand, honouring the requested paint parts for
 			// background and border only.
-			if (!Enabled) {
+			if (!((IsButtonEnabled == null) || IsButtonEnabled(rowIndex))) {
 				//Override the display if the button is disabled.
 				SolidBrush backgroundBrush;
 				if ((paintParts & DataGridViewPaintParts.Background) == DataGridViewPaintParts.Background) {
