@@ -32,6 +32,7 @@ namespace Base_Lib.UserControls.GridViews {
 		/// </summary>
 		public NorvovikDataGridViewCheckBoxColumn(CheckedStateChangedDelegate CheckedStateChanged) : base(new NorvovikDataGridViewCheckBoxCell()) {
 			this.CheckedStateChanged = CheckedStateChanged;
+			((NorvovikDataGridViewCheckBoxCell)CellTemplate).CheckedStateChanged = CheckedStateChanged;
 		}
 
 		public override DataGridViewCell CellTemplate {
@@ -76,6 +77,12 @@ namespace Base_Lib.UserControls.GridViews {
 			TrueValue = "X";
 			FalseValue = string.Empty;
 			FlatStyle = FlatStyle.Standard;
+		}
+
+		public override object Clone() {
+			NorvovikDataGridViewCheckBoxCell cell = (NorvovikDataGridViewCheckBoxCell)base.Clone();
+			cell.CheckedStateChanged = CheckedStateChanged;
+			return cell;
 		}
 
 		public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, 
@@ -205,7 +212,12 @@ namespace Base_Lib.UserControls.GridViews {
 					_disableEvents = true;
 					Checked = !Checked;
 					_disableEvents = false;
+					return;
 				}
+			}
+			_valueChanged = true;
+			if (_dataGridView != null) {
+				_dataGridView.NotifyCurrentCellDirty(true);
 			}
 		}
 		#endregion
