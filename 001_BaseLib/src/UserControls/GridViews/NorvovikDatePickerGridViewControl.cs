@@ -66,6 +66,8 @@ namespace Base_Lib.UserControls.GridViews {
 			switch (keyData & Keys.KeyCode) {
 				case Keys.Left:
 				case Keys.Right:
+				case Keys.Up:
+				case Keys.Down:
 				case Keys.Return:
 				case Keys.Cancel:
 					return true;
