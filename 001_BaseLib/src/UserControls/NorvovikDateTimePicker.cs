@@ -18,13 +18,10 @@ namespace Base_Lib.UserControls
             this.Font = null;
             this.ForeColor = base.ForeColor;
             this.Format = DateTimePickerFormat.Custom;
-            // Windows shows the culture's short date for a Custom format with no CustomFormat; Mono draws
-            // no text at all, so the picker is given that format.
-            base.CustomFormat = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
 
             // DesignMode is always false inside a constructor, because the control is not yet
-            // sited, so this assignment does not run here.
-            if (this.DesignMode)
+            // sited, so this assignment always runs here.
+            if (!this.DesignMode)
                 this.CustomFormat = Settings.Settings.CurrSettings.ShortDateFormat;
         }
 
