@@ -42,8 +42,8 @@ namespace Base_Lib.UserControls
         /// <summary>
         /// Every d, M or y becomes a required digit '0'. Any other character becomes the date
         /// separator, and a run of them collapses to one. E.g. "dd.MM.yyyy" gives "00.00.0000" and
-        /// "d/M/yyyy" gives "0/0/0000". The empty value holds one separator for each non-date
-        /// character.
+        /// "d/M/yyyy" gives "0/0/0000". The empty value holds one separator for each separator in
+        /// the mask.
         /// </summary>
         protected static void InitDateMask()
         {
@@ -73,7 +73,10 @@ namespace Base_Lib.UserControls
                 else
                 {
                     replaceChar = Settings.Settings.CurrSettings.DateSeparator;
-                    sb.Append(replaceChar);
+                    if (!prevMaskCharTheSame)
+                    {
+                        sb.Append(replaceChar);
+                    }
                     emptyCharAdded = true;
                 }
 
@@ -119,6 +122,8 @@ namespace Base_Lib.UserControls
                     this.Text = _currDateToStr;
                 }
             }
+
+            base.OnLostFocus(e);
         }
 
         public bool StayOnControlIfWrongDate
