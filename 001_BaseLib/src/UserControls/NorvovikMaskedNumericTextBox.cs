@@ -160,8 +160,9 @@ namespace Base_Lib.UserControls
                         else //if form
                         { 
                             // If the top-level control is not a Form, parentForm becomes null and
-                            // the later PointToScreen call throws.
+                            // no note position is computed.
                             parentForm = ctrlParent as Form;
+                            if (parentForm == null) { break; }
                             System.Drawing.Point mapPointFromFormToClient = parentForm.PointToScreen(new System.Drawing.Point(0, 0));
                             mapPointFromCurrCtrlToForm.X += mapPointFromFormToClient.X;
                             mapPointFromCurrCtrlToForm.Y += mapPointFromFormToClient.Y;
