@@ -261,11 +261,11 @@ namespace DemoSpirolaDataProvider
                         {
                             stringBuilder.Append(" OR ");
                         }
-                        // "ID" is the alias for Participants.Id from the select list, which avoids
-                        // an ambiguous Id now that both tables have that column.
-                        stringBuilder.Append("ID=");
+                        // The table name qualifies Id, which avoids an ambiguous Id now that both
+                        // tables have that column.
+                        stringBuilder.Append("Participants.Id=");
                         long partId;
-                        // An id that does not parse as a long is written as NULL, and "ID=NULL"
+                        // An id that does not parse as a long is written as NULL, and "Participants.Id=NULL"
                         // matches no row, so a bad id drops out of the filter instead of putting
                         // its text into the SQL.
                         stringBuilder.Append(long.TryParse(id, NumberStyles.Integer, CultureInfo.InvariantCulture, out partId)
@@ -308,9 +308,12 @@ namespace DemoSpirolaDataProvider
             // Dispose closes it.
             _dbDataReader = dbCommand.ExecuteReader();
 
-            DataTable dt = _dbDataReader.GetSchemaTable();
-            // This gives the columns of the schema table, which describe the properties of each
-            // result column (name, type and so on), not the result columns themselves.
+            DataTable dt = new DataTable();
+            for (int i = 0; i < _dbDataReader.FieldCount; i++)
+            {
+                dt.Columns.Add(_dbDataReader.GetName(i), _dbDataReader.GetFieldType(i));
+            }
+            // This gives the result columns themselves, each with its name and type.
             spirolaTableColumns = dt.Columns;
             // -1 is returned here because the count of test results is not known before the reader
             // is read.
