@@ -61,9 +61,9 @@ namespace InstallerActtionsLib {
 
                 // The version comes from AssemblyVersionAttribute, otherwise from
                 // AssemblyFileVersionAttribute. Without either, the load fails.
-                attributes = mainAssembly.GetCustomAttributes(typeof(AssemblyVersionAttribute), false);
-                if (attributes != null && attributes.Length > 0) {
-                    _productVersion = ((AssemblyVersionAttribute)attributes[0]).Version.Trim();
+                Version assemblyVersion = mainAssembly.GetName().Version;
+                if (assemblyVersion != null && assemblyVersion != new Version(0, 0, 0, 0)) {
+                    _productVersion = assemblyVersion.ToString();
                 }
                 else {
                     attributes = mainAssembly.GetCustomAttributes(typeof(AssemblyFileVersionAttribute), false);
