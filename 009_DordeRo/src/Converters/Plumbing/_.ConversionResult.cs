@@ -85,7 +85,10 @@ namespace DordeRo.Converters.Plumbing
             {
                 Console.WriteLine("### Detected Exception in  Dispose() : 4 ###");
                 Console.WriteLine(ex1.Message);
-                throw;
+                if (disposing)
+                {
+                    throw;
+                }
             }
         }
 
