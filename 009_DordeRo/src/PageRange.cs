@@ -25,7 +25,7 @@ namespace DordeRo
             {
                 this.array = new int[length];
 
-                for (int i = 0; i < length / 2; i++)
+                for (int i = 0; i < length; i++)
                 {
                     Pdf.Plumbing.PdfNumber pm1 = (Pdf.Plumbing.PdfNumber)pdfArray[i];
                     if (pm1.Value < 1)
@@ -454,20 +454,22 @@ namespace DordeRo
             // A null array gives false. Otherwise the array is sorted in place before its
             // neighbours are compared.
             bool success = false;
-            if (this.array != null)
+            if (this.array != null && this.array.Length > 0)
             {
                 Array.Sort(this.array);
                 int last = this.array[0];
                 int i = 0;
+                success = true;
                 while (i < this.array.Length - 1)
                 {
                     ++i;
                     if ((last + 1) != this.array[i])
                     {
+                        success = false;
                         break;
                     }
+                    last = this.array[i];
                 }
-                success = true;
             }
             return success;
         }
