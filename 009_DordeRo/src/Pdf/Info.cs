@@ -304,10 +304,10 @@ namespace DordeRo.Pdf
                     this.ConfirmDictionary();
                     this.ConfirmItem( "CreationDate", PdfObjectType.String );
                     PdfString s = ( PdfString )info["CreationDate"];
-                    s.Value = value.ToString();
+                    s.Value = sNew;
                     // The XMP copy uses the ISO form: "+05'30'" in the info string becomes
                     // "+05:30" here.
-                    CheckAndUpdateMetadata( "xmp:CreateDate", value.ToStringXmp() );
+                    CheckAndUpdateMetadata( "xmp:CreateDate", value == null ? null : value.ToStringXmp() );
                 }
                 this.Dirty = true;
             }
@@ -349,8 +349,8 @@ namespace DordeRo.Pdf
                     this.ConfirmDictionary();
                     this.ConfirmItem( "ModDate", PdfObjectType.String );
                     PdfString s = ( PdfString )info["ModDate"];
-                    s.Value = value.ToString();
-                    CheckAndUpdateMetadata( "xmp:ModifyDate", value.ToStringXmp() );
+                    s.Value = sNew;
+                    CheckAndUpdateMetadata( "xmp:ModifyDate", value == null ? null : value.ToStringXmp() );
                 }
                 this.Dirty = true;
             }
@@ -397,10 +397,12 @@ namespace DordeRo.Pdf
         {
             xmlWriter.WriteStartElement( "Info" );
             xmlWriter.WriteAttributeString( "Author", this.Author );
-            xmlWriter.WriteAttributeString( "CreationDate", this.CreationDate.ToString() );
+            PdfDate creationDate = this.CreationDate;
+            xmlWriter.WriteAttributeString( "CreationDate", creationDate == null ? null : creationDate.ToString() );
             xmlWriter.WriteAttributeString( "Creator", this.Creator );
             xmlWriter.WriteAttributeString( "Keywords", this.Keywords );
-            xmlWriter.WriteAttributeString( "ModificationDate", this.ModificationDate.ToString() );
+            PdfDate modificationDate = this.ModificationDate;
+            xmlWriter.WriteAttributeString( "ModificationDate", modificationDate == null ? null : modificationDate.ToString() );
             xmlWriter.WriteAttributeString( "Producer", this.Producer );
             xmlWriter.WriteAttributeString( "Subject", this.Subject );
             xmlWriter.WriteAttributeString( "Title", this.Title );
