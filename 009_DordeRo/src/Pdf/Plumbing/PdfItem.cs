@@ -44,16 +44,17 @@ namespace DordeRo.Pdf.Plumbing
                 NativeError err = SafeNativeMethods.PdfDictionaryGetValue(item, i, ref newItem);
                 if (err == NativeError.Success)
                 {
-                    // The type is read before the fields are assigned, so GetIndirectionItem sees
-                    // a valid type on this instance.
+                    // The type is read before the fields are assigned, so this instance always
+                    // holds a valid type.
                     PdfObjectType newItemObjectType = GetItemType(newItem, doc);
                     this.item = newItem;
                     this.document = doc;
                     this.type = newItemObjectType;
-                    // GetIndirectionItem runs on this half-built instance. Only the resolved
-                    // native pointer is copied back; type keeps the type of the direct value.
-                    PdfItem indirect = PdfItem.GetIndirectionItem(this);
+                    // The direct value is wrapped in its own typed item and resolved; the resolved
+                    // native pointer and its type are copied back.
+                    PdfItem indirect = PdfItem.GetIndirectionItem(PdfItem.CreatePdfItem(newItem, doc));
                     this.item = indirect.item;
+                    this.type = indirect.type;
                 }
                 else
                 {
@@ -339,13 +340,19 @@ namespace DordeRo.Pdf.Plumbing
             // resolves to an Object wrapper is not unwrapped again.
             if (retItem.PdfObjectType == PdfObjectType.Object)
                 retItem = ((PdfObject)retItem).Item;
-            // References are followed until a non-reference item is reached. A cycle of references
-            // never ends this loop.
+            // References are followed until a non-reference item is reached. A reference met a
+            // second time raises an exception.
+            List<string> visited = new List<string>();
             while (retItem.PdfObjectType == PdfObjectType.Reference)
             {
+                PdfReference reference = (PdfReference)retItem;
+                string id = reference.ObjectId.ToString() + " " + reference.GenerationId.ToString();
+                if (visited.Contains(id))
+                    throw new InvalidOperationException(Properties.Resources.UnknownFrameworkError);
+                visited.Add(id);
                 // forceType is passed on so that the target dictionary is classified as the
                 // requested type rather than by its /Type.
-                retItem = ((PdfReference)retItem).Object.GetItem(forceType);
+                retItem = reference.Object.GetItem(forceType);
             }
             return retItem;
         }
