@@ -88,8 +88,8 @@ namespace DordeRo.Pdf.Plumbing
       }
     }
     /// <summary>
-    /// These values come only from the parent chain; a root node gives null, and gives 0 for
-    /// Rotate.
+    /// These values come from this node, or else from the parent chain; a root node without the
+    /// entry gives null, and gives 0 for Rotate.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     internal PdfDictionary Resources
@@ -97,7 +97,9 @@ namespace DordeRo.Pdf.Plumbing
       get
       {
         PdfDictionary retValue = null;
-        if (Parent != null)
+        if (this.ContainsKey("Resources"))
+          retValue = (PdfDictionary)PdfItem.GetIndirectionItem(this["Resources"]);
+        else if (Parent != null)
           retValue = Parent.Resources;
         return retValue;
       }
@@ -108,7 +110,9 @@ namespace DordeRo.Pdf.Plumbing
       get
       {
         PdfRectangle retValue = null;
-        if (Parent != null)
+        if (this.ContainsKey("MediaBox"))
+          retValue = (PdfRectangle)PdfItem.GetIndirectionItem(this["MediaBox"]);
+        else if (Parent != null)
           retValue = Parent.MediaBox;
         return retValue;
       }
@@ -119,7 +123,9 @@ namespace DordeRo.Pdf.Plumbing
       get
       {
         PdfRectangle retValue = null;
-        if (Parent != null)
+        if (this.ContainsKey("CropBox"))
+          retValue = (PdfRectangle)PdfItem.GetIndirectionItem(this["CropBox"]);
+        else if (Parent != null)
           retValue = Parent.CropBox;
         return retValue;
       }
@@ -129,7 +135,9 @@ namespace DordeRo.Pdf.Plumbing
     {
       get
       {
-        if (Parent != null)
+        if (this.ContainsKey("Rotate"))
+          return (int)((PdfNumber)PdfItem.GetIndirectionItem(this["Rotate"])).Value;
+        else if (Parent != null)
           return Parent.Rotate;
         else
           return 0;
