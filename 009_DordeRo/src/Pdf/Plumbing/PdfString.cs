@@ -68,15 +68,18 @@ namespace DordeRo.Pdf.Plumbing
 			{
 				byte[] arrRaw = this.RawValue;
 				// Only a leading FE FF marker selects UTF-16BE. The two marker bytes are skipped.
-				// For example, FE FF 00 41 decodes to "A". A one-byte value always takes the ASCII
-				// path.
+				// For example, FE FF 00 41 decodes to "A". A one-byte value always takes the
+				// single-byte path.
 				if (arrRaw.Length > 1)
 					// if our encoding starts with FE-FF, we should decode using .Net encoding
 					if (arrRaw[0] == 0xFE && arrRaw[1] == 0xFF)
 						return System.Text.Encoding.BigEndianUnicode.GetString(arrRaw, 2, arrRaw.Length-2);
 
-				// otherwise, use ASCII
-				return System.Text.Encoding.ASCII.GetString(arrRaw, 0, arrRaw.Length);
+				// otherwise, map each byte to the character with the same code
+				char[] arrChars = new char[arrRaw.Length];
+				for (int i = 0; i < arrRaw.Length; i++)
+					arrChars[i] = (char)arrRaw[i];
+				return new string(arrChars);
 			}
 
 			set
