@@ -180,12 +180,12 @@ namespace DordeRo.Pdf.Plumbing
                 {
                     Int32 hoursutc = 0;
                     Int32 minutesutc = 0;
-                    if( Int32.TryParse( utcDelta.Substring( 0, 3 ), out hoursutc ) )
+                    if( Int32.TryParse( utcDelta.Substring( 0, Math.Min( 3, utcDelta.Length ) ), out hoursutc ) )
                     {
                         if( ( hoursutc >= -24 ) && ( hoursutc <= 24 ) )
                         {
                             utc = new TimeSpan( hoursutc, 0, 0 );
-                            if( Int32.TryParse( utcDelta.Substring( 4, 2 ), out minutesutc ) )
+                            if( ( utcDelta.Length >= 6 ) && Int32.TryParse( utcDelta.Substring( 4, 2 ), out minutesutc ) )
                             {
                                 if( ( minutesutc >= 0 ) && ( minutesutc <= 60 ) )
                                 {
@@ -337,11 +337,11 @@ namespace DordeRo.Pdf.Plumbing
 
             if( valid == true )
             {
-                if( Int32.TryParse( spdfDate.Substring( 4, 2 ), out months ) )
+                if( ( spdfDate.Length >= 6 ) && Int32.TryParse( spdfDate.Substring( 4, 2 ), out months ) )
                 {
                     if( ( months > 0 ) && ( months < 13 ) )
                     {
-                        if( Int32.TryParse( spdfDate.Substring( 6, 2 ), out days ) )
+                        if( ( spdfDate.Length >= 8 ) && Int32.TryParse( spdfDate.Substring( 6, 2 ), out days ) )
                         {
                             if( ( days <= 0 ) || ( days >= 32 ) )
                             {
