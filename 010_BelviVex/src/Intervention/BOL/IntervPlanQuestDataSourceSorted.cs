@@ -60,6 +60,7 @@ namespace BelviVex.Intervention.BOL {
         /// </summary>
         public new void Clear() {
             _addedRemovedItemEventsEnabled = false;
+            _sortedPlansQuest.Clear();
             base.Clear();
             _addedRemovedItemEventsEnabled = true;
             RaiseIntervPlanQuestDatasourceChangedEvent();
@@ -163,21 +164,23 @@ namespace BelviVex.Intervention.BOL {
         }
         /// <summary>
         /// Call after changing a field the comparer uses. Only the two neighbours are checked; if
-        /// either is now out of order, the item is moved by remove and re-add with per-item events
-        /// off, then one changed event is raised.
+        /// either is now out of order, the dictionary is refilled from the list and the list is
+        /// rebuilt from it, raising one changed event.
         /// </summary>
         public void OnPlanQuestSortOrderMightHaveChanged(IntervPlanQuest planQuest) {
-            // The lookup is a binary search, so it finds the item only if its new key still leads
-            // the search to its old slot.
-            int planQuestIndex = this.GetIndexOfPlanQuest(planQuest);
+            // The lookup is by reference, since the item's key may no longer match its slot.
+            int planQuestIndex = -1;
+            for (int i = 0; i < this.Count && planQuestIndex < 0; i++) {
+                if (object.ReferenceEquals(this[i], planQuest)) planQuestIndex = i;
+            }
             if (planQuestIndex >= 0) {
                 if ((planQuestIndex > 0 && _planQuestComparer.Compare(planQuest, this[planQuestIndex - 1]) < 0) ||
                     (planQuestIndex < this.Count - 1 && _planQuestComparer.Compare(planQuest, this[planQuestIndex + 1]) > 0)) {
-                    _addedRemovedItemEventsEnabled = false;
-                    RemoveAt(planQuestIndex);
-                    Add(planQuest);
-                    _addedRemovedItemEventsEnabled = true;
-                    RaiseIntervPlanQuestDatasourceChangedEvent();
+                    _sortedPlansQuest.Clear();
+                    foreach (IntervPlanQuest item in this) {
+                        _sortedPlansQuest.Add(item, item);
+                    }
+                    RegenerateFromSortedDictionary();
                 }
             }
         }
