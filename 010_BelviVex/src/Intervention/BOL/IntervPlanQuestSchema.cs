@@ -1604,9 +1604,10 @@ namespace BelviVex.Intervention.BOL
 							if (usedVariableNames != null)
 							{
 								// SortedDictionary.Add throws on a duplicate key. This comparer
-								// ignores case, so two categories sharing a name in any case make
-								// it throw.
-								usedVariableNames.Add(processedCatSchemaVarName, processedCategorySchema);
+								// ignores case, so only the first category using a name in any
+								// case is listed.
+								if (!usedVariableNames.ContainsKey(processedCatSchemaVarName))
+									usedVariableNames.Add(processedCatSchemaVarName, processedCategorySchema);
 							}
 						}
 					}
