@@ -108,7 +108,7 @@ namespace BelviVex.Intervention.BOL.IntervPlans
                 }
             }
 
-            // Any type other than safety, including Any, falls through to the lifestyle fields.
+            // Only safety and lifestyle categories write a plan date; other types write nothing.
             if (CategorySchema.TypeOfCategory == IntervPlanCategorySchema.CategoryType.SafetyCategory)
             {
                 if (setDateCompleted)
@@ -120,7 +120,7 @@ namespace BelviVex.Intervention.BOL.IntervPlans
                     intervPlan.DateToBeCompleted_Safety = value;
                 }
             }
-            else
+            else if (CategorySchema.TypeOfCategory == IntervPlanCategorySchema.CategoryType.LifestyleCategory)
             {
                 if (setDateCompleted)
                 {
