@@ -32,10 +32,11 @@ namespace BelviVex.Intervention.BOL.Session
 
 
 		/// <summary>
-		/// Left empty so the base commit is not run for a new row.
+		/// Runs the base commit for a new row.
 		/// </summary>
 		public override void EndNew( int itemIndex )
 		{
+			base.EndNew( itemIndex );
 		}
 
 		public override void CancelNew( int itemIndex )
