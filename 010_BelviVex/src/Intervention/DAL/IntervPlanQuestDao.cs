@@ -3325,15 +3325,16 @@ namespace BelviVex.Intervention.DAL
             {
 
                 // When the caller does not say whether the destination record exists, it is looked
-                // up by destPlanQuestId in the Quest table.
+                // up by destPlanQuestId in the IntervPlan or Quest table.
                 if (planQuestExistsInDestDB.HasValue == false)
                 {
                     //Check if the record exists in destination database
                     spirolaDBConnection = spirolaDBConnection_Dest;
                     participantInfo.SynchParticipantInfoWithAdminDB(spirolaDBConnection, true);
                     DataTable dtIntervPlan = HelperDBFunctions.GetDataTable(spirolaDBConnection_Dest,
-                        CommandType.Text, string.Format("Select Top 1 * FROM {0} Where QuestId={1}",
-                           "Quest", destPlanQuestId));
+                        CommandType.Text, string.Format("Select Top 1 * FROM {0} Where {1}={2}",
+                           (sessionRequestsType != SessionRequestsType.QuestionnaireRequests ? "IntervPlan" : "Quest"),
+                           (sessionRequestsType != SessionRequestsType.QuestionnaireRequests ? "Id" : "QuestId"), destPlanQuestId));
                     planQuestExistsInDestDB = !(dtIntervPlan.Rows.Count == 0);
                 }//END: if (planQuestExistsInDestDB == null)
 
@@ -3507,7 +3508,7 @@ namespace BelviVex.Intervention.DAL
                 IntervPlanQuestCategory category = categorySchema.IntervPlanQuestCategoryValue;
                 // Level 1 plan categories are written unconditionally by the save, so they always
                 // exist afterwards.
-                if (categorySchema.Level == 1)
+                if (isIntervPlanSchema && categorySchema.Level == 1)
                 {
                     category.RecordExistsInDB = true;
                 }
