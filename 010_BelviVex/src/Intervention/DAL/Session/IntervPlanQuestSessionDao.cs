@@ -1342,7 +1342,7 @@ namespace BelviVex.Intervention.DAL.Session
                         {
                             stringBuilder.Append(" WHERE WorksiteId=");
                             // Only the session's worksite is exported.
-                            stringBuilder.Append(intervPlansQuestSessionManager.SessionInfo.WorksiteId);
+                            stringBuilder.Append(intervPlansQuestSessionManager.SessionInfo.WorksiteId.HasValue ? intervPlansQuestSessionManager.SessionInfo.WorksiteId.Value.ToString() : "NULL");
                         }
                         else if (table == AdminDBTables.TablesList.Participants)
                         {
