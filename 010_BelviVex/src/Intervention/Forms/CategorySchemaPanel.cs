@@ -1207,7 +1207,7 @@ namespace BelviVex.Intervention.Forms
                                     // The plan comboboxes are disabled when the category's yes/no
                                     // value hides its subcategories. Both directions, hide-if-no
                                     // and hide-if-yes, are handled.
-                                    if (intervPlanCategorySchema.ValueDataType.IsYesNoType &&
+                                    if ((intervPlanCategorySchema.ValueDataType != null) && intervPlanCategorySchema.ValueDataType.IsYesNoType &&
                                         (((intervPlanCategorySchema.DisplayModeOnYesNoForSubcategories == IntervPlanQuestCategorySchema.SubcategoriesDisplayModeOnYesNo.HIDE_SUBCATEGORIES_IF_NO) &&
                                           !intervPlanCategorySchema.IntervPlanQuestCategoryValue.IsYesValue) ||
                                          ((intervPlanCategorySchema.DisplayModeOnYesNoForSubcategories == IntervPlanQuestCategorySchema.SubcategoriesDisplayModeOnYesNo.HIDE_SUBCATEGORIES_IF_YES) &&
@@ -2094,7 +2094,14 @@ namespace BelviVex.Intervention.Forms
             // panel; it shows on that category's panel.
             if (categorySchemaSelected.CategoryControls.TitleCategoryControlInfo == null) return;
 
-            Control controlPivot = categorySchemaSelected.CategoryControls.TitleCategoryControlInfo.CategoryControl;
+            Control controlPivot = (categorySchemaSelected.CategoryControls.TitleCategoryControlInfo != null) ?
+                categorySchemaSelected.CategoryControls.TitleCategoryControlInfo.CategoryControl : null;
+
+            if ((controlPivot == null) && (categorySchemaSelected.CategoryControls.HorSeperatorLineCategoryControlInfo != null))
+            {
+                controlPivot = categorySchemaSelected.CategoryControls.HorSeperatorLineCategoryControlInfo.CategoryControl;
+            }
+            if (controlPivot == null) return;
 
             int toComputedY;
 
