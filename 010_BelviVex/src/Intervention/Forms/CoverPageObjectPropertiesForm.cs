@@ -823,7 +823,7 @@ namespace BelviVex.Intervention.Forms
                     this._logoCoverPageObject.LogoImageFilePath = openFileDialog.FileName;
                     this.textBox_FilePath.Text = this._logoCoverPageObject.LogoImageFilePath;
                 }
-                catch (IgnoredExceptionForTesting)
+                catch (Exception)
                 {
                     CustomMessageBox.Show("Could not open the selected image file. Please make sure that the selected file has a valid format.", "Invalid file format...");
                 }
