@@ -73,8 +73,7 @@ namespace BelviVex.Intervention.Forms
             // 
             // groupBox_Values
             // 
-            this.groupBox_Values.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-            | System.Windows.Forms.AnchorStyles.Left)
+            this.groupBox_Values.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
             this.groupBox_Values.Location = new System.Drawing.Point(9, 78);
             this.groupBox_Values.Name = "groupBox_Values";
