@@ -54,7 +54,7 @@ namespace BelviVex.Intervention.Forms
                 {
                     // Only user-defined list types can be modified. Predefined types and non-list
                     // types cannot.
-                    return !_customDataType.IsPredefinedType && _customDataType.IsListType;
+                    return _customDataType != null && !_customDataType.IsPredefinedType && _customDataType.IsListType;
                 }
             }
 
