@@ -44,7 +44,7 @@ namespace BelviVex.Participant.DAL
             stringBuilder.Append(" VALUES(  ");
             // A fresh Guid is generated on each call, so inserting the same point twice leaves two
             // separate rows.
-            stringBuilder.Append(Guid.NewGuid().ToString() + ",");
+            stringBuilder.Append("'" + Guid.NewGuid().ToString() + "',");
             stringBuilder.Append(excludedPoints);
             stringBuilder.Append(" ) ");
             string stringBuilderstring = stringBuilder.ToString();
