@@ -825,6 +825,10 @@ namespace BelviVex.Participant.DAL
 
                 ParticipantInfoBasic tempPartInfo = null;
 
+                List<ParticipantInfoBasic> participantsToUpdate = new List<ParticipantInfoBasic>();
+
+                try
+                {
                 while (resultReader.Read())
                 {
                     //This loop reads the Admin DB participants
@@ -923,8 +927,7 @@ namespace BelviVex.Participant.DAL
                             {
                                 // Update the Admin DB record with the synchronized values.
 
-                                UpdateParticipant(spirolaDBConnection, tempPartInfo, ParticipantsTableColumns.FirstName | ParticipantsTableColumns.LastName | ParticipantsTableColumns.MiddleName
-                                    | ParticipantsTableColumns.Sex | ParticipantsTableColumns.Race | ParticipantsTableColumns.DateOfBirth);
+                                participantsToUpdate.Add(tempPartInfo);
                             }
                         }
                     }
@@ -933,6 +936,18 @@ namespace BelviVex.Participant.DAL
                     // Id_Spirola as equal. A second row with the same Id_Spirola makes Add throw.
                     participantsInAdminDBByCompanyIdAndSpirolaId.Add(tempPartInfo, tempPartInfo);
 
+                }
+                }
+                finally
+                {
+                    resultReader.Close();
+                    findCmd.Dispose();
+                }
+
+                foreach (ParticipantInfoBasic partToUpdate in participantsToUpdate)
+                {
+                    UpdateParticipant(spirolaDBConnection, partToUpdate, ParticipantsTableColumns.FirstName | ParticipantsTableColumns.LastName | ParticipantsTableColumns.MiddleName
+                        | ParticipantsTableColumns.Sex | ParticipantsTableColumns.Race | ParticipantsTableColumns.DateOfBirth);
                 }
 
                 // Select the unsynchronized participants from the local list and from the list based on Admin DB search
