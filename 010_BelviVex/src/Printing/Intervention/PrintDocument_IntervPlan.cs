@@ -78,7 +78,7 @@ namespace BelviVex.Printing.Intervention {
 			NorvovikGraphics g = _printPageEventArgs_CurrPage.Graphics;
 			SizeF measuredSize;
 
-			int numOfIntervPlanCategories = _intervPlanQuestSchema.RootCategorySchema.NumOfSubcategories;
+			int numOfIntervPlanCategories = _printedLevel_1_CategorySchemas.Count;
 			SummaryFieldTypes[] fieldTypes = new SummaryFieldTypes[5];
 			string[] paramNames = new string[fieldTypes.Length];
 			string[] paramValues = new string[fieldTypes.Length];
@@ -135,7 +135,7 @@ namespace BelviVex.Printing.Intervention {
 			_tempStringFormat.LineAlignment = StringAlignment.Center;
 
 
-			// Row -1 is the header row of column titles; rows 0..n-1 are the root's subcategories,
+			// Row -1 is the header row of column titles; rows 0..n-1 are the printed level 1 categories,
 			// numbered from 1 in the order column.
 			for (int i = -1; i < numOfIntervPlanCategories; i++) {
 				int second_pass_height = 0;
@@ -144,7 +144,7 @@ namespace BelviVex.Printing.Intervention {
 				font = (i == -1 ? _reportTableColTitles_Font : _reportTableCells_Font);
 
 				if (i >= 0) {
-					catSchema = _intervPlanQuestSchema.RootCategorySchema[i];
+					catSchema = _printedLevel_1_CategorySchemas[i];
 					font = _reportTableCells_Font;
 				}
 				else
