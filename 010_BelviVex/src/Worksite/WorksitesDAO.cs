@@ -44,7 +44,7 @@ namespace BelviVex.Worksite
 
                 result = true;
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.UpdatingRecords, ex, false);
             }
@@ -228,7 +228,7 @@ namespace BelviVex.Worksite
                     result = true;
                 }
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.UpdatingRecords, ex, false);
             }
