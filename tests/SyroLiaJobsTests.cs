@@ -487,10 +487,12 @@ namespace SyroLia.Tests
             _answer = form => SaveFileAs(form, "/proc/plans.spreq");
             RunMain(form =>
             {
-                // The code's catch takes only IgnoredExceptionForTesting, so File.Copy's error leaves the handler.
-                Assert.ThrowsAny<IOException>(() => Handle(form, "menuItem_SaveCurrentFileToDefaultLocationAs_Click"));
+                Handle(form, "menuItem_SaveCurrentFileToDefaultLocationAs_Click");
                 Assert.Equal(path, form.CurrentlyLoadedFilePath);
             }, path);
+
+            // File.Copy's error shows in the library's error box.
+            Assert.Contains(_messages, m => m.Contains("/proc/plans.spreq"));
         }
 
         #endregion

@@ -900,7 +900,7 @@ namespace SyroLia
 
                 return true;
             }
-            catch (Base_Lib.ExceptionHandling.IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 ExceptionProcessor.ProcessException(exc, false);
                 return false;
