@@ -151,7 +151,7 @@ namespace SyroLia {
             if(!Directory.Exists(this._requestsDatabaseFolderPath)) {
               Directory.CreateDirectory(this._requestsDatabaseFolderPath);
             }
-          } catch(IgnoredExceptionForTesting err) {
+          } catch(Exception err) {
             ExceptionProcessor.ProcessException(err, false);
           }
 
