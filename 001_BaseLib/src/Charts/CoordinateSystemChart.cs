@@ -1132,6 +1132,8 @@ namespace Base_Lib.Charts
 
         protected void DrawCurveLegends(NorvovikGraphics graphics)
         {
+            if (_chartCurves == null) return;
+
             for (int i = 0; i < _chartCurves.Length; i++)
             {
                 Curve curve = _chartCurves[i];
@@ -1510,6 +1512,8 @@ namespace Base_Lib.Charts
         public override ChartObject SelectObjectOnChart(float X, float Y, MouseEventArgs e)
         {
             ChartObject selectedChart = null;
+
+            if (_chartCurves == null) return null;
 
             if (X >= _chartLegendArea_Bounds.BoundingRectangle.X && X <= _chartLegendArea_Bounds.BoundingRectangle.Right &&
                 Y >= _chartLegendArea_Bounds.BoundingRectangle.Y && Y <= _chartLegendArea_Bounds.BoundingRectangle.Bottom)
@@ -2120,6 +2124,8 @@ namespace Base_Lib.Charts
         protected void CreateChartCurves()
         {
             CreateChartCurves_Virtual();
+
+            if (_chartCurves == null) return;
 
             for (int i = 0; i < _chartCurves.Length; i++)
             {
