@@ -216,14 +216,16 @@ namespace SyroLia.Tests
             string path = RequestPath(".spreq");
             File.WriteAllText(path, "not a database");
 
-            // The engine's error leaves the window's Load; the program's start hands it to the library's error box.
+            // The engine's error shows in the library's error box, then the code's own message on the file.
             RunMain(form =>
             {
                 Assert.Null(form.PlansQuestSessionManager);
                 Assert.Contains(SyroLiaJobsTests.Find<Label>(form), label => label.Text.StartsWith("No requests loaded."));
             }, path);
 
-            Assert.Contains("Unrecognized database format '" + path + "'", Assert.Single(_messages));
+            Assert.Equal(2, _messages.Count);
+            Assert.Contains("Unrecognized database format '" + path + "'", _messages[0]);
+            Assert.Contains("The file '" + path + "' has invalid format!", _messages[1]);
         }
     }
 }

@@ -113,7 +113,7 @@ namespace Base_Lib.AsyncTasks
                         = CreateAsynchOperProgressForm.Invoke(this, taskHandler);                    
                     _currAsynchOperProgressForm.StartTask();
                 }
-                catch(IgnoredExceptionForTesting ex)
+                catch (Exception ex)
                 {
                     ExceptionProcessor.ProcessException(ex, false);
                 }                

@@ -207,7 +207,7 @@ namespace Base_Lib.DB
 
 				return true;
 			}
-			catch (IgnoredExceptionForTesting exc)
+			catch (Exception exc)
 			{
 				ExceptionProcessor.ProcessDBOperationError(norvovikDBConnection,
 					DatabaseOperationType.QueryingDB, 
@@ -978,7 +978,7 @@ namespace Base_Lib.DB
 				dataSet = GetDataset(norvovikDBConnection, commandType, sqlCommands);
 						
 			}
-			catch(IgnoredExceptionForTesting exc)
+			catch (Exception exc)
 			{
 				ExceptionProcessor.ProcessDBOperationError(norvovikDBConnection,
 					DatabaseOperationType.QueryingDB, 
@@ -1055,7 +1055,7 @@ namespace Base_Lib.DB
 
 				dataTable = GetDataTable(norvovikDBConnection, tableName, columnsList, filter, orderingStatement);
 			}
-			catch(IgnoredExceptionForTesting exc)
+			catch (Exception exc)
 			{
 				ExceptionProcessor.ProcessDBOperationError(norvovikDBConnection,
 					DatabaseOperationType.QueryingDB, 
@@ -1128,7 +1128,7 @@ namespace Base_Lib.DB
 
 				return true;
 			}
-			catch(IgnoredExceptionForTesting exc)
+			catch (Exception exc)
 			{
 				ExceptionProcessor.ProcessDBOperationError(norvovikDBConnection,
 					DatabaseOperationType.QueryingDB, 
@@ -1364,7 +1364,7 @@ namespace Base_Lib.DB
 					getTablesList, getQueriesList, 
 					filteredObjectName, useExactFilterComparison);
 			}
-			catch(IgnoredExceptionForTesting exc)
+			catch (Exception exc)
 			{
 				ExceptionProcessor.ProcessDBOperationError(norvovikDBConnection,
 					DatabaseOperationType.QueryingDB, 
@@ -1475,7 +1475,7 @@ namespace Base_Lib.DB
 				return ExecSQLUpdateStatements(norvovikDBConnection, sqlStatements);
 			}
 				
-			catch(IgnoredExceptionForTesting exc)
+			catch (Exception exc)
 			{
 				ExceptionProcessor.ProcessDBOperationError(norvovikDBConnection,
 					DatabaseOperationType.ModifyingDBGeneral, 

@@ -488,7 +488,7 @@ namespace Base_Lib.Settings
                 _appConfigXMLDoc.Save(_appConfigFilePath); // App path or local data folder.
                 success = true;
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessException(
                     new ExceptionWithAdditionalInfo(
@@ -912,7 +912,7 @@ namespace Base_Lib.Settings
                         if (!Directory.Exists(_userSettingsFolder))
                             Directory.CreateDirectory(_userSettingsFolder);
                     }
-                    catch (IgnoredExceptionForTesting)
+                    catch (Exception)
                     { // Unable to access current folder!
                         if (i == 0)
                             firstFolderPath = _userSettingsFolder;

@@ -62,7 +62,7 @@ namespace BelviVex.DB
 
         return SaveImageInAdminDB(spirolaDBConnection, dbImageType, ref image, imageFilePath);
       }
-      catch (IgnoredExceptionForTesting err)
+      catch (Exception err)
       {
         ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, err, false);
         return false;
@@ -191,7 +191,7 @@ namespace BelviVex.DB
 
         return true;
       }
-      catch (IgnoredExceptionForTesting err)
+      catch (Exception err)
       {
         // Rollback errors are swallowed so the original error is still reported.
         if (dbTransaction != null) 
@@ -225,7 +225,7 @@ namespace BelviVex.DB
 
         return LoadImageFromAdminDB(spirolaDBConnection, dbImageType);
       }
-      catch (IgnoredExceptionForTesting err)
+      catch (Exception err)
       {        
         ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, err, false);
         return null;
@@ -259,7 +259,7 @@ namespace BelviVex.DB
 
         return image;
       }
-      catch (IgnoredExceptionForTesting err)
+      catch (Exception err)
       {
         ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, err, false);
         return null;

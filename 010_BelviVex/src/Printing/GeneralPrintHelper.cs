@@ -87,7 +87,7 @@ namespace BelviVex.Printing
                 // anything else reads the questionnaire setup.
                 planQuestSchema = IntervPlanQuestDao.LoadIntervPlanQuestSchema(adminDBConnOptions, databaseType, (documentType == DocumentType.Plan) ? BelviVex.Intervention.BOL.Session.SessionRequestsType.IntervPlanAllCategories : BelviVex.Intervention.BOL.Session.SessionRequestsType.QuestionnaireRequests, false);
             }
-            catch (IgnoredExceptionForTesting)
+            catch (Exception)
             {
                 return null;
             }

@@ -249,7 +249,7 @@ namespace BelviVex.Printing
                     {
                         _currNorvovikDocument.Print();
                     }
-                    catch(IgnoredExceptionForTesting)
+                    catch (Exception)
                     {
                     }
                 }
@@ -598,7 +598,7 @@ namespace BelviVex.Printing
                   
                 return true;
             }            
-            catch(IgnoredExceptionForTesting exception)
+            catch (Exception exception)
             {
 
                 ExceptionProcessor.ProcessException(exception, false);

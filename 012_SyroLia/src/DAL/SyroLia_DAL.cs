@@ -115,7 +115,7 @@ namespace SyroLia.DAL {
                 resultSessionInfos.Add(sessionInfo);
               }
             }
-          } catch(IgnoredExceptionForTesting err) {
+          } catch (Exception err) {
             // Only the first error is kept; it decides below whether a chosen file's failure stays
             // silent.
             if(errIgn==null) {
@@ -148,7 +148,7 @@ namespace SyroLia.DAL {
           }
           CustomMessageBox.Show(sb.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
-      } catch(IgnoredExceptionForTesting err) {
+      } catch (Exception err) {
         ExceptionProcessor.ProcessException(err, false);
       }
 

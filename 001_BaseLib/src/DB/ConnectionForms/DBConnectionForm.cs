@@ -1130,7 +1130,7 @@ namespace Base_Lib.DB.ConnectionForms
                 // no connection.
                 _dbConnectionOptions_Initial.CopyFrom(_dbConnectionOptions_Curr);
             }
-            catch (IgnoredExceptionForTesting innerException)
+            catch (Exception innerException)
             {
                 // The error is reported and the connection cleared, so button_Connect_Click keeps
                 // the dialog open.

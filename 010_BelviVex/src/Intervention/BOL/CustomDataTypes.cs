@@ -503,7 +503,7 @@ namespace BelviVex.Intervention.BOL
             try
             {
             }
-            catch (Base_Lib.ExceptionHandling.IgnoredExceptionForTesting e)
+            catch (Exception e)
             {
                 _dataTypes.Clear();
                 Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessDBOperationError(
@@ -719,7 +719,7 @@ namespace BelviVex.Intervention.BOL
                     customDataType.CustomListItems.RecalculateAndUpdateOrderingValues();
                 }
             }
-            catch (Base_Lib.ExceptionHandling.IgnoredExceptionForTesting e)
+            catch (Exception e)
             {
                 _dataTypes.Clear();
                 Base_Lib.ExceptionHandling.ExceptionProcessor.ProcessDBOperationError(

@@ -350,7 +350,7 @@ namespace BelviVex.Intervention.BOL
 
 						AfterAdditionalPropertiesLoadedFromDB();
 					}
-					catch (IgnoredExceptionForTesting)
+					catch (Exception)
 					{ }
 				}
 

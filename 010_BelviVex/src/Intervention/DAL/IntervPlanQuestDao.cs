@@ -269,7 +269,7 @@ namespace BelviVex.Intervention.DAL
                 LoadCreateIntervPlanQuest(participantInfo, ref intervPlanQuestSchema, ref intervPlanQuest, spirolaDBConnection, databaseType, sessionRequestsType);
                 return true;
             }
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, exc, false);
                 return false;
@@ -828,7 +828,7 @@ namespace BelviVex.Intervention.DAL
                 SaveIntervPlanQuest(intervPlanQuest, spirolaDBConnection, queriesBeforeSaveQuest, queriesAfterSaveQuest, showConfirmationMessage);
                 return true;
             }
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.UpdatingRecords, exc, false);
                 return false;
@@ -1059,7 +1059,7 @@ namespace BelviVex.Intervention.DAL
                 intervPlanQuest.IsDirty = false;
 
             }
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 // A rollback leaves RecordExistsInDB and the existence flags as they were, so a
                 // retried save issues the same INSERTs again.
@@ -1198,7 +1198,7 @@ namespace BelviVex.Intervention.DAL
                 }
                 return true;
             }
-            catch (IgnoredExceptionForTesting exception)
+            catch (Exception exception)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exception, false);
                 return false;
@@ -1229,7 +1229,7 @@ namespace BelviVex.Intervention.DAL
                 SaveIntervPlanQuestSchema(intervPlanQuestSchema, idsOfDeletedCategoriesAtLevel, saveAlsoCustomDataTypes, spirolaDBConnection);
                 return true;
             }
-            catch (IgnoredExceptionForTesting exception)
+            catch (Exception exception)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exception, false);
                 return false;
@@ -2146,7 +2146,7 @@ namespace BelviVex.Intervention.DAL
                     {
                         HelperDBFunctions.ExecSQLUpdateStatements(spirolaDBConnection, categorySchemasUpdateQueries);
                     }
-                    catch (IgnoredExceptionForTesting)
+                    catch (Exception)
                     {
                     }
                 }//END: if (categorySchemasUpdateQueries != null)
@@ -2431,7 +2431,7 @@ namespace BelviVex.Intervention.DAL
                 DeleteIntervPlanQuest(spirolaDBConnection, intervPlanQuestId, isDeletingIntervPlan);
                 return true;
             }
-            catch (IgnoredExceptionForTesting exception)
+            catch (Exception exception)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.QueryingDB, exception, false);
                 return false;
@@ -3286,7 +3286,7 @@ namespace BelviVex.Intervention.DAL
 
                 retPlanQuestSchema.IsDirty = false;
             }//END: Try
-            catch (IgnoredExceptionForTesting exception)
+            catch (Exception exception)
             {
                 // With the last argument true, the error handler decides whether to rethrow. If it
                 // returns, the method returns whatever schema was built, possibly null.
@@ -3436,7 +3436,7 @@ namespace BelviVex.Intervention.DAL
                 spirolaDBConnection = spirolaDBConnection_Dest;
                 SaveIntervPlanQuest(intervPlanQuest_Dest, spirolaDBConnection, null, null, showConfirmMessage);
             }
-            catch (IgnoredExceptionForTesting exception)
+            catch (Exception exception)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exception, true);
             }

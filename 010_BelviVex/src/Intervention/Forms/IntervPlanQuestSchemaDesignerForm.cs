@@ -95,14 +95,13 @@ namespace BelviVex.Intervention.Forms
                     questSchemaDesignerForm.ShowDialog();
                 }
             }
-            catch (IgnoredExceptionForTesting tsex)
+            catch (Exception tsex)
             {
                 ExceptionProcessor.ProcessException(tsex, false);
                 questSchemaDesignerForm = null;
             }
 
-            // Returns the form after its dialog closes, or null if IgnoredExceptionForTesting was
-            // caught. Other exceptions propagate to the caller.
+            // Returns the form after its dialog closes, or null if an exception was caught.
             return questSchemaDesignerForm;
         }
 

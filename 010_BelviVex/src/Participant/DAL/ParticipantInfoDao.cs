@@ -47,7 +47,7 @@ namespace BelviVex.Participant.DAL
                 // and the connection is closed in every case.
                 return true;
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
@@ -209,7 +209,7 @@ namespace BelviVex.Participant.DAL
 
                 return true;
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
@@ -350,7 +350,7 @@ namespace BelviVex.Participant.DAL
 
                 return true;
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
@@ -506,7 +506,7 @@ namespace BelviVex.Participant.DAL
 
                 return true;
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessDBOperationError(dbConn, DatabaseOperationType.UpdatingRecords, ex);
 
@@ -1098,7 +1098,7 @@ namespace BelviVex.Participant.DAL
 
                 result = GetParticipantInfoFromAdminDB(dbConn, participantInfo, partInfoWithAdminDBSynchType);                
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 // On a handled DB error the caller gets null, the same result as a participant
                 // that was not found.

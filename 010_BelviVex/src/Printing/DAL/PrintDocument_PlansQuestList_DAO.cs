@@ -307,7 +307,7 @@ namespace BelviVex.Printing.DAL
                 return lstPlans;
 
             }
-            catch (IgnoredExceptionForTesting ex)
+            catch (Exception ex)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaConn, DatabaseOperationType.QueryingDB, ex, false);
                 return null;

@@ -82,10 +82,8 @@ namespace BelviVex.Intervention.DAL.Session
                 spirolaDBConnection = SpirolaDBConnection.OpenSpirolaDBConnection(sessionManager.SessionDBConnectionOptions, connDatabaseType, true, false);
                 return LoadSessionsInfos(spirolaDBConnection, sessionManager, sessionIdToLoad);
             }
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
-                // Only IgnoredExceptionForTesting is caught here. Other exceptions reach the
-                // caller after the connection is closed in finally.
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.DatabaseOperationGeneral, exc, false);
                 return null;
             }
@@ -683,7 +681,7 @@ namespace BelviVex.Intervention.DAL.Session
                 }
                 return true;
             }   
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 
                 //restore backup data
@@ -778,7 +776,7 @@ namespace BelviVex.Intervention.DAL.Session
 
                 return true;
             }
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exc, false);
                 return false;
@@ -957,7 +955,7 @@ namespace BelviVex.Intervention.DAL.Session
                 HelperDBFunctions.ExecSQLUpdateStatements(spirolaDBConnection, queries);
                 return true;
             }
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection, DatabaseOperationType.ModifyingDBGeneral, exc, false);
                 return false;
@@ -1457,7 +1455,7 @@ namespace BelviVex.Intervention.DAL.Session
                 DeleteTempTablesRecordsForUser(currUserSIDToDBValue, spirolaDBConnection_MainDB, isIntervPlansSessionManager);
                 return true;
             }            
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 ExceptionProcessor.ProcessDBOperationError(spirolaDBConnection_MainDB, DatabaseOperationType.ModifyingDBGeneral, exc, false);
                 return false;
@@ -1620,7 +1618,7 @@ namespace BelviVex.Intervention.DAL.Session
                 }
                 return true;
             }
-            catch (IgnoredExceptionForTesting exc)
+            catch (Exception exc)
             {
                 // Import errors go through ProcessException rather than the DB error handler,
                 // since two databases are involved.

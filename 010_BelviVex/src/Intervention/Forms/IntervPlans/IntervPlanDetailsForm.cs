@@ -69,8 +69,7 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                 if (!IntervPlanQuestDao.LoadIntervPlanQuest(_currIntervPlan, _intervPlanFormsOptions.DBConnectionOptions,
                     _intervPlanFormsOptions.DatabaseType, _intervPlanFormsOptions.SessionRequestsType))
                 {
-                    // A failed load aborts construction by exception. The opener returns null only
-                    // when that exception is IgnoredExceptionForTesting.
+                    // A failed load aborts construction by exception, and the opener returns null.
                     ExceptionProcessor.ThrowNoErrorMessageException();
                 }
                 _currIntervPlanSchema = (IntervPlanSchema)_currIntervPlan.IntervPlanQuestSchema;
@@ -304,7 +303,7 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                 // closed.
                 newForm.ShowDialog();
             }
-            catch (IgnoredExceptionForTesting)
+            catch (Exception)
             {
                 return null;
             }

@@ -287,7 +287,7 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                     SaveIntervPlan(false);
                 }					
             }
-            catch (IgnoredExceptionForTesting e)
+            catch (Exception e)
             {
                 // Releases the schema of a partly loaded plan before the exception is processed.
                 ResetOnClosing();
@@ -310,7 +310,7 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                     intervPlanForm = OpenCreateLoadIntervPlanForm(true, participantInfo, ref intervPlan2, intervPlanFormsOptions, ShowPlansList);
                 }
             }
-            catch (IgnoredExceptionForTesting) { }
+            catch (Exception) { }
             return intervPlanForm;
         }
 
@@ -639,7 +639,7 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                 }
                  
             }
-            catch (IgnoredExceptionForTesting e)
+            catch (Exception e)
             {
                 ExceptionProcessor.ProcessException(e, false);
             }

@@ -108,11 +108,11 @@ namespace BelviVex.Intervention.Forms.Questionnaires
             try
             {
                 newForm = new QuestionnaireDetailsForm(participantInfo, ref questionnaire, questFormsOptions);
-                // Blocks until the dialog closes, so the returned form is already closed. Only
-                // IgnoredExceptionForTesting yields null; any other exception reaches the caller.
+                // Blocks until the dialog closes, so the returned form is already closed. An
+                // exception yields null.
                 newForm.ShowDialog();
             }
-            catch (IgnoredExceptionForTesting)
+            catch (Exception)
             {
                 return null;
             }

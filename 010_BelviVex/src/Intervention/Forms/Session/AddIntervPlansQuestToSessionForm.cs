@@ -142,7 +142,7 @@ namespace BelviVex.Intervention.Forms.Session
 
                 return newAddPlansQuestBatchForm;
             }
-            catch (IgnoredExceptionForTesting)
+            catch (Exception)
             {
                 return null;
             }
