@@ -22,6 +22,19 @@ namespace SyroLia.Tests
             Assert.Equal("NULL", HelperDBFunctions.ToDBValue(null, DBDataType.Date, sqlServer));
             Assert.Equal("'O''Brien'", HelperDBFunctions.ToDBValue("O'Brien", DBDataType.Text, sqlServer));
             Assert.Equal("'20240305'", HelperDBFunctions.ToDBValue(date, DBDataType.Date, sqlServer));
+
+            // A fraction keeps its point under a culture that writes a comma, so the values list stays whole.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Assert.Equal("1.5", HelperDBFunctions.ToDBValue(1.5, DBDataType.Numeric, access)); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        [Fact]
+        public void ErrorWithAddedInfo_ShowsTheAddedTextThenTheErrorsOwnMessage()
+        {
+            Exception error = new Base_Lib.ExceptionHandling.ExceptionWithAdditionalInfo("Saving the settings failed.", new System.IO.IOException("Disk full"));
+            Assert.Equal("Saving the settings failed." + Environment.NewLine + Environment.NewLine + "Disk full", error.Message);
         }
 
         private class Item : IObjectWithId
