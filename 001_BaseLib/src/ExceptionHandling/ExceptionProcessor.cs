@@ -10,18 +10,6 @@ using Base_Lib.UserControls;
 
 namespace Base_Lib.ExceptionHandling
 {
-	/// <summary>
-	/// The private constructor means this type can only be created from inside itself.
-	/// </summary>
-	public class IgnoredExceptionForTesting : Exception
-	{
-		private IgnoredExceptionForTesting()
-		{
-		}
-	}
-
-	//---------------------------------------------------------------
-
 	public class NorvovikException_NoErrorMessage : ApplicationException
 	{
 		public NorvovikException_NoErrorMessage()
