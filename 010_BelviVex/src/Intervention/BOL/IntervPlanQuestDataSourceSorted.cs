@@ -168,19 +168,13 @@ namespace BelviVex.Intervention.BOL {
         /// rebuilt from it, raising one changed event.
         /// </summary>
         public void OnPlanQuestSortOrderMightHaveChanged(IntervPlanQuest planQuest) {
-            // The lookup is by reference, since the item's key may no longer match its slot.
-            int planQuestIndex = -1;
-            for (int i = 0; i < this.Count && planQuestIndex < 0; i++) {
-                if (object.ReferenceEquals(this[i], planQuest)) planQuestIndex = i;
-            }
+            // The lookup is by reference (IndexOf, as IntervPlanQuest keeps Object's Equals), since the
+            // item's key may no longer match its slot.
+            int planQuestIndex = this.IndexOf(planQuest);
             if (planQuestIndex >= 0) {
                 if ((planQuestIndex > 0 && _planQuestComparer.Compare(planQuest, this[planQuestIndex - 1]) < 0) ||
                     (planQuestIndex < this.Count - 1 && _planQuestComparer.Compare(planQuest, this[planQuestIndex + 1]) > 0)) {
-                    _sortedPlansQuest.Clear();
-                    foreach (IntervPlanQuest item in this) {
-                        _sortedPlansQuest.Add(item, item);
-                    }
-                    RegenerateFromSortedDictionary();
+                    PopulateFrom(this);
                 }
             }
         }
