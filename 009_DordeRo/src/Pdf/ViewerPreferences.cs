@@ -17,7 +17,7 @@ namespace DordeRo.Pdf
 		internal Catalog catalog = null;
 		/// <summary>
 		/// Cache for PrintPageRange. It is built on the first read and returned unchanged after
-		/// that.
+		/// that, until a new range is set.
 		/// </summary>
 		internal PageRange pagerange = null;
 
@@ -657,8 +657,9 @@ namespace DordeRo.Pdf
 			{
 				if (viewerPreferences != null && viewerPreferences.ContainsKey("PrintPageRange"))
 				{
-					// Only the first read builds the range. Later reads return the same cached
-					// object whether it came from the stored array or from the document.
+					// Only the first read, and the first after a new range is set, builds the range.
+					// Later reads return the same cached object whether it came from the stored
+					// array or from the document.
 					if (pagerange == null)
 					{
 						PdfArray pa = (PdfArray)PdfItem.GetIndirectionItem(viewerPreferences["PrintPageRange"]);
@@ -678,13 +679,14 @@ namespace DordeRo.Pdf
 			set
 			{
 				this.ConfirmDictionary();
-				this.ConfirmItem("PrintPageRange", PdfObjectType.Name);
+				this.ConfirmItem("PrintPageRange", PdfObjectType.Array);
 				PdfArray pn = (PdfArray)PdfItem.GetIndirectionItem(viewerPreferences["PrintPageRange"]);
 				if (value == null)
 				{
 					throw new ArgumentNullException("value", Properties.Resources.ArgumentNull);
 				}
 				value.ExtractPdfArray(pn);
+				pagerange = null;
 				this.Dirty = true;
 			}
 		}

@@ -153,7 +153,7 @@ namespace DordeRo.Pdf.Interop
 		[DllImport("Framework.dll")]
 		public static extern NativeError PdfMetadataPreapare( IntPtr document, IntPtr item );
 		[DllImport("Framework.dll")]
-		public static extern NativeError PdfMetadataGetValue( IntPtr document, IntPtr item, string name, string value, int nSize );
+		public static extern NativeError PdfMetadataGetValue( IntPtr document, IntPtr item, string name, System.Text.StringBuilder value, int nSize );
 		[DllImport("Framework.dll")]
 		public static extern NativeError PdfMetadataSetValue( IntPtr document, IntPtr item, string name, string value );
 
