@@ -175,7 +175,7 @@ namespace BelviVex.Intervention.Forms {
                                    false,
                                    -1,
                                    !_isCutPasteOperation,
-                                   copyAlsoSubcategories);
+                                   _copyAlsoSubcategories);
 
          // This must come after the clone is made, since it hands _categorySchema_Copy to the
          // panel and the tree.
