@@ -191,6 +191,19 @@ namespace SyroLia.Tests
             Assert.NotNull(PrintedPdf(start));
         }
 
+        [Fact]
+        public void NewPlan_ThatTheAdminDBCannotMake_ShowsTheDatabaseErrorAlone()
+        {
+            AddParticipants();
+            SpirolaDBConnection connection = SpirolaDBConnection.OpenSpirolaDBConnection(DBConnectionOptions.CreateMSAccessDBConnOptions(_admin),
+                SpirolaDBConnection.DatabaseType.Unknown);
+            try { HelperDBFunctions.ExecSQLUpdateStatement(connection, "DROP TABLE IntervPlanCategory1_Schema"); }
+            finally { SpirolaDBConnection.CloseConnection(connection); }
+
+            Assert.Equal(1, Host(form => false, "plan", "EMP-001"));
+            Assert.Contains("Failed to load data from database", Assert.Single(_messages));
+        }
+
         /// <summary>A mouse click at the middle of the grid's cell, through the grid's window messages.</summary>
         private static void MouseClick(DataGridView grid, int column, int row)
         {

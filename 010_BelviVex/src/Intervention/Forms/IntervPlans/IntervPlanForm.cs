@@ -164,18 +164,19 @@ namespace BelviVex.Intervention.Forms.IntervPlans
                     }
                 }
 
-                // The snapshot is taken before the result check. It starts equal to the loaded or
-                // newly created plan, so closing without saving returns to it.
                 _intervPlan = intervPlan; 
-                _intervPlanAsInDB = new IntervPlan(_intervPlan.Id, _intervPlan.ParticipantInfo);
-                _intervPlanAsInDB.InitFrom(_intervPlan);
 
-                // Aborts the rest of the load when creating or loading failed. The snapshot above
-                // was already taken.
+                // Aborts the rest of the load when creating or loading failed, before the snapshot
+                // below: a failed create gives no plan.
                 if (!result)
                 {
                     ExceptionProcessor.ThrowNoErrorMessageException();
                 }
+
+                // The snapshot starts equal to the loaded or newly created plan, so closing
+                // without saving returns to it.
+                _intervPlanAsInDB = new IntervPlan(_intervPlan.Id, _intervPlan.ParticipantInfo);
+                _intervPlanAsInDB.InitFrom(_intervPlan);
 
                 _intervPlanSchema = (IntervPlanSchema)_intervPlan.IntervPlanQuestSchema;
 
