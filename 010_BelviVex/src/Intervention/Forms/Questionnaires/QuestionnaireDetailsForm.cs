@@ -284,9 +284,9 @@ namespace BelviVex.Intervention.Forms.Questionnaires
             }
             else
             {
-                // Printing always goes through the print-to-file path here.
+                // The print dialog opens first, as for the other printed documents; its OK prints.
                 _questFormsOptions.PrintManager.PrintDocument(printDoc, 
-                    /*printToFile*/true,  
+                    /*openPrinterSettingsialog*/true,  
                     this);
             }
         }
