@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Windows.Forms;
@@ -34,7 +35,9 @@ namespace BelviVex.Participant.DAL
         public static bool InsertExcludedPoint(DBConnectionOptions dbConnectionOptions,CurvePoint dataPoint)
         {
             bool result;
-            string excludedPoints = string.Empty;
+            // The point is stored as its coordinates, "X;Y" in the invariant culture, the text
+            // that DeleteExcludedPoint compares.
+            string excludedPoints = string.Format(CultureInfo.InvariantCulture, "{0};{1}", dataPoint.Coord_X, dataPoint.Coord_Y);
             
            
             StringBuilder stringBuilder = new StringBuilder();
@@ -45,7 +48,7 @@ namespace BelviVex.Participant.DAL
             // A fresh Guid is generated on each call, so inserting the same point twice leaves two
             // separate rows.
             stringBuilder.Append("'" + Guid.NewGuid().ToString() + "',");
-            stringBuilder.Append(excludedPoints);
+            stringBuilder.Append("'" + excludedPoints + "'");
             stringBuilder.Append(" ) ");
             string stringBuilderstring = stringBuilder.ToString();
             // The statement is passed as a one-element batch, so the returned flag reflects only
@@ -66,7 +69,7 @@ namespace BelviVex.Participant.DAL
         {
 
             bool result;
-            string excludedPoints = string.Empty;
+            string excludedPoints = string.Format(CultureInfo.InvariantCulture, "{0};{1}", dataPoint.Coord_X, dataPoint.Coord_Y);
             StringBuilder stringBuilder = new StringBuilder();
 
             stringBuilder.Append("DELETE FROM ExcludedDataPoints ");
