@@ -645,7 +645,7 @@ namespace BelviVex.DB
                                     if (participantNonNumericExtraField != null)
                                     {
                                         sbTableQuery.Append(", ");
-                                        sbTableQuery.Append(" Comments=Comments+");
+                                        sbTableQuery.Append(" Comments=Comments&");
                                         sbTableQuery.Append(Base_Lib.DB.HelperDBFunctions.ToDBValue(";  " + participantNonNumericExtraField, DBDataType.Text));
                                     }
                                     sbTableQuery.Append(" WHERE InterventionId=");
@@ -831,7 +831,7 @@ namespace BelviVex.DB
 
             // (3)
             // Convert the listed level 2 categories into yes/no checkboxes
-            if (validatedDBType != DatabaseType.QuistionnairesDB && actualDbVersionNumInd == 2 && actualDbInfo.Db_Subversion < 1)
+            if (validatedDBType != DatabaseType.QuistionnairesDB && (actualDbVersionNumInd < 2 || actualDbVersionNumInd == 2 && actualDbInfo.Db_Subversion < 1))
             {
                 long[] categorySchemaIdsToConvert = new long[] { 633742625188401543L, 633742625381022036L, 633742625505217731L,
                     633742625627226332L, 633742627281961629L, 633742627504693404L, 633742627827615402L, 633742627950782166L,
