@@ -389,6 +389,12 @@ namespace BelviVex.Intervention.Forms
       {
         components.Dispose();
       }
+      // The cached panels of the level-1 categories not shown now are no longer children.
+      if (disposing)
+      {
+        foreach (CategorySchemaPanel panel in _categorySchemaPanels.Values)
+          panel.Dispose();
+      }
       base.Dispose(disposing);
     }
 
